@@ -71,7 +71,7 @@ public class CivilianLogic : MonoBehaviour {
 	}
 
 	void Update(){
-		if (Config.mGameState != GAME_STATE.GAME_STATE_RUN) {
+		if (Config.mGameState != Game_State.Game_State_Runing) {
 			return;
 		}
 

@@ -321,4 +321,8 @@ public class Config {
 	public static string mGlovePathHead = string.Empty;
 
 	public static string mcurBattleRoleObjectName = string.Empty;
+	/// <summary>
+	/// The game server (date, ad settings).
+	/// </summary>
+	public static string mServerUrl = "http://203.0.113.10";
 }

@@ -49,7 +49,7 @@ public class FollowRole : MonoBehaviour
     {
         // Outside normal play the ally freezes in standby; when the game has ended it switches
         // itself off for good.
-        if (Config.mGameState != Game_State.Game_State_normal)
+        if (Config.mGameState != Game_State.Game_State_Runing)
         {
             if (Config.mGameState == Game_State.Game_State_end)
             {

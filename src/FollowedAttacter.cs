@@ -167,7 +167,7 @@ public class FollowedAttacter : MonoBehaviour
             }
         }
 
-        if (Config.mGameState != Game_State.Game_State_normal)
+        if (Config.mGameState != Game_State.Game_State_Runing)
         {
             if (Config.mGameState == Game_State.Game_State_end)
             {

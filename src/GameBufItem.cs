@@ -69,7 +69,7 @@ public class GameBufferItem : MonoBehaviour {
 
 	public virtual void bufferUpdate(float Deltatime) {
 		// The timer runs only in normal play, so pauses don't use up the item's lifetime.
-		if (Config.mGameState != Game_State.Game_State_normal) {
+		if (Config.mGameState != Game_State.Game_State_Runing) {
 			return;
 		}
 		if (mActionState == spineActionState.spineActionState_standby) {

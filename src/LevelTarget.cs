@@ -70,10 +70,10 @@ public class LevelTarget : MonoBehaviour {
 	}
 	// Update is called once per frame
 	void Update () {
-		if (Config.mGameState != Game_State.Game_State_start && Config.mGameState != Game_State.Game_State_end) {
+		if (Config.mGameState != Game_State.Game_State_Runing && Config.mGameState != Game_State.Game_State_end) {
 			return;
 		}
-		if (Config.mCameraState != CameraState.CameraState_battle) {
+		if (Config.mCameraState != Camera_state.Camera_state_normal) {
 			return;
 		}
 		if (mUpdateMsg) 
@@ -202,7 +202,7 @@ public class LevelTarget : MonoBehaviour {
 				if(DoorLogic.mNearestToRole != null)
 				{
 					var doorlogic = DoorLogic.mNearestToRole.GetComponent<DoorLogic>();
-					if(doorlogic.mType == DoorLogic.door_type.door_type_normal || doorlogic.info.mAllHp > 0)
+					if(doorlogic.mType == DOOR_TYPE.DOOR_TYPE_AUTO || doorlogic.info.mAllHp > 0)
 					{
 						posObject = DoorLogic.mNearestToRole;
 					}
@@ -399,7 +399,7 @@ public class LevelTarget : MonoBehaviour {
 					if(DoorLogic.mNearestToRole != null)
 					{
 						var doorlogic = DoorLogic.mNearestToRole.GetComponent<DoorLogic>();
-						if(doorlogic.mType == DoorLogic.door_type.door_type_normal || doorlogic.info.mAllHp > 0)
+						if(doorlogic.mType == DOOR_TYPE.DOOR_TYPE_AUTO || doorlogic.info.mAllHp > 0)
 						{
 							posObject = DoorLogic.mNearestToRole;
 						}

@@ -405,3 +405,9 @@ public class TriggerParam : MonoBehaviour
     }
 
 }
+public class LineData
+{
+    public GameObject mObj0;
+    public GameObject mObj1;
+    public float mDistance;
+}

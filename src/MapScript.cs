@@ -297,7 +297,7 @@ public class MapScript : MonoBehaviour {
 	}
 	
 	void Update() {
-		if (Config.mGameState != GAME_STATE.GAME_NORMAL || Config.mCameraState != CAMERA_STATE.CAMERA_NORMAL) {
+		if (Config.mGameState != Game_State.Game_State_Runing || Config.mCameraState != Camera_state.Camera_state_normal) {
 			return;
 		}
 		Vector2 curPos = mRole.transform.position;
@@ -341,7 +341,7 @@ public class MapScript : MonoBehaviour {
 	}
 
 	public void LateUpdate() {
-		if (Config.mGameState != GAME_STATE.GAME_NORMAL || Config.mCameraState != CAMERA_STATE.CAMERA_NORMAL) {
+		if (Config.mGameState != Game_State.Game_State_Runing || Config.mCameraState != Camera_state.Camera_state_normal) {
 			return;
 		}
 		// Moves triggers entered this frame from the waiting list to the active list.

@@ -44,7 +44,7 @@ public class MianCamera : MonoBehaviour
 			
 			Config.mNeedLoad = false;
 
-			StartCoroutine( HttpUtils.GET("http://203.0.113.10/FileServerTest/servlet/getServerTime",null,
+			StartCoroutine( HttpUtils.GET(Config.mServerUrl + "/FileServerTest/servlet/getServerTime",null,
 					new HttpUtils.httpCallBack(getTimeCallBack)));
 
             if(PlayerPrefs.GetInt("useGameplay",0)==1){
@@ -488,7 +488,7 @@ public class MianCamera : MonoBehaviour
         {
             FaceBookUtils fbUtils;
             fbUtils = FaceBookUtils.FaceBookInstance;
-            StartCoroutine(HttpUtils.GET("http://203.0.113.10/adsManager/servlet/getAdsRamData?game="+Application.bundleIdentifier, null, new HttpUtils.httpCallBack(AdsScript.adsDataCallback)));
+            StartCoroutine(HttpUtils.GET(Config.mServerUrl + "/adsManager/servlet/getAdsRamData?game=" + Application.bundleIdentifier, null, new HttpUtils.httpCallBack(AdsScript.adsDataCallback)));
             AdsScript.initAds();
 
             Config.mApplicationFirstLauch = true;

@@ -520,7 +520,7 @@ public class MonsterAi : BaseScript {
 		}
 		// Outside normal play, or during a camera move, monsters hold still and timers do not
 		// advance.
-		if(Config.mGameState != GAME_STATE.MOVE || Config.mCameraState!=CAMERA_STATE.NONE){
+		if(Config.mGameState != Game_State.Game_State_Runing || Config.mCameraState!=Camera_state.Camera_state_normal){
 			mRigidbody.velocity = Vector2.zero;
 			return;
 		}
@@ -996,7 +996,7 @@ public class MonsterAi : BaseScript {
 			
 			mHp = 0;
 			time = 0.2f;
-			if(mPlayer.CurWeaponData.mGunType == GUN_TYPE.GUN_TYPE_HANDGUN){
+			if(mPlayer.CurWeaponData.mGunType == GUN_TYPE.GUN_TYPE_HG){
 				PlayerData.setAvhiveValue(0,PlayerData.getAchiveValues(0)+1);
 			}else if(mPlayer.CurWeaponData.mGunType == GUN_TYPE.GUN_TYPE_SUBMACHINE){
 				PlayerData.setAvhiveValue(1,PlayerData.getAchiveValues(1)+1);

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Spine.Unity;
 using System.Collections.Generic;
+using lormeRel;
 
 /// <summary>
 /// An egg nest that stays inert with its collider off until the player comes within activeDis. It
@@ -68,8 +69,8 @@ public class MonsterEggs : BaseScript
     void Update()
     {
         // The nest is fully frozen outside battle or while the camera is not in normal mode.
-        if (!(Config.mGameState == Config.MAP_STATE.MAPSTATE_BATTLE)
-            || Config.mCameraState != CAMERATATE.CAMERA_NORMAL)
+        if (!(Config.mGameState == Game_State.Game_State_Runing)
+            || Config.mCameraState != Camera_state.Camera_state_normal)
             return;
         base.Update();
 
@@ -157,8 +158,8 @@ public class MonsterEggs : BaseScript
             return;
         if (misDie)
             return;
-        if (!(Config.mGameState == Config.MAP_STATE.MAPSTATE_BATTLE)
-            || Config.mCameraState != CAMERATATE.CAMERA_NORMAL)
+        if (!(Config.mGameState == Game_State.Game_State_Runing)
+            || Config.mCameraState != Camera_state.Camera_state_normal)
             return;
         mCurHp -= damge;
         TimeCounter.OnCounterFinish cb = showDamageEft;
@@ -171,8 +172,8 @@ public class MonsterEggs : BaseScript
             return;
         if(misDie)
              return;
-        if (!(Config.mGameState == Config.MAP_STATE.MAPSTATE_BATTLE)
-            || Config.mCameraState != CAMERATATE.CAMERA_NORMAL)
+        if (!(Config.mGameState == Game_State.Game_State_Runing)
+            || Config.mCameraState != Camera_state.Camera_state_normal)
             return;
         mCurHp -= damge;
         showDamageEft();

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Spine.Unity;
+using lormeRel;
 
 /// <summary>
 /// A rocket's blast area that gathers targets while its collider is on. excutedamage hits every

@@ -129,8 +129,8 @@ public class Turret : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if (Config.mGameState != GameState.GAME_STATE_RUNNING ||
-			Config.mCameraState != CameraState.CAMERA_STATE_NORMAL)
+		if (Config.mGameState != Game_State.Game_State_Runing ||
+			Config.mCameraState != Camera_state.Camera_state_normal)
 		{
 			return;
 		}

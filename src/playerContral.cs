@@ -462,7 +462,7 @@ public class playerContral : MonoBehaviour {
 
     void ShootStickDrag(Vector2 dir)
     {
-        if(Config.mGameState != Game_State.Game_State_Runing || Config.mCameraState != CameraState.CAMERA_STATE_IN_PLAYER)
+        if(Config.mGameState != Game_State.Game_State_Runing || Config.mCameraState != Camera_state.Camera_state_normal)
         {
             return;
         }
@@ -521,7 +521,7 @@ public class playerContral : MonoBehaviour {
 
     void changeMove()
     {
-        if (Config.mGameState != Game_State.Game_State_Runing || Config.mCameraState != CameraState.CAMERA_STATE_IN_PLAYER)
+        if (Config.mGameState != Game_State.Game_State_Runing || Config.mCameraState != Camera_state.Camera_state_normal)
         {
             return;
         }
@@ -616,7 +616,7 @@ public class playerContral : MonoBehaviour {
     void LateUpdate()
     {
         
-        if (Config.mGameState != Game_State.Game_State_Runing || Config.mCameraState != CameraState.CAMERA_STATE_IN_PLAYER)
+        if (Config.mGameState != Game_State.Game_State_Runing || Config.mCameraState != Camera_state.Camera_state_normal)
         {
             return;
         }
@@ -785,7 +785,7 @@ public class playerContral : MonoBehaviour {
     // Update is called once per frame
     void Update () {
 
-        if (Config.mGameState != Game_State.Game_State_Runing || Config.mCameraState != CameraState.CAMERA_STATE_IN_PLAYER)
+        if (Config.mGameState != Game_State.Game_State_Runing || Config.mCameraState != Camera_state.Camera_state_normal)
         {
             return;
         }
@@ -1455,7 +1455,7 @@ public class playerContral : MonoBehaviour {
 
 	void shootStickActive()
 	{
-        if (Config.mGameState != Game_State.Game_State_Runing || Config.mCameraState != CameraState.CAMERA_STATE_IN_PLAYER)
+        if (Config.mGameState != Game_State.Game_State_Runing || Config.mCameraState != Camera_state.Camera_state_normal)
         {
             return;
         }
@@ -2217,7 +2217,7 @@ public class playerContral : MonoBehaviour {
         {
             return;
         }
-        if (Config.mCameraState != CameraState.CAMERA_STATE_IN_PLAYER)
+        if (Config.mCameraState != Camera_state.Camera_state_normal)
         {
             return;
         }
@@ -2288,7 +2288,7 @@ public class playerContral : MonoBehaviour {
     //角色受到攻击
     public void excuteDamage(float damage)
     {
-        if(Config.mCameraState != CameraState.CAMERA_STATE_IN_PLAYER)
+        if(Config.mCameraState != Camera_state.Camera_state_normal)
         {
             return;
         }

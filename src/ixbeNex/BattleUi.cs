@@ -716,7 +716,7 @@ namespace ixbeNex
         public void showBuyBulletTeach ()
         {
             Text tipTxt = mAtkTips.transform.FindChild ("Text").GetComponent<Text> ();
-            if (Config.resType == res_Location.res_Location_Eng) {
+            if (Config.resType == res_Location.res_Location_en) {
                 tipTxt.text = "Tap to buy bullets";
             } else if (Config.resType == res_Location.res_Location_cht) {
                 tipTxt.text = "點擊購買子彈";

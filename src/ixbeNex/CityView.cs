@@ -470,7 +470,7 @@ namespace ixbeNex
                     mCanvas.transform.FindChild("btn_ads").gameObject.SetActive(false);
                 }
                 androidMethd.onTdReward("ads", 2);
-                if (Config.resType == res_Location.res_Location_Abroad)
+                if (Config.resType == res_Location.res_Location_en)
                 {
                     ShowToast((RectTransform)mCanvas.transform, " Gold X 2 ", Color.white, "UITexture/img_toastbg", 28);
                 }
@@ -482,7 +482,7 @@ namespace ixbeNex
             }
             else
             {
-                if (Config.resType == res_Location.res_Location_Abroad)
+                if (Config.resType == res_Location.res_Location_en)
                 {
                     ShowToast((RectTransform)mCanvas.transform, "Video Reward faild", Color.white, "UITexture/img_toastbg",20);
                 }
@@ -790,7 +790,7 @@ namespace ixbeNex
             if (PlayerData.mTaskLevelId0 >= 0)
             {
                 txt02.text = Config.mLevelData[PlayerData.mTaskLevelId0].mName;
-                if (Config.resType == res_Location.res_Location_Abroad)
+                if (Config.resType == res_Location.res_Location_en)
                 {                    
                     txt01.text = "Expires In";
                 }
@@ -801,7 +801,7 @@ namespace ixbeNex
             }
             else
             {                
-                if (Config.resType == res_Location.res_Location_Abroad)
+                if (Config.resType == res_Location.res_Location_en)
                 {
                     txt02.text = "Coming Soon";
                     txt01.text = "Available In:";

@@ -220,7 +220,7 @@ namespace ixbeNex
 				GuidView gd = go.GetComponent<GuidView> ();
 				// The hint points at equip_btn_2 (the first secondary slot), even though the
 				// wording speaks of the main weapon.
-				gd.setTargetObject (w1Btn.gameObject, mCanvas.transform,false);
+				gd.setTargetObject (w1Btn.gameObject, mCanvas.transform as RectTransform,false);
 				if (Config.resType == res_Location.res_Location_cht) {
 					gd.setDescrib ("點擊選擇武器欄",0.5f);
 				} else if (Config.resType == res_Location.res_Location_ch) {
@@ -236,7 +236,7 @@ namespace ixbeNex
 				mTeachPanel.localPosition = Vector2.zero;
 				mTeachPanel.localScale = Vector3.one;
 				GuidView gd = go.GetComponent<GuidView> ();
-				gd.setTargetObject (equipBtn.gameObject, mCanvas.transform,false);
+				gd.setTargetObject (equipBtn.gameObject, mCanvas.transform as RectTransform,false);
 				if (Config.resType == res_Location.res_Location_cht) {
 					gd.setDescrib ("點擊選擇裝備頁",0.5f);
 				} else if (Config.resType == res_Location.res_Location_ch) {
@@ -339,13 +339,13 @@ namespace ixbeNex
 			// Contains check stops the same object from being added twice.
 			foreach (KeyValuePair<int, playerWeapon> kvp in PlayerData.mListWeapon) {
 				structWeapon wd = Config.mWeapons [kvp.Value.mWeaponId];
-				if (wd.mGunType == GUN_TYPE.GUN_TYPE_HandGun && !mUnUsedHandGun.Contains (kvp.Value)) {
+				if (wd.mGunType == GUN_TYPE.GUN_TYPE_HG && !mUnUsedHandGun.Contains (kvp.Value)) {
 					if (kvp.Value.mIsUsed) {
 						mUnUsedHandGun.Insert (0, kvp.Value);
 						continue;
 					}
 					mUnUsedHandGun.Add (kvp.Value);
-				} else if (wd.mGunType != GUN_TYPE.GUN_TYPE_HandGun && !mUnUsedOtherGun.Contains (kvp.Value)) {
+				} else if (wd.mGunType != GUN_TYPE.GUN_TYPE_HG && !mUnUsedOtherGun.Contains (kvp.Value)) {
 					if (kvp.Value.mIsUsed) {
 						mUnUsedOtherGun.Insert(0,kvp.Value);
 						continue;
@@ -458,7 +458,7 @@ namespace ixbeNex
 					go = mCanvas.transform.FindChild ("equip_btn_9").gameObject;
 				}
 				GuidView gd = mTeachPanel.GetComponent<GuidView> ();
-				gd.setTargetObject (go, mCanvas.transform,false);
+				gd.setTargetObject (go, mCanvas.transform as RectTransform,false);
 				gd.mTxtPanel.SetActive (false);
 				androidMethd.onEvent ("teach-equipview_equippage", "param,1");
 			}
@@ -491,7 +491,7 @@ namespace ixbeNex
 				GuidView gd = mTeachPanel.gameObject.GetComponent<GuidView> ();
 				// Cell 0 is targeted because updateWeapon puts the equipped weapon, if any, first.
 				GameObject goo = mscroll.getCellAtIdx (0);
-				gd.setTargetObject (goo,mCanvas.transform,false);
+				gd.setTargetObject (goo,mCanvas.transform as RectTransform,false);
 				if (Config.resType == res_Location.res_Location_cht) {
 					gd.setDescrib ("選擇武器並穿上它",0.0f);
 				} else if (Config.resType == res_Location.res_Location_ch) {
@@ -607,7 +607,7 @@ namespace ixbeNex
 			if(!PlayerData.mIsTeachEquip && PlayerData.mListEquip.Count>0){
 				if(PlayerData.mListEquip[1].getEquipData().mEquipTpe == eqpType){
 					GuidView gd = mTeachPanel.GetComponent<GuidView> ();
-					gd.setTargetObject (mscroll.getCellAtIdx (0), mCanvas.transform,false);
+					gd.setTargetObject (mscroll.getCellAtIdx (0), mCanvas.transform as RectTransform,false);
 					gd.mTxtPanel.SetActive (false);
 					mteachAddEquip = true;
 					androidMethd.onEvent ("teach-equipview_equipType", "param,1");
@@ -1173,7 +1173,7 @@ namespace ixbeNex
 			if (!PlayerData.mIsTeachAddeuip && mTeachPanel != null) {
 				GuidView gd = mTeachPanel.gameObject.GetComponent<GuidView> ();
 				GameObject goo = mCanvas.transform.FindChild ("img_equipgun_1").FindChild ("btn_on_1").gameObject;
-				gd.setTargetObject (goo, mCanvas.transform,false);
+				gd.setTargetObject (goo, mCanvas.transform as RectTransform,false);
 				if (Config.resType == res_Location.res_Location_cht) {
 					gd.setDescrib ("選擇武器並穿上它",0.0f);
 				} else if (Config.resType == res_Location.res_Location_ch) {
@@ -1192,7 +1192,7 @@ namespace ixbeNex
 				mteachAddEquip = false;
 				GuidView gd = mTeachPanel.gameObject.GetComponent<GuidView> ();
 				GameObject goo = mCanvas.transform.FindChild ("img_equipgun_1").FindChild ("btn_on_1").gameObject;
-				gd.setTargetObject (goo, mCanvas.transform,false);
+				gd.setTargetObject (goo, mCanvas.transform as RectTransform,false);
 				androidMethd.onEvent ("teach-equipview_selectequip", "param,1");
 			}
 		}
@@ -1900,7 +1900,7 @@ namespace ixbeNex
 							PlayerData.mIsTeachAddeuip = true;
 							GuidView gd1 = mTeachPanel.gameObject.GetComponent<GuidView> ();
 							GameObject goo1 = mCanvas.transform.FindChild ("img_equipbg_1").FindChild ("img_gold_1").FindChild ("btn_gold_1").gameObject;
-							gd1.setTargetObject (goo1,mCanvas.transform,false);
+							gd1.setTargetObject (goo1,mCanvas.transform as RectTransform,false);
 							gd1.mTxtPanel.SetActive (false);
 							misTeachBack = true;
 						}
@@ -1962,7 +1962,7 @@ namespace ixbeNex
 								PlayerData.mIsTeachAddeuip = true;
 								GuidView gd1 = mTeachPanel.gameObject.GetComponent<GuidView> ();
 								GameObject goo1 = mCanvas.transform.FindChild ("img_equipbg_1").FindChild ("img_gold_1").FindChild ("btn_gold_1").gameObject;
-								gd1.setTargetObject (goo1,mCanvas.transform,false);
+								gd1.setTargetObject (goo1,mCanvas.transform as RectTransform,false);
 								gd1.mTxtPanel.SetActive (false);
 								misTeachBack = true;
 								androidMethd.onEvent ("teach", "tid,4");
@@ -2029,7 +2029,7 @@ namespace ixbeNex
 								PlayerData.mIsTeachAddeuip = true;
 								GuidView gd1 = mTeachPanel.gameObject.GetComponent<GuidView> ();
 								GameObject goo1 = mCanvas.transform.FindChild ("btn_upgrade").gameObject;
-								gd1.setTargetObject (goo1, mCanvas.transform,false);
+								gd1.setTargetObject (goo1, mCanvas.transform as RectTransform,false);
 								if (Config.resType == res_Location.res_Location_cht) {
 									gd1.setDescrib ("選擇強化界面",0);
 								} else if (Config.resType == res_Location.res_Location_ch) {

@@ -2,8 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using lormeRel;
-using evdanorAndroid;
-using FaceBookUtils;
+using static FaceBookUtils;
 namespace ixbeNex
 {
     /// <summary>

@@ -1,11 +1,8 @@
 using UnityEngine;
 using System;
 using DG.Tweening;
-using UnCommonHelper;
 using UnityEngine.UI;
-using Common.Networking;
 using lormeRel;
-using Common.StateMachine;
 using Spine.Unity;
 
 namespace ixbeNex
@@ -152,7 +149,7 @@ namespace ixbeNex
 		void keyBuy(int idx)
 		{
 			shopData sd = Config.mShopDatas [idx];
-			if (sd.mPayType == payType.payType_gem) {
+			if (sd.mPayType == payType.payType_crytal) {
 				if (PlayerData.Diamond < sd.Price) {
 					
 					if (Config.resType == res_Location.res_Location_cht) {

@@ -4,6 +4,234 @@ using System;
 namespace lormeRel
 {
     /// <summary>
+    /// One weapon.xml entry, masked like structEquip: the float properties in hundredths.
+    /// </summary>
+    public struct structWeapon
+    {
+        public int mId;
+        public string mName;
+        public GUN_TYPE mGunType;
+        public float mCrit;
+        public float mContinueDamage;
+        public float mAtkDistance;
+        public string mDescrib;
+        public string mSpineTexture;
+        public string mIcon;
+        public string mBulletPrefab;
+        public string mShootSound;
+        public string mLoadBulletSound;
+        int mAtk;
+        int mAtkKey;
+        int mPenetration;
+        int mPenetrationKey;
+        int mFireRate;
+        int mFireRateKey;
+        int mBulletTime;
+        int mBulletTimeKey;
+        int mMoveMole;
+        int mMoveMoleKey;
+        int mDisDefense;
+        int mDisDefenseKey;
+        int mAtkCoe;
+        int mAtkCoeKey;
+        int mBulletTimeCoe;
+        int mBulletTimeCoeKey;
+        int mFireRateCoe;
+        int mFireRateCoeKey;
+        int mBulletNUm;
+        int mBulletNUmKey;
+        int mBulletNUmCoe;
+        int mBulletNUmCoeKey;
+        int mAtkGold;
+        int mAtkGoldKey;
+        int mBuyType;
+        int mBuyTypeKey;
+        int mPrice;
+        int mPriceKey;
+        int mSellGold;
+        int mSellGoldKey;
+        public float Atk
+        {
+            get
+            {
+                return ((float)(mAtk ^ mAtkKey)) / 100;
+            }
+            set
+            {
+                mAtkKey = UnityEngine.Random.Range(0, 0xFFFF);
+                mAtk = mAtkKey ^ (int)(value * 100);
+            }
+        }
+        public float Penetration
+        {
+            get
+            {
+                return ((float)(mPenetration ^ mPenetrationKey)) / 100;
+            }
+            set
+            {
+                mPenetrationKey = UnityEngine.Random.Range(0, 0xFFFF);
+                mPenetration = mPenetrationKey ^ (int)(value * 100);
+            }
+        }
+        public float FireRate
+        {
+            get
+            {
+                return ((float)(mFireRate ^ mFireRateKey)) / 100;
+            }
+            set
+            {
+                mFireRateKey = UnityEngine.Random.Range(0, 0xFFFF);
+                mFireRate = mFireRateKey ^ (int)(value * 100);
+            }
+        }
+        public float BulletTime
+        {
+            get
+            {
+                return ((float)(mBulletTime ^ mBulletTimeKey)) / 100;
+            }
+            set
+            {
+                mBulletTimeKey = UnityEngine.Random.Range(0, 0xFFFF);
+                mBulletTime = mBulletTimeKey ^ (int)(value * 100);
+            }
+        }
+        public float MoveMole
+        {
+            get
+            {
+                return ((float)(mMoveMole ^ mMoveMoleKey)) / 100;
+            }
+            set
+            {
+                mMoveMoleKey = UnityEngine.Random.Range(0, 0xFFFF);
+                mMoveMole = mMoveMoleKey ^ (int)(value * 100);
+            }
+        }
+        public float DisDefense
+        {
+            get
+            {
+                return ((float)(mDisDefense ^ mDisDefenseKey)) / 100;
+            }
+            set
+            {
+                mDisDefenseKey = UnityEngine.Random.Range(0, 0xFFFF);
+                mDisDefense = mDisDefenseKey ^ (int)(value * 100);
+            }
+        }
+        public float AtkCoe
+        {
+            get
+            {
+                return ((float)(mAtkCoe ^ mAtkCoeKey)) / 100;
+            }
+            set
+            {
+                mAtkCoeKey = UnityEngine.Random.Range(0, 0xFFFF);
+                mAtkCoe = mAtkCoeKey ^ (int)(value * 100);
+            }
+        }
+        public float BulletTimeCoe
+        {
+            get
+            {
+                return ((float)(mBulletTimeCoe ^ mBulletTimeCoeKey)) / 100;
+            }
+            set
+            {
+                mBulletTimeCoeKey = UnityEngine.Random.Range(0, 0xFFFF);
+                mBulletTimeCoe = mBulletTimeCoeKey ^ (int)(value * 100);
+            }
+        }
+        public float FireRateCoe
+        {
+            get
+            {
+                return ((float)(mFireRateCoe ^ mFireRateCoeKey)) / 100;
+            }
+            set
+            {
+                mFireRateCoeKey = UnityEngine.Random.Range(0, 0xFFFF);
+                mFireRateCoe = mFireRateCoeKey ^ (int)(value * 100);
+            }
+        }
+        public int BulletNUm
+        {
+            get
+            {
+                return (mBulletNUm ^ mBulletNUmKey);
+            }
+            set
+            {
+                mBulletNUmKey = UnityEngine.Random.Range(0, 0xFFFF);
+                mBulletNUm = value ^ mBulletNUmKey;
+            }
+        }
+        public int BulletNUmCoe
+        {
+            get
+            {
+                return (mBulletNUmCoe ^ mBulletNUmCoeKey);
+            }
+            set
+            {
+                mBulletNUmCoeKey = UnityEngine.Random.Range(0, 0xFFFF);
+                mBulletNUmCoe = value ^ mBulletNUmCoeKey;
+            }
+        }
+        public int AtkGold
+        {
+            get
+            {
+                return (mAtkGold ^ mAtkGoldKey);
+            }
+            set
+            {
+                mAtkGoldKey = UnityEngine.Random.Range(0, 0xFFFF);
+                mAtkGold = value ^ mAtkGoldKey;
+            }
+        }
+        public int BuyType
+        {
+            get
+            {
+                return (mBuyType ^ mBuyTypeKey);
+            }
+            set
+            {
+                mBuyTypeKey = UnityEngine.Random.Range(0, 0xFFFF);
+                mBuyType = value ^ mBuyTypeKey;
+            }
+        }
+        public int Price
+        {
+            get
+            {
+                return (mPrice ^ mPriceKey);
+            }
+            set
+            {
+                mPriceKey = UnityEngine.Random.Range(0, 0xFFFF);
+                mPrice = value ^ mPriceKey;
+            }
+        }
+        public int SellGold
+        {
+            get
+            {
+                return (mSellGold ^ mSellGoldKey);
+            }
+            set
+            {
+                mSellGoldKey = UnityEngine.Random.Range(0, 0xFFFF);
+                mSellGold = value ^ mSellGoldKey;
+            }
+        }
+    };
+    /// <summary>
     /// Every masked field pairs with a key field. The getter XORs the two, and the setter picks a
     /// new key and stores value XOR key. On a default struct both are zero, so every masked
     /// property reads 0 until it is set.
@@ -472,6 +700,25 @@ namespace lormeRel
         public string mPrefab;                //關卡prefab
         public string mDescrib;               //關卡介紹
         public string mMusic;                 //關卡音樂
+    };
+    public struct levelStarTast
+    {
+        public int mId;
+        public string mDescrib;
+        public int mType;
+        public int mValue;
+    };
+    public struct CinameFrame
+    {
+        public string mHeadIcon;
+        public string mName;
+        public string mContent;
+        public int mPos;
+    };
+    public struct Cinema
+    {
+        public int mId;
+        public List<CinameFrame> mFrames;
     };
     public struct shopData
     {

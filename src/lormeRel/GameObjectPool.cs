@@ -91,10 +91,10 @@ namespace lormeRel
                 {
                     GameObject obj = GameObject.Instantiate<GameObject>(mPrefabs[prefab]);
                     obj.SetActive(false);
-                    // Objects filled during the Load state are not marked DontDestroyOnLoad, so
+                    // Objects filled while the battle runs are not marked DontDestroyOnLoad, so
                     // they are destroyed with the next scene change. Objects filled in any other
                     // state survive it.
-                    if (Config.mGameState != game_state.Load)
+                    if (Config.mGameState != Game_State.Game_State_Runing)
                     {
                         GameObject.DontDestroyOnLoad(obj);
                     }

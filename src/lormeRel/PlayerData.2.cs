@@ -9,6 +9,7 @@ namespace lormeRel
 	/// </summary>
 	public class PlayerData
 	{
+		public static class ACHIVEMENT_ID { public const int MonsterKilled = 4, Egg_Kill = 22; }
 		/// <summary>
 		/// These arrays are indexed by achievement id. Key and value must keep the same length, and
 		/// savtoFile writes exactly mAchiveValues.Length entries.

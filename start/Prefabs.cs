@@ -1,0 +1,193 @@
+// What the engine's prefab files would hold: for each path the code loads, the project's components on the
+// prefab's root (and on the children the code needs), tags, layers and the few inspector values the code reads.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using ixbeNex;
+using static Start.Scenes;
+
+namespace Start
+{
+    public static class Prefabs
+    {
+        // Views and dialogs: the component on the root, a "Canvas" child and the view's own "EventSystem".
+        static readonly Dictionary<string, Type> views = new Dictionary<string, Type> {
+            { "UI_MianView", typeof(MianView) }, { "UI_city", typeof(CityView) }, { "UI_equip", typeof(EquipView) },
+            { "UI_upgrade", typeof(UpgradeView) }, { "UI_skill", typeof(SkillView) }, { "UI_shop2", typeof(ShopView) },
+            { "UI_StartCinema", typeof(StartCinema) }, { "UI_arsenal", typeof(ArsenalView) }, { "UI_Achivement", typeof(Achivement) },
+            { "UI_shop1", typeof(ShopDialog) }, { "UI_shopgift", typeof(GiftDialog) }, { "UI_shopgift1", typeof(GiftDialog) },
+            { "UI_shopgift2", typeof(GiftDialog) }, { "UI_contact", typeof(FaceBookDialog) }, { "UI_watchad", typeof(DialogGet) },
+            { "UI_register", typeof(DailyReward) }, { "UI_appraise", typeof(RateView) }, { "UI_activeCodeView", typeof(activeCodeView) },
+            { "UI_info", typeof(CharacterInfo) }, { "UI_instal", typeof(SetingView) }, { "UI_mission", typeof(MissionDialog) },
+            { "TrialDialog", typeof(WeaponTrialDialog) }, { "UI_equipbox 1", typeof(SellDialog) }, { "ui_BuyDialog", typeof(BuyDialog) },
+            { "UI_paused", typeof(PauseView) }, { "UI_relifeDialog", typeof(ui_relifeDialog) }, { "UI_ContralDialog", null },
+            { "UI_MissionFaild", typeof(SettlementFaild) }, { "UI_MissionSuccess", typeof(SettlementSuccess) },
+            { "CinemaView", typeof(CinemaView) },
+        };
+        // Art only (spine and UI animations, effects): the engine's placeholders do.
+        static readonly string[] uiArt = { "buy_inShopSuccess", "buy_ItemSuccess", "ui_upgradeSuccess", "ui_skillOpen", "UI_openbox",
+            "teachArrow", "guid_7", "LoadingAnima", "beginCinema_lv0" };
+        static readonly string[] effects = { "fire", "iceeft", "hurt_bomb2", "bulet_hiteft2", "role_effect_1", "light", "hit_eft", "mapPoint" };
+
+        public static void Register()
+        {
+            string R = "Prefabs/" + Config.mResRoottPath;
+            foreach (var v in views) Engine.RegisterPrefab((v.Key == "UI_StartCinema" ? "Prefabs/" : R) + v.Key, root => View(root, v.Value));
+            foreach (string p in uiArt) Engine.RegisterPrefab("Prefabs/" + p, root => Ui(root));
+            foreach (string p in effects) Engine.RegisterPrefab("Prefabs/" + p, root => { });
+            Engine.RegisterPrefab("Prefabs/teachPanel", root => {
+                var gv = root.AddComponent<GuidView>();
+                root.AddComponent<GuideHighlightMask>();
+                Size(gv.mClip, 100, 100);
+                Ui(root);
+            });
+
+            // battle objects
+            Engine.RegisterPrefab("Prefabs/bomb1", root => Bomb(root, BombLogic.BOMB_TYPE.BOMB_TYPE_NORMAL));
+            Engine.RegisterPrefab("Prefabs/bomb2", root => Bomb(root, BombLogic.BOMB_TYPE.BOMB_TYPE_ICEBOMB));
+            foreach (string p in new[] { "prop_gun", "prop_bloodbox", "prop_money", "prop_box1", "prop_box2" })
+                Engine.RegisterPrefab("Prefabs/" + p, root => { Body(root, 0.15f, true); root.AddComponent<DropItem>(); });
+            var bufs = new[] { bufferItemType.bufferItemType_DAMAGE, bufferItemType.bufferItemType_XUANYUN, bufferItemType.bufferItemType_Rotateshoot };
+            for (int i = 0; i < 3; i++)
+            {
+                bufferItemType t = bufs[i];
+                Engine.RegisterPrefab("Prefabs/bufferBomb" + (i + 1), root => root.AddComponent<GameBufferItem>().mBufType = t);
+            }
+            Engine.RegisterPrefab("Prefabs/bfshoot", root => { Body(root, 0.1f, true); root.AddComponent<BufferShoot>(); });
+            foreach (string p in new[] { "Prefabs/monster_animation_1", "Prefabs/monster_animation_2", "Prefabs/monster_animation_dog_1" })
+                Engine.RegisterPrefab(p, root => Monster(root, p));
+            Engine.RegisterPrefab("Prefabs/sd_bullet", root => root.AddComponent<BulletLogic>().mPrefab = "Prefabs/sd_bullet");
+            Engine.RegisterPrefab("Prefabs/RocketBulet", Rocket);
+            Engine.RegisterPrefab("Prefabs/Flamethrower", root => { });
+
+            // level maps (the data's map and scn files; 20 x 12 units, the hero starts at (2, 6))
+            for (int i = 0; i <= 11; i++)
+            {
+                string n = i.ToString();
+                Engine.RegisterPrefab("Prefabs/map/level_" + n, root => Map(root, "map_" + n + ".txt", "scn_" + n + ".bytes", 20, 12,
+                    new Vector2(2, 6), n == "9" ? "Prefabs/map/level_9_1" : null, new Vector2(18, 6)));
+            }
+            Engine.RegisterPrefab("Prefabs/map/level_9_1", root => Map(root, "map_9_1.txt", "scn_9_1.bytes", 20, 12, new Vector2(2, 6), null, Vector2.zero));
+        }
+
+        static void View(GameObject root, Type type)
+        {
+            Ui(root);
+            Events(root);
+            if (type == typeof(Achivement))
+            {   // its Canvas is the inspector-wired mCancas
+                var a = root.AddComponent<Achivement>();
+                a.mCancas.name = "Canvas";
+                Size(a.mCancas.gameObject, 960, 540);
+                List(a.mCancas.gameObject, TabviewView.Arrangement.Vertical, 800, 420, 800, 120);
+                return;
+            }
+            var canvas = UiCanvas(root);
+            if (type == typeof(CityView)) List(canvas, TabviewView.Arrangement.Horizontal, 960, 360, 280, 360);
+            if (type == typeof(EquipView)) List(canvas, TabviewView.Arrangement.Vertical, 400, 400, 400, 100);
+            if (type == typeof(ArsenalView)) List(canvas, TabviewView.Arrangement.Vertical, 400, 420, 400, 120);
+            if (type == typeof(UpgradeView))
+            {
+                var go = Obj("list_bg", canvas);
+                Size(go, 300, 500);
+                var cl = go.AddComponent<CircleList>();
+                cl.mRadius = 600; cl.mDeltaAngle = 20;
+                Size(cl.mObjectItem, 150, 150);
+            }
+            if (type == null) return;
+            var c = root.AddComponent(type);
+            if (c is GiftDialog g) g.Shpoidx = root.name == "UI_shopgift1" ? 9 : root.name == "UI_shopgift2" ? 10 : 8;
+            Ui(root);
+        }
+
+        // A ScrollList "ListView" with its ScrollRect content and its cell template.
+        static void List(GameObject canvas, TabviewView.Arrangement arr, float w, float h, float cw, float ch)
+        {
+            var go = Obj("ListView", canvas);
+            Size(go, w, h);
+            var content = Obj("Content", go);
+            Get<ScrollRect>(go).content = Size(content, w, h);
+            var sl = go.AddComponent<ScrollList>();
+            sl.arrangement = arr;
+            sl.mCellItemSize = new Vector2(cw, ch);
+            Size(sl.mCellItem, cw, ch);
+        }
+
+        // UI objects have RectTransforms.
+        internal static void Ui(GameObject go)
+        {
+            Get<RectTransform>(go);
+            for (int i = 0; i < go.transform.childCount; i++) Ui(go.transform.GetChild(i).gameObject);
+        }
+
+        static Rigidbody2D Body(GameObject go, float radius, bool trigger)
+        {
+            var rb = Get<Rigidbody2D>(go);
+            rb.gravityScale = 0;
+            var cc = Get<CircleCollider2D>(go);
+            cc.radius = radius;
+            cc.isTrigger = trigger;
+            return rb;
+        }
+
+        static void Bomb(GameObject root, BombLogic.BOMB_TYPE type)
+        {
+            Get<Rigidbody2D>(root).gravityScale = 0;
+            Get<BoxCollider2D>(root).size = new Vector2(0.2f, 0.2f);
+            Get<PolygonCollider2D>(root).isTrigger = true;
+            var b = root.AddComponent<BombLogic>();
+            UnityEngine.Object.DestroyImmediate(b.mBomb);
+            b.mBomb = root;   // the thrown body itself
+            b.mBombType = type;
+        }
+
+        // The bazooka's rocket and its blast box.
+        static void Rocket(GameObject root)
+        {
+            Get<Rigidbody2D>(root).gravityScale = 0;
+            var bc = Get<BoxCollider2D>(root);
+            bc.size = new Vector2(0.2f, 0.1f);
+            bc.isTrigger = true;
+            root.AddComponent<RocketLogic>();
+            var box = Obj("atkBox", root);
+            Get<PolygonCollider2D>(box).isTrigger = true;
+            var ab = box.AddComponent<RocketAtkBox>();
+            UnityEngine.Object.DestroyImmediate(ab.mRocket);
+            ab.mRocket = root;
+        }
+
+        // A level map: its bounds (EdgeCollider2D, tag "map" on "maplayer"), its map and scn files, the hero's start
+        // and, when the level goes on, the exit to the next map.
+        internal static void Map(GameObject root, string mapfile, string scnfile, float w, float h, Vector2 start, string next, Vector2 exit)
+        {
+            Layer(root, "map", "maplayer");
+            Get<EdgeCollider2D>(root).points = new[] { new Vector2(0, 0), new Vector2(w, 0), new Vector2(w, h), new Vector2(0, h), new Vector2(0, 0) };
+            var ms = root.AddComponent<MapScript>();
+            UnityEngine.Object.DestroyImmediate(ms.mRole);
+            ms.mRole = null;   // found by name when the map is read
+            ms.mapfile = mapfile;
+            ms.scenefile = scnfile;
+            ms.mRolePosFlag.transform.localPosition = start;
+            ms.mnextMap = next ?? "";
+            ms.mChangeMapFlag.transform.localPosition = exit;
+            ms.mChangeMapFlag.SetActive(next != null);
+        }
+
+        // A monster: body trigger tagged "monster" on "monsterlayer", and its melee box.
+        internal static void Monster(GameObject root, string path)
+        {
+            Layer(root, "monster", "monsterlayer");
+            Body(root, 0.25f, true);
+            var ai = root.AddComponent<MonsterAi>();
+            var md = root.AddComponent<MonsterData>();
+            md.mHp = 100;
+            md.mPrefableName = path;   // the pool it goes back to
+            UnityEngine.Object.DestroyImmediate(ai.mMapObject);
+            ai.mMapObject = null;   // the map it is placed in (Start)
+            ai.mAtkBox.name = "atkBox";
+            Get<CircleCollider2D>(ai.mAtkBox).isTrigger = true;
+            ai.mAtkBox.AddComponent<monsterAtkBox>();
+        }
+    }
+}
