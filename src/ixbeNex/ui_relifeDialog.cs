@@ -5,15 +5,14 @@ using lormeRel;
 namespace ixbeNex
 {
     /// <summary>
-    /// Revive offer opened by BattleUi when the hero dies: revive for diamonds, or once per
-    /// mission for watching a video; giving up fails the mission.
+    /// Revive offer opened by BattleUi when the hero dies: revive once per mission for watching a
+    /// video (Config.mVideoRelifeNum, reset by LoadingScene); giving up fails the mission.
     /// </summary>
     public class ui_relifeDialog : BaseUI
     {
         [HideInInspector]
         public BattleUi mBulletUi;
 
-        private const int mRelifePrice = 10;
         private const int mMaxVideoRelife = 1;
         private RectTransform mCanvas;
 
@@ -21,11 +20,8 @@ namespace ixbeNex
         {
             mCanvas = transform.FindChild("Canvas").GetComponent<RectTransform>();
             Transform bg = mCanvas.FindChild("img_relifebg");
-            Button btnRelife = bg.FindChild("btn_relife").GetComponent<Button>();
             Button btnVideo = bg.FindChild("btn_video").GetComponent<Button>();
             Button btnGiveUp = bg.FindChild("btn_giveup").GetComponent<Button>();
-            btnRelife.transform.FindChild("txt_price").GetComponent<Text>().text = "" + mRelifePrice;
-            btnRelife.onClick.AddListener(keyRelife);
             btnGiveUp.onClick.AddListener(keyGiveUp);
             if (Config.mVideoRelifeNum >= mMaxVideoRelife)
             {
@@ -35,22 +31,6 @@ namespace ixbeNex
             {
                 btnVideo.onClick.AddListener(keyVideo);
             }
-        }
-
-        void keyRelife()
-        {
-            if (PlayerData.Diamond < mRelifePrice)
-            {
-                Camera.main.SendMessage("playSoundError");
-                GameObject shopdialog = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_shop1"));
-                shopdialog.GetComponent<ShopDialog>().setInitToast("need more gold");
-                return;
-            }
-            Camera.main.SendMessage("playClickSound");
-            PlayerData.Diamond -= mRelifePrice;
-            PlayerData.savtoFile();
-            androidMethd.onUse("relife", mRelifePrice);
-            relife();
         }
 
         void keyVideo()
