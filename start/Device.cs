@@ -100,12 +100,28 @@ namespace Start
             foreach (GameObject g in Active())
             {
                 Transform t = g.transform; int i = parts.Length - 1;
-                while (i >= 0 && t != null && t.gameObject.name == parts[i]) { t = t.parent; i--; }
+                while (i >= 0 && t != null && Named(t, parts[i])) { t = t.parent; i--; }
                 if (i < 0) found.Add(g);
             }
             if (found.Count == 1) return found[0];
             Say(found.Count == 0 ? "refused: no active object " + path : "refused: " + found.Count + " active objects match " + path);
             return null;
+        }
+
+        // A segment "name[N]" picks the Nth (from 0) active one of the same-named siblings, as in a list.
+        static bool Named(Transform t, string part)
+        {
+            int b = part.EndsWith("]") ? part.LastIndexOf('[') : -1;
+            if (b < 0) return t.gameObject.name == part;
+            if (t.gameObject.name != part.Substring(0, b)) return false;
+            int rank = 0;
+            if (t.parent != null)
+                for (int k = 0; t.parent.GetChild(k) != t; k++)
+                {
+                    GameObject o = t.parent.GetChild(k).gameObject;
+                    if (o.activeInHierarchy && o.name == t.gameObject.name) rank++;
+                }
+            return part.Substring(b + 1, part.Length - b - 2) == rank.ToString();
         }
 
         static bool Touchable()
