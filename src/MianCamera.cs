@@ -95,7 +95,7 @@ public class MianCamera : MonoBehaviour
                 lormeRel.PlayerData.mCanGetDailyReward = true;
                 lormeRel.PlayerData.mLastDay = lormeRel.PlayerData.mCurDay;
             }
-        }else if(lormeRel.PlayerData.mCurMonth < lormeRel.PlayerData.mLastMonth){
+        }else if(lormeRel.PlayerData.mCurYear < lormeRel.PlayerData.mLastYear){
             lormeRel.PlayerData.mCanGetDailyReward = false;
         }else{
             

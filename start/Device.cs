@@ -174,6 +174,9 @@ namespace Start
         static bool Down(GameObject target, Vector2 at)
         {
             pointer = new PointerEventData(UnityEngine.Object.FindObjectOfType<EventSystem>()) { position = at, pressPosition = at };
+            // graphics that are no raycast target let the touch through to what holds them (a list cell to its list)
+            while (target.transform.parent != null && target.GetComponents<Graphic>().Length > 0
+                && Array.TrueForAll(target.GetComponents<Graphic>(), gr => !gr.raycastTarget)) target = target.transform.parent.gameObject;
             pressTarget = target;
             dragging = false;
             pressed = HandlerUp<IPointerDownHandler>(target);
@@ -254,7 +257,12 @@ namespace Start
             if (argc == 1)
             {
                 Type pt = m.GetParameters()[0].ParameterType;
-                args = new[] { pt == typeof(bool) ? bool.Parse(w[1]) : Convert.ChangeType(w[1], pt, CultureInfo.InvariantCulture) };
+                // an object argument (the inspector's own button, a panel) is named by its PATH
+                bool isObj = pt == typeof(GameObject) || typeof(Component).IsAssignableFrom(pt);
+                GameObject arg = isObj ? Find(w[1]) : null;
+                if (isObj && arg == null) return;
+                args = new[] { isObj ? (pt == typeof(GameObject) ? arg : (object)arg.GetComponent(pt))
+                    : pt == typeof(bool) ? bool.Parse(w[1]) : pt.IsEnum ? Enum.Parse(pt, w[1]) : Convert.ChangeType(w[1], pt, CultureInfo.InvariantCulture) };
             }
             try { m.Invoke(found[0], args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
@@ -297,6 +305,7 @@ namespace Start
                 if (i.fillAmount != 1) s += " fill=" + i.fillAmount.ToString("0.###", CultureInfo.InvariantCulture);
             }
             if (g.GetComponents<Button>().Length > 0) s += " button";
+            if (g.GetComponents<Rigidbody2D>().Length > 0) s += string.Format(CultureInfo.InvariantCulture, " at ({0:0.##}, {1:0.##})", g.transform.position.x, g.transform.position.y);
             Say(s);
             Transform tr = g.transform;
             for (int k = 0; k < tr.childCount; k++)

@@ -26,15 +26,17 @@ namespace Start
             { "CinemaView", typeof(CinemaView) },
         };
         // Art only (spine and UI animations, effects): the engine's placeholders do.
-        static readonly string[] uiArt = { "buy_inShopSuccess", "buy_ItemSuccess", "ui_upgradeSuccess", "ui_skillOpen", "UI_openbox",
+        static readonly string[] uiArt = { "buy_inShopSuccess", "buy_ItemSuccess", "ui_upgradeSuccess", "ui_skillOpen",
             "teachArrow", "guid_7", "LoadingAnima", "beginCinema_lv0" };
-        static readonly string[] effects = { "fire", "iceeft", "hurt_bomb2", "bulet_hiteft2", "role_effect_1", "light", "hit_eft", "mapPoint" };
+        static readonly string[] effects = { "fire", "iceeft", "hurt_bomb2", "bulet_hiteft2", "role_effect_1", "hit_eft", "mapPoint" };
 
         public static void Register()
         {
             string R = "Prefabs/" + Config.mResRoottPath;
             foreach (var v in views) Engine.RegisterPrefab((v.Key == "UI_StartCinema" ? "Prefabs/" : R) + v.Key, root => View(root, v.Value));
             foreach (string p in uiArt) Engine.RegisterPrefab("Prefabs/" + p, root => Ui(root));
+            // the box opening plays once; its end opens the reward (SettlementSuccess.boxOpenCompelete)
+            Engine.RegisterPrefab("Prefabs/UI_openbox", root => { Ui(root); Get<Spine.Unity.SkeletonGraphic>(root).startingAnimation = "open"; });
             foreach (string p in effects) Engine.RegisterPrefab("Prefabs/" + p, root => { });
             Engine.RegisterPrefab("Prefabs/teachPanel", root => {
                 var gv = root.AddComponent<GuidView>();
@@ -47,12 +49,16 @@ namespace Start
             Engine.RegisterPrefab("Prefabs/bomb1", root => Bomb(root, BombLogic.BOMB_TYPE.BOMB_TYPE_NORMAL));
             Engine.RegisterPrefab("Prefabs/bomb2", root => Bomb(root, BombLogic.BOMB_TYPE.BOMB_TYPE_ICEBOMB));
             foreach (string p in new[] { "prop_gun", "prop_bloodbox", "prop_money", "prop_box1", "prop_box2" })
-                Engine.RegisterPrefab("Prefabs/" + p, root => { Body(root, 0.15f, true); root.AddComponent<DropItem>(); });
+                Engine.RegisterPrefab("Prefabs/" + p, root => { Body(root, 0.15f, true).drag = 10; root.AddComponent<DropItem>(); });   // drag: a thrown item slides about a unit
             var bufs = new[] { bufferItemType.bufferItemType_DAMAGE, bufferItemType.bufferItemType_XUANYUN, bufferItemType.bufferItemType_Rotateshoot };
             for (int i = 0; i < 3; i++)
             {
                 bufferItemType t = bufs[i];
-                Engine.RegisterPrefab("Prefabs/bufferBomb" + (i + 1), root => root.AddComponent<GameBufferItem>().mBufType = t);
+                float damage = new[] { 300f, 0, 60 }[i], stun = new[] { 0, 3f, 0 }[i];   // blast, stun, rotating shots
+                Engine.RegisterPrefab("Prefabs/bufferBomb" + (i + 1), root => {
+                    var b = root.AddComponent<GameBufferItem>();
+                    b.mBufType = t; b.mDamage = damage; b.mXuanYunShijian = stun;
+                });
             }
             Engine.RegisterPrefab("Prefabs/bfshoot", root => { Body(root, 0.1f, true); root.AddComponent<BufferShoot>(); });
             foreach (string p in new[] { "Prefabs/monster_animation_1", "Prefabs/monster_animation_2", "Prefabs/monster_animation_dog_1" })
@@ -65,10 +71,12 @@ namespace Start
             for (int i = 0; i <= 11; i++)
             {
                 string n = i.ToString();
-                Engine.RegisterPrefab("Prefabs/map/level_" + n, root => Map(root, "map_" + n + ".txt", "scn_" + n + ".bytes", 20, 12,
-                    new Vector2(2, 6), n == "9" ? "Prefabs/map/level_9_1" : null, new Vector2(18, 6)));
+                int lv = i;
+                Engine.RegisterPrefab("Prefabs/map/level_" + n, root => { Map(root, "map_" + n + ".txt", "scn_" + n + ".bytes", 20, 12,
+                    new Vector2(2, 6), n == "9" ? "Prefabs/map/level_9_1" : null, new Vector2(18, 6)); Levels.Content(root, lv); });
             }
-            Engine.RegisterPrefab("Prefabs/map/level_9_1", root => Map(root, "map_9_1.txt", "scn_9_1.bytes", 20, 12, new Vector2(2, 6), null, Vector2.zero));
+            Engine.RegisterPrefab("Prefabs/map/level_9_1", root => { Map(root, "map_9_1.txt", "scn_9_1.bytes", 20, 12, new Vector2(2, 6), null, Vector2.zero); Levels.Content(root, 91); });
+            Levels.Register();   // the levels' own prefabs
         }
 
         static void View(GameObject root, Type type)
@@ -87,17 +95,31 @@ namespace Start
             if (type == typeof(CityView)) List(canvas, TabviewView.Arrangement.Horizontal, 960, 360, 280, 360);
             if (type == typeof(EquipView)) List(canvas, TabviewView.Arrangement.Vertical, 400, 400, 400, 100);
             if (type == typeof(ArsenalView)) List(canvas, TabviewView.Arrangement.Vertical, 400, 420, 400, 120);
+            if (type == typeof(DailyReward))
+            {   // the seven days' boxes; a day's tick shows once it is claimed
+                var bg = Obj("img_registerbg_1", canvas);
+                for (int j = 1; j <= 7; j++)
+                {
+                    var day = Obj("btn_register_" + j, bg);
+                    Obj("register_" + j, day);
+                    Obj("gou", day).SetActive(false);
+                }
+            }
             if (type == typeof(UpgradeView))
             {
                 var go = Obj("list_bg", canvas);
                 Size(go, 300, 500);
                 var cl = go.AddComponent<CircleList>();
                 cl.mRadius = 600; cl.mDeltaAngle = 20;
+                // the cell is a prefab of its own: reoadData destroys every child of list_bg
+                UnityEngine.Object.DestroyImmediate(cl.mObjectItem);
+                cl.mObjectItem = Obj("mObjectItem");
                 Size(cl.mObjectItem, 150, 150);
             }
             if (type == null) return;
             var c = root.AddComponent(type);
             if (c is GiftDialog g) g.Shpoidx = root.name == "UI_shopgift1" ? 9 : root.name == "UI_shopgift2" ? 10 : 8;
+            if (c is StartCinema sc) sc.mAnima.startingAnimation = "animation";   // the intro plays once; its end goes on
             Ui(root);
         }
 
@@ -133,9 +155,13 @@ namespace Start
 
         static void Bomb(GameObject root, BombLogic.BOMB_TYPE type)
         {
-            Get<Rigidbody2D>(root).gravityScale = 0;
+            var rb = Get<Rigidbody2D>(root);
+            rb.gravityScale = 0;
+            rb.drag = 8;   // the throw rolls about 3 units
             Get<BoxCollider2D>(root).size = new Vector2(0.2f, 0.2f);
-            Get<PolygonCollider2D>(root).isTrigger = true;
+            var blast = Get<PolygonCollider2D>(root);   // the blast: BombLogic's damage falls off to 1.5 units
+            blast.isTrigger = true;
+            blast.points = new[] { new Vector2(-1.5f, -1.5f), new Vector2(1.5f, -1.5f), new Vector2(1.5f, 1.5f), new Vector2(-1.5f, 1.5f) };
             var b = root.AddComponent<BombLogic>();
             UnityEngine.Object.DestroyImmediate(b.mBomb);
             b.mBomb = root;   // the thrown body itself
@@ -183,10 +209,15 @@ namespace Start
             var md = root.AddComponent<MonsterData>();
             md.mHp = 100;
             md.mPrefableName = path;   // the pool it goes back to
+            // what a kill leaves: one of ammo, cash, grenade, cryo grenade, potion (bands summing to 100), now and then an item
+            md.mDrop = new MonsterData.DropData { mBulletRdm = 20, mMoneyRdm = 40, mMoneyNum = 50, mBomb1Rdm = 10, mBomb2Rdm = 10, mHpRdm = 20,
+                mNuclearRdm = 3, mIceBombRdm = 3, mRotateShootRdm = 3 };
             UnityEngine.Object.DestroyImmediate(ai.mMapObject);
             ai.mMapObject = null;   // the map it is placed in (Start)
             ai.mAtkBox.name = "atkBox";
-            Get<CircleCollider2D>(ai.mAtkBox).isTrigger = true;
+            var reach = Get<CircleCollider2D>(ai.mAtkBox);
+            reach.isTrigger = true;
+            reach.radius = 0.7f;   // touches the hero where the monster stops to strike (mAtkDis 0.8)
             ai.mAtkBox.AddComponent<monsterAtkBox>();
         }
     }

@@ -21,7 +21,13 @@ namespace Start
             Engine.RegisterScene("LoadingScene-ch", Loading);
             Engine.RegisterScene("GameScene", Game);
             Engine.RegisterScene("Settlement", () => { MainCamera(); Obj("SettlementScene").AddComponent<SettlementScene>(); });
-            Engine.RegisterScene(Editor, () => { MainCamera(); Obj("map").AddComponent<LoadMapData>(); });
+            Engine.RegisterScene(Editor, () => {
+                MainCamera();
+                // the map being edited (mapObj): a level's bounds on "maplayer", as Prefabs.Map, which block links across them
+                GameObject map = Obj("map").AddComponent<LoadMapData>().mapObj;
+                Layer(map, "map", "maplayer");
+                Get<EdgeCollider2D>(map).points = new[] { new Vector2(0, 0), new Vector2(20, 0), new Vector2(20, 12), new Vector2(0, 12), new Vector2(0, 0) };
+            });
         }
 
         // ---- helpers shared with Prefabs ----

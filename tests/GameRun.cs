@@ -46,6 +46,12 @@ public static class Profile
     public static bool Load(string dataDir)
     {
         UnityEngine.Engine.Init(dataDir, AppContext.BaseDirectory, false);
+        // the loader adds to these, as in a fresh process they start empty
+        lormeRel.PlayerData.mStarNum.Clear();
+        lormeRel.PlayerData.mLevelScore.Clear();
+        lormeRel.PlayerData.mListWeapon.Clear();
+        lormeRel.PlayerData.mListEquip.Clear();
+        lormeRel.PlayerData.mListRole.Clear();
         lormeRel.GameLoder.initData();
         return File.Exists(Path.Combine(dataDir, "pdata.assets"));
     }

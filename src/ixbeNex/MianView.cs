@@ -93,7 +93,7 @@ namespace ixbeNex {
                     }
                     GameObject dialog = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_watchad")) as GameObject;
                     DialogGet dg = dialog.GetComponent<DialogGet>();
-                    dg.num = (int)2;
+                    dg.num = (int)5;
 
                 }
 

@@ -32,7 +32,9 @@ namespace Server
 			switch (context.Request.Url.AbsolutePath)
 			{
 				case "/FileServerTest/servlet/getServerTime":
-					DateTime now = DateTime.Now;
+					// SERVER_DATE (yyyy-mm-dd) sets the date, for tests of the daily reward
+					string date = Environment.GetEnvironmentVariable("SERVER_DATE");
+					DateTime now = date != null ? DateTime.Parse(date, System.Globalization.CultureInfo.InvariantCulture) : DateTime.Now;
 					body = now.Year + "," + (now.Month - 1) + "," + now.Day;
 					break;
 				case "/adsManager/servlet/getAdsRamData":

@@ -82,6 +82,7 @@ namespace UnityEngine
             Broadcast("LateUpdate");
             Renderer.UpdateVisibility();
             Broadcast("OnGUI");
+            GUI.EndFrame();
             inEndOfFrame = true;
             RunRoutines(true);
             inEndOfFrame = false;

@@ -28,6 +28,12 @@ namespace UnityEngine
         public static void QueueText(string text) => texts.Enqueue(text);
 
         public static bool Button(Rect position, string text) => buttons.Remove(text);
+        // after the frame's OnGUI: a click on a button that was not drawn hits nothing
+        internal static void EndFrame()
+        {
+            foreach (string label in buttons) System.Console.Out.WriteLine("[gui] no button " + label);
+            buttons.Clear();
+        }
         public static string TextField(Rect position, string text, int maxLength)
         {
             if (texts.Count == 0) return text;
