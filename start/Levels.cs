@@ -9,13 +9,22 @@ namespace Start
 {
     public static class Levels
     {
-        const string Zombie = "Prefabs/monster_animation_1", Shot = "Prefabs/monster_shoot_1", Worm = "Prefabs/worm_1";
+        const string Zombie = "Prefabs/monster_animation_1", Shot = "Prefabs/monster_shoot_1", BossShot = "Prefabs/boss_shoot_1",
+            Worm = "Prefabs/worm_1";
 
-        // The prefabs the levels' objects load: the tutorial's hint, a monster's shot, the ring light the fog gives.
+        // The prefabs the levels' objects load: the tutorial's hint, a monster's and the boss's shots, the ring light the fog
+        // gives.
         public static void Register()
         {
             Engine.RegisterPrefab("Prefabs/guid_1", Prefabs.Ui);
+            // the project's layer collision matrix: the monsters' shots pass through the monsters that fire them (bodies and
+            // melee boxes) and each other
+            int shots = LayerMask.NameToLayer("monstershoot");
+            Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("monsterlayer"), shots);
+            Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("monsteratk"), shots);
+            Physics2D.IgnoreLayerCollision(shots, shots);
             Engine.RegisterPrefab(Shot, root => {
+                Layer(root, null, "monstershoot");
                 Get<Rigidbody2D>(root).gravityScale = 0;
                 Get<BoxCollider2D>(root).isTrigger = true;   // in flight
                 var blast = Get<PolygonCollider2D>(root);     // the burst, on when it bursts
@@ -23,9 +32,20 @@ namespace Start
                 blast.enabled = false;
                 root.AddComponent<MonsterShootItem>().Speed = 4;
             });
+            Engine.RegisterPrefab(BossShot, root => {
+                Layer(root, null, "monstershoot");
+                Get<Rigidbody2D>(root).gravityScale = 0;
+                var bc = Get<BoxCollider2D>(root);
+                bc.isTrigger = true;
+                bc.size = new Vector2(0.3f, 0.3f);
+                root.AddComponent<BossShootItem>().Speed = 5;
+            });
             Engine.RegisterPrefab("Prefabs/light", root => {
                 Get<Rigidbody2D>(root).bodyType = RigidbodyType2D.Kinematic;
-                root.AddComponent<LightLogic>().mRole = root;   // the beam turns with the ring (a child of the hero)
+                // the spot it throws on the wall ahead, moved as the ring (a child of the hero) turns with him
+                var beam = Obj("beam", root).AddComponent<LightLogic>();
+                Object.DestroyImmediate(beam.mRole);
+                beam.mRole = root;
             });
             Engine.RegisterPrefab(Worm, root => WormItem(root));
         }
@@ -221,6 +241,9 @@ namespace Start
                 new DoorLogic.AtkedDoorStateInfo { curHp = 200, curAnimaName = "hurt1" },
                 new DoorLogic.AtkedDoorStateInfo { curHp = 100, curAnimaName = "hurt2" },
                 new DoorLogic.AtkedDoorStateInfo { curHp = 0, curAnimaName = "died" } } };
+            Get<Spine.Unity.SkeletonAnimation>(go);
+            Get<SpriteRenderer>(d.objetBlackLayer);
+            Prefabs.Built(go);
             return d;
         }
 
@@ -231,12 +254,14 @@ namespace Start
             Layer(go, "explosive", "maplayer");
             Get<Rigidbody2D>(go).bodyType = RigidbodyType2D.Static;
             Get<BoxCollider2D>(go).size = new Vector2(0.5f, 0.5f);
+            Get<Spine.Unity.SkeletonAnimation>(go);
             Get<Spine.Unity.SkeletonUtility>(go);
             var logic = Obj("explosive", Obj("root", Obj("SkeletonUtility-Root", go)));
             var zone = Get<CircleCollider2D>(logic);
             zone.radius = 1.5f;
             zone.isTrigger = true;
             var e = logic.AddComponent<explosivesLogic>();
+            Object.DestroyImmediate(e.mObject);
             e.mObject = go;
             e.mDamage = 300;
             e.mFireAtkDelta = 1;
@@ -244,6 +269,7 @@ namespace Start
             e.info = new explosivesLogic.AtkedInfo { mAllHp = 60, states = new[] {
                 new explosivesLogic.AtkedStateInfo { curHp = 30, curAnimaName = "hurt" },
                 new explosivesLogic.AtkedStateInfo { curHp = 0, curAnimaName = "died" } } };
+            Prefabs.Built(go);
             return go;
         }
 
@@ -318,8 +344,8 @@ namespace Start
             return go.AddComponent<T>();
         }
 
-        // The boss: shoots a fan of three every 3 s (keyed "shoot" events), calls worms under the hero every 8 s (keyed
-        // "call" events); at half HP two zombies come, at a third the screen shakes.
+        // The boss: shoots a fan of three (bursting on what they touch) every 3 s (keyed "shoot" events), calls worms under
+        // the hero every 8 s (keyed "call" events); at half HP two zombies come, at a third the screen shakes.
         static GameObject Boss(GameObject map, float x, float y)
         {
             var go = Put(map, "monster_animation_Boss_1", x, y);
@@ -332,13 +358,20 @@ namespace Start
             md.mActiveDistance = 5;
             md.mTimeEvent = new[] {
                 new MonsterData.TimeEvent { mEventDelta = 3, mtype = monster_TimeEvent_type.monster_TimeEvent_shoot, mActionName = "attack2",
-                    mStrValue = Shot, mIntValue = 3, mFloatValue = 6, mStrList = new List<string>() },
+                    mStrValue = BossShot, mIntValue = 3, mFloatValue = 6, mStrList = new List<string>() },
                 new MonsterData.TimeEvent { mEventDelta = 8, mtype = monster_TimeEvent_type.monster_TimeEvent_callMonster, mActionName = "attack3",
                     mStrValue = Worm, mIntValue = 1, mUseRolePos = true, mStrList = new List<string>() } };
             md.mHpEvent = new[] {
                 new MonsterData.HpEvent { mHp = 0.5f, mType = MonsterData.MONSTER_HP_EVENT.MONSTER_HP_EVENT_CALLENEMY, mActiveMonster = Zombie, mMonsterNum = 2 },
                 new MonsterData.HpEvent { mHp = 0.3f, mType = MonsterData.MONSTER_HP_EVENT.MONSTER_HP_EVENT_ShakeScreen } };
             return go;
+        }
+
+        // The spitter (monster_animation_2): one shot every 4 s at the hero within 5 units (keyed "shoot" events).
+        internal static void Spitter(MonsterData md)
+        {
+            md.mTimeEvent = new[] { new MonsterData.TimeEvent { mEventDelta = 4, mtype = monster_TimeEvent_type.monster_TimeEvent_shoot,
+                mActionName = "attack2", mStrValue = Shot, mIntValue = 1, mFloatValue = 5, mStrList = new List<string>() } };
         }
 
         static void WormItem(GameObject root)

@@ -62,10 +62,15 @@ namespace Start
             }
             Engine.RegisterPrefab("Prefabs/bfshoot", root => { Body(root, 0.1f, true); root.AddComponent<BufferShoot>(); });
             foreach (string p in new[] { "Prefabs/monster_animation_1", "Prefabs/monster_animation_2", "Prefabs/monster_animation_dog_1" })
-                Engine.RegisterPrefab(p, root => Monster(root, p));
+                Engine.RegisterPrefab(p, root => { Monster(root, p); if (p.EndsWith("_2")) Levels.Spitter(root.GetComponent<MonsterData>()); });
             Engine.RegisterPrefab("Prefabs/sd_bullet", root => root.AddComponent<BulletLogic>().mPrefab = "Prefabs/sd_bullet");
             Engine.RegisterPrefab("Prefabs/RocketBulet", Rocket);
-            Engine.RegisterPrefab("Prefabs/Flamethrower", root => { });
+            Engine.RegisterPrefab("Prefabs/Flamethrower", root => {   // the flame, played while firing: its particles' reach (2.5) is the fire's
+                var ps = Get<ParticleSystem>(root);
+                ps.simulationSpace = ParticleSystemSimulationSpace.World;
+                ps.startSpeed = 5; ps.startLifetime = 0.4f; ps.emissionRate = 30; ps.playOnAwake = false;
+                root.AddComponent<FireParticleCollider>();
+            });
 
             // level maps (the data's map and scn files; 20 x 12 units, the hero starts at (2, 6))
             for (int i = 0; i <= 11; i++)
@@ -200,11 +205,14 @@ namespace Start
             ms.mChangeMapFlag.SetActive(next != null);
         }
 
-        // A monster: body trigger tagged "monster" on "monsterlayer", and its melee box.
+        // A monster: body trigger tagged "monster" on "monsterlayer", its melee box (a layer of its own), skeleton and renderer.
         internal static void Monster(GameObject root, string path)
         {
             Layer(root, "monster", "monsterlayer");
             Body(root, 0.25f, true);
+            Get<Spine.Unity.SkeletonAnimation>(root);   // before the code that reads its state
+            Get<Spine.Unity.SkeletonUtility>(root);
+            Get<MeshRenderer>(root);
             var ai = root.AddComponent<MonsterAi>();
             var md = root.AddComponent<MonsterData>();
             md.mHp = 100;
@@ -215,10 +223,21 @@ namespace Start
             UnityEngine.Object.DestroyImmediate(ai.mMapObject);
             ai.mMapObject = null;   // the map it is placed in (Start)
             ai.mAtkBox.name = "atkBox";
+            Layer(ai.mAtkBox, null, "monsteratk");
             var reach = Get<CircleCollider2D>(ai.mAtkBox);
             reach.isTrigger = true;
             reach.radius = 0.7f;   // touches the hero where the monster stops to strike (mAtkDis 0.8)
             ai.mAtkBox.AddComponent<monsterAtkBox>();
+            Get<BoxCollider2D>(root).enabled = false;   // the body box its death turns off
+            Built(root);
+        }
+
+        // A prefab built here whole, with every child and component its code looks for, is no placeholder: an optional
+        // child it asks for ("fire", "iceeft") is missing until the code adds it.
+        internal static void Built(GameObject go)
+        {
+            go.isPlaceholder = false;
+            for (int i = 0; i < go.transform.childCount; i++) Built(go.transform.GetChild(i).gameObject);
         }
     }
 }

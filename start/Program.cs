@@ -17,6 +17,7 @@ namespace Start
             {
                 if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
                 else if (args[i] == "--editor") editor = true;
+                else if (args[i] == "--seed" && i + 1 < args.Length) UnityEngine.Random.InitState(int.Parse(args[++i]));
                 else script = args[i];
             }
             Launch(data, editor);

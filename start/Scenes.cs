@@ -107,7 +107,10 @@ namespace Start
             Get<CircleCollider2D>(hero).radius = 0.2f;
             hero.AddComponent<playerContral>();
             var fire = Obj("fireBox", hero);
-            Get<BoxCollider2D>(fire).isTrigger = true;
+            var flame = Get<BoxCollider2D>(fire);   // the flamethrower's reach ahead of the hero (his +y)
+            flame.isTrigger = true;
+            flame.size = new Vector2(1, 2.5f);
+            flame.offset = new Vector2(0, 1.25f);
             fire.AddComponent<FireAttackLogic>();
 
             var canvas = UiCanvas();

@@ -8,26 +8,18 @@ using UnityEngine;
 using Xunit;
 
 // Battle (J24-J29, J35): the loading screen, the hero and the HUD, ammo, grenades, potion, pause, death.
-public class BattleTests : IDisposable
+public class BattleTests
 {
     // From the title of a player past the first tutorial: the city, level 0's briefing, Fight, the loading screen.
-    const string ToBattle = "wait 7\nclick Panel\nwait 2\nclick Content/mCellItem(Clone)[0]\nwait 1\nclick btn_missionfight\nwait 4\n";
+    const string ToBattle = GameRun.ToCity + "click Content/mCellItem(Clone)[0]\nwait 1\nclick btn_missionfight\nwait 4\n";
     const string Fire = "press 480 270 img_battlebg_2\ndrag 0 -50 img_battlebg_2\n";
     const string Walk = "press 480 270 img_battlebg_1\ndrag 50 0 img_battlebg_1\nwait 1\nrelease img_battlebg_1\n";
 
-    // A player past the first tutorials (levels 0-2 open, no reward due today) with these guns in the three
-    // slots, written by the game's own saver; change() adjusts the profile before it is saved.
-    static string Veteran(Action change, params int[] guns)
+    // A player past the first tutorials (levels 0-2 open, no reward due today, the equip tutorial taught) with
+    // these guns in the three slots; change() adjusts the profile before it is saved.
+    static string Veteran(Action change, params int[] guns) => Profile.Seed(() =>
     {
-        string dir = GameRun.NewDataDir();
-        Clear();
-        Engine.Init(dir, AppContext.BaseDirectory, false);
-        GameLoder.initData();
-        PlayerData.mIsTeachGame0 = PlayerData.mIsTeachAddeuip = PlayerData.mIsTeachUpgrade = PlayerData.mIsTeachChangeGun = true;
         PlayerData.OpenedLevel = 2;
-        DateTime now = DateTime.Now;
-        PlayerData.mLastYear = now.Year; PlayerData.mLastMonth = now.Month - 1; PlayerData.mLastDay = now.Day;
-        PlayerData.mCanGetDailyReward = false;
         PlayerRole role = PlayerData.mListRole[0];
         PlayerData.getWeaponByGetIdx(role.mCurUsedWeapon[0]).mIsUsed = false;
         for (int i = 0; i < guns.Length; i++)
@@ -38,20 +30,8 @@ public class BattleTests : IDisposable
             role.mCurUsedWeapon[i] = w.mId;
         }
         change?.Invoke();
-        PlayerData.savtoFile();
         PlayerPrefs.SetString("teachequip", "True");
-        PlayerPrefs.Save();
-        Clear();
-        return dir;
-    }
-
-    // The profile lists are static; the loader adds to them.
-    static void Clear()
-    {
-        PlayerData.mStarNum.Clear(); PlayerData.mLevelScore.Clear();
-        PlayerData.mListWeapon.Clear(); PlayerData.mListEquip.Clear(); PlayerData.mListRole.Clear();
-    }
-    public void Dispose() => Clear();
+    });
 
     static string Repeat(string lines, int n) => string.Concat(Enumerable.Repeat(lines, n));
     // the level's three monsters strike, as their art's "attacking1" event would; those within reach hurt the hero
@@ -241,7 +221,6 @@ public class BattleTests : IDisposable
 
         Assert.True(Profile.Load(armoured));
         float def = PlayerData.mListRole[0].getDef();
-        Clear();
         Assert.True(Profile.Load(bare));
         float def0 = PlayerData.mListRole[0].getDef();
         Assert.True(def > def0);

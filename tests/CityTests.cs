@@ -3,37 +3,25 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.Loader;
 using lormeRel;
+using UnityEngine;
 using Xunit;
 
 public class CityTests
 {
     // ---- helpers ----
 
-    // The title opens the city once level 0 is won (PlayerData.mIsTeachGame0). Such a player's
-    // profile: the first profile as a first launch saves it (back key), read back and saved again
-    // with the game's own loader and saver, level 0 won (level 1 open), plus what the test changes.
-    static readonly Lazy<string> firstProfile = new Lazy<string>(() =>
+    // The title opens the city once level 0 is won (PlayerData.mIsTeachGame0). Such a player as the first
+    // launch leaves the rest: level 1 open, the other tutorials not taught, today's daily reward due (and with
+    // it the day's counts: the server's date made it so); plus what the test changes.
+    static string Player(Action more = null) => Profile.Seed(() =>
     {
-        string dir = GameRun.NewDataDir();
-        GameRun.Launch(dir, "frames 1\nback\n");
-        return dir;
+        PlayerData.mIsTeachAddeuip = PlayerData.mIsTeachUpgrade = PlayerData.mIsTeachChangeGun = false;
+        PlayerData.mCanGetDailyReward = true;
+        foreach (string reward in new[] { "fbshre", "fbinvite", "fbWeb" }) PlayerPrefs.SetString(reward, "True");
+        more?.Invoke();
     });
 
-    static string Player(Action more = null)
-    {
-        string dir = GameRun.NewDataDir();
-        foreach (string f in Directory.GetFiles(firstProfile.Value)) File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
-        Assert.True(Profile.Load(dir));
-        PlayerData.mIsTeachGame0 = true;
-        PlayerData.OpenedLevel = 1;
-        more?.Invoke();
-        PlayerData.savtoFile();
-        return dir;
-    }
-
-    const string ToCity = "wait 7\nclick Panel\nwait 2\n";
-
-    static string City(string dir, string script) => GameRun.Launch(dir, ToCity + script);
+    static string City(string dir, string script) => GameRun.Launch(dir, GameRun.ToCity + script);
 
     // Opening the 7-day panel claims the day's reward: until then each launch starts a new day's counts.
     const string ClaimTheDay = "click btnDaily\nwait 3\nclick btn_registerback\nwait 1\n";
@@ -54,7 +42,7 @@ public class CityTests
         try
         {
             start.GetType("Start.Program").GetMethod("Launch").Invoke(null, new object[] { dir, false });
-            start.GetType("Start.Device").GetMethod("Run").Invoke(null, new object[] { new StringReader(ToCity + script) });
+            start.GetType("Start.Device").GetMethod("Run").Invoke(null, new object[] { new StringReader(GameRun.ToCity + script) });
             stubs.GetType("UnityEngine.Engine").GetMethod("Shutdown").Invoke(null, null);
         }
         finally { Console.SetOut(console); }

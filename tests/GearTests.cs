@@ -2,31 +2,24 @@ using System;
 using System.IO;
 using lormeRel;
 using Xunit;
+using static GameRun;
 
 public class GearTests
 {
     // ---- helpers ----
 
     // The title opens the city once level 0 is won (SettlementSuccess sets PlayerData.mIsTeachGame0,
-    // and that win gives weapon 4). Such a player's profile is made with the game's own loader and
-    // saver: the first profile, level 0 won, today's daily reward taken, plus what the test changes.
-    static string Player(bool equipTaught = true, bool upgradeTaught = true, Action more = null)
+    // and that win gives weapon 4). Such a player, levels 0-3 open, today's daily reward taken, the equip
+    // and upgrade tutorials taught or not, plus what the test changes.
+    static string Player(bool equipTaught = true, bool upgradeTaught = true, Action more = null) => Profile.Seed(() =>
     {
-        string dir = GameRun.NewDataDir();
-        Profile.Load(dir);
-        PlayerData.mIsTeachGame0 = true;
         PlayerData.mIsTeachAddeuip = equipTaught;
         PlayerData.mIsTeachUpgrade = upgradeTaught;
         PlayerData.OpenedLevel = 3;
         PlayerData.addWeapon(4);
-        DateTime today = DateTime.Today;
-        PlayerData.mLastYear = today.Year; PlayerData.mLastMonth = today.Month; PlayerData.mLastDay = today.Day;
         more?.Invoke();
-        PlayerData.savtoFile();
-        return dir;
-    }
+    });
 
-    const string ToCity = "wait 7\nclick Panel\nwait 2\n";
     const string ToArsenal = ToCity + "click btn_cityskill_1\nwait 2\nclick img_shopclose1\n";
 
     static playerWeapon Owned(int weaponId)

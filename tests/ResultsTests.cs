@@ -1,22 +1,14 @@
 using System;
-using System.IO;
 using System.Text;
 using lormeRel;
 using Xunit;
+using static GameRun;
 
 // The Settlement scene (issue 12): the failure and success screens and the progress file, reached from battles
 // played with the device. The profiles below are each made once: level 0 won on the first launch, then level 1,
 // then level 2 (each launch starting from the one before's save).
 public class ResultsTests
 {
-    const string Taps = "click CinemaView(Clone)\nwait 3\nclick CinemaView(Clone)\nwait 3\nclick CinemaView(Clone)\nwait 1\n";
-    // first launch: the title, the intro, level 0 and its opening cutscene
-    const string Level0 = "wait 7\nclick Panel\nwait 3\nclick mSkip\nwait 12\n" + Taps;
-    // level 0 won: to the gun tutorial (its cutscene), the pistol kills the three
-    const string Win0 = Level0 + "press 480 270 img_battlebg_1\ndrag 60 0 img_battlebg_1\nwait 0.5\nrelease img_battlebg_1\nwait 1\n" + Taps
-        + "press 480 270 img_battlebg_2\nwait 10\nrelease img_battlebg_2\nwait 5\n";
-    // from the title of a later launch: the city's level list, the mission dialog, the fight
-    static string Fight(int level) => "wait 7\nclick Panel\nwait 4\nclick mCellItem(Clone)[" + level + "]\nwait 2\nclick btn_missionfight\nwait 12\n";
     const string Success = "show UI_MissionSuccess(Clone)\n";
 
     // the first wave, beside the hero, strikes (40 a blow) as the art's keyed events would; 30 rounds fell him
@@ -39,8 +31,7 @@ public class ResultsTests
     });
     static readonly Lazy<string> Won1 = new Lazy<string>(() => {
         string dir = Copy(Won0.Value);
-        out1 = GameRun.Launch(dir, Fight(1) + "press 480 270 img_battlebg_1\ndrag 60 0 img_battlebg_1\nwait 7.5\nrelease img_battlebg_1\n"
-            + "click CinemaView(Clone)\nwait 8\n" + Success + "tap SettlementSuccess.keyBack\nwait 2\n");
+        out1 = GameRun.Launch(dir, Win1 + Success + "tap SettlementSuccess.keyBack\nwait 2\n");
         return dir;
     });
     static readonly Lazy<string> Won2 = new Lazy<string>(() => {
@@ -50,19 +41,6 @@ public class ResultsTests
         return dir;
     });
 
-    static string Copy(string from)
-    {
-        string dir = GameRun.NewDataDir();
-        foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-        {
-            string to = Path.Combine(dir, Path.GetRelativePath(from, f));
-            Directory.CreateDirectory(Path.GetDirectoryName(to));
-            File.Copy(f, to);
-        }
-        return dir;
-    }
-
-    static string After(string output, string mark) => output.Substring(output.IndexOf(mark) + mark.Length);
     static string Until(string output, string mark) => output.Substring(0, output.IndexOf(mark));
 
     [Fact]

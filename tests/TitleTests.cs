@@ -4,26 +4,20 @@ using System.IO;
 using System.Threading;
 using lormeRel;
 using Xunit;
+using static GameRun;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class TitleTests
 {
-    const string ToCity = "wait 7\nclick Panel\nwait 3\n";
-
-    // A profile past the first tutorials (the title opens the city), saved by the game's own writer.
-    static string Seeded(Action change = null)
+    // A profile past the first tutorials with levels 0-3 open and no daily reward taken yet (the title opens
+    // the city; the server's date makes the day's reward due).
+    static string Seeded(Action change = null) => Profile.Seed(() =>
     {
-        string dir = GameRun.NewDataDir();
-        Profile.Load(dir);   // the first profile; what it leaves as it was is reset here
-        PlayerData.mRewardDay = PlayerData.mLastYear = PlayerData.mLastMonth = PlayerData.mLastDay = 0;
-        PlayerData.mCanGetDailyReward = PlayerData.misGetFbLoginGift = false;
-        PlayerData.mIsTeachGame0 = PlayerData.mIsTeachAddeuip = PlayerData.mIsTeachUpgrade = true;
+        PlayerData.mLastYear = PlayerData.mLastMonth = PlayerData.mLastDay = 0;
         PlayerData.OpenedLevel = 3;
         change?.Invoke();
-        PlayerData.savtoFile();
-        return dir;
-    }
+    });
 
     static string LaunchOn(string date, string dir, string script)
     {
@@ -67,7 +61,7 @@ public class TitleTests
         string end = GameRun.Launch(GameRun.NewDataDir(), "wait 7\nclick Panel\nwait 5\nshow\n");
         Assert.Contains("    beginCinema_lv0(Clone)", end.Substring(end.IndexOf("scene LoadingScene")));
 
-        string city = GameRun.Launch(Seeded(), ToCity + "show\n");
+        string city = GameRun.Launch(Seeded(), ToCity + "wait 1\nshow\n");
         Assert.Contains("  UI_city(Clone)", city);
         Assert.DoesNotContain("UI_StartCinema", city);
     }
@@ -179,12 +173,12 @@ public class TitleTests
     public void TheSeventhDayGivesGemsThenTheWeekStartsOver()
     {
         string dir = Seeded(() => PlayerData.mRewardDay = 6);
-        Assert.Contains("[android] onEvent dailyReward day,7", LaunchOn("2024-06-14", dir, ToCity + "back\n"));
+        Assert.Contains("[android] onEvent dailyReward day,7", LaunchOn("2024-06-14", dir, ToCity + "wait 1\nback\n"));
         Assert.True(Profile.Load(dir));
         Assert.Equal(30, PlayerData.Diamond);
         Assert.Equal(1000, PlayerData.Gold);
 
-        Assert.Contains("[android] onEvent dailyReward day,1", LaunchOn("2024-06-15", dir, ToCity + "back\n"));
+        Assert.Contains("[android] onEvent dailyReward day,1", LaunchOn("2024-06-15", dir, ToCity + "wait 1\nback\n"));
         Assert.True(Profile.Load(dir));
         Assert.Equal(2000, PlayerData.Gold);
         Assert.Equal(1, PlayerData.mRewardDay);

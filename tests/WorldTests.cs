@@ -2,48 +2,43 @@ using System;
 using System.IO;
 using lormeRel;
 using Xunit;
+using static GameRun;
 
 // The battle's world (issue 11): monsters, pickups, world objects, level scripting and the objective, played from the
 // start with the device. Level 0 comes on the first launch; later levels are opened by winning the ones before
 // (the profiles below, each made once by its own launches).
 public class WorldTests
 {
-    // first launch: the title, the intro, level 0 and its opening cutscene (three taps)
-    const string Level0 = "wait 7\nclick Panel\nwait 3\nclick mSkip\nwait 12\n" + Taps;
-    const string Taps = "click CinemaView(Clone)\nwait 3\nclick CinemaView(Clone)\nwait 3\nclick CinemaView(Clone)\nwait 1\n";
-    // a few steps east, to the gun and shoot-stick tutorial (its cutscene, three taps)
-    const string ToTheGun = "press 480 270 img_battlebg_1\ndrag 60 0 img_battlebg_1\nwait 0.5\nrelease img_battlebg_1\nwait 1\n" + Taps;
-    const string Fire = "press 480 270 img_battlebg_2\nwait 10\nrelease img_battlebg_2\n";
-    const string WinLevel0 = Level0 + ToTheGun + Fire + "wait 5\nshow\nclick btn_keep\nwait 1\n";
-    // from the title of a later launch: the city's level list, the mission dialog, the fight
-    static string Fight(int level) => "wait 7\nclick Panel\nwait 4\nclick mCellItem(Clone)[" + level + "]\nwait 2\nclick btn_missionfight\nwait 12\n";
-    const string East = "press 480 270 img_battlebg_1\ndrag 60 0 img_battlebg_1\n";
-
+    // the scripts (Level0, ToTheGun, Fire, East, Fight, Win0, Win1), Copy and After are GameRun's
     static string won0Output;
     static readonly Lazy<string> Won0 = new Lazy<string>(() => {
         string dir = GameRun.NewDataDir();
-        won0Output = GameRun.Launch(dir, WinLevel0);
+        won0Output = GameRun.Launch(dir, Win0 + "show\nclick btn_keep\nwait 1\n");
         return dir;
     });
     static readonly Lazy<string> Won1 = new Lazy<string>(() => {
         string dir = Copy(Won0.Value);
-        GameRun.Launch(dir, Fight(1) + East + "wait 7.5\nrelease img_battlebg_1\nclick CinemaView(Clone)\nwait 8\n");
+        GameRun.Launch(dir, Win1);
         return dir;
     });
 
-    static string Copy(string from)
-    {
-        string dir = GameRun.NewDataDir();
-        foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+    // A player past the tutorials with the levels up to `opened` open and these guns in the slots, written by the game's own
+    // saver; such a list scrolled to its newest shows the levels in its recycled cells, so a fight names its cell.
+    static string Opened(int opened, params int[] guns) => Profile.Seed(() => {
+        PlayerData.OpenedLevel = opened;
+        PlayerRole role = PlayerData.mListRole[0];
+        for (int i = 0; i < guns.Length; i++)
         {
-            string to = Path.Combine(dir, Path.GetRelativePath(from, f));
-            Directory.CreateDirectory(Path.GetDirectoryName(to));
-            File.Copy(f, to);
+            if (i == 0) PlayerData.getWeaponByGetIdx(role.mCurUsedWeapon[0]).mIsUsed = false;
+            playerWeapon w = PlayerData.addWeapon(guns[i]);
+            w.mIsUsed = true;
+            w.mUsedRoleId = role.mRoleId;
+            role.mCurUsedWeapon[i] = w.mId;
         }
-        return dir;
-    }
-
-    static string After(string output, string mark) => output.Substring(output.IndexOf(mark) + mark.Length);
+        UnityEngine.PlayerPrefs.SetString("teachequip", "True");
+    });
+    static string Cell(int cell) => "wait 7\nclick Panel\nwait 2\nclick Content/mCellItem(Clone)[" + cell + "]\nwait 2\nclick btn_missionfight\nwait 4\n";
+    const string Walk = "press 480 270 img_battlebg_1\ndrag 60 0 img_battlebg_1\nwait ";
 
     [Fact]
     public void J30_MonstersComeFromTheTriggerChaseHitTheHeroAndDieForAchievements()
@@ -185,5 +180,87 @@ public class WorldTests
             + "event monster_animation_1[0] attacking1 atkBox\nwait 1.5\nshow level_1(Clone)\n");
         Assert.Contains("barricade at (-3, 2.4)\n  objetBlackLayer", output);   // 20 HP left: still standing
         Assert.DoesNotContain("objetBlackLayer", After(output, "> show level_1(Clone)").Split("gate at")[0]);
+    }
+    static float X(string output, string name)
+    {
+        string t = After(output, name + " at (");
+        return float.Parse(t.Substring(0, t.IndexOf(',')), System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    [Fact]
+    public void Burning_TheFlameSetsAZombieAlightForFiveSecondsAndAShotBarrelBlastsTheZombiesNearIt()
+    {
+        // level 0 with the flamethrower: a short burst sets the zombies in reach burning (one "fire" on each), out 5 s later
+        string output = GameRun.Launch(Opened(2, 11), Cell(0) + "wait 6\npress 480 270 img_battlebg_2\nframes 9\nrelease img_battlebg_2\n"
+            + "show level_0(Clone)\nwait 5.5\nshow level_0(Clone)\n");
+        string[] shows = output.Split("> show level_0(Clone)");
+        Assert.Contains("    fire\n", shows[1]);
+        Assert.DoesNotContain("fire\n    fire", shows[1]);
+        Assert.DoesNotContain("    fire\n", shows[2]);
+
+        // level 1, aimed by hand (the pause menu's custom control): the barrel at map-local (6, 7) goes up; its blast
+        // (keyed "attacking") kills the zombies beside it, and its fire burns on
+        output = GameRun.Launch(Opened(1), Cell(1) + "tap BattleUi.keyPause\nwait 0.5\ntap PauseView.setCustomContral contral_flag2\n"
+            + "wait 0.5\nclick btnok\nwait 0.5\ntap PauseView.keyResume\npress 540 285 img_battlebg_2\nwait 1.5\nrelease img_battlebg_2\nshow level_1(Clone)\n"
+            + "event barrel attacking\nframes 1\nshow level_1(Clone)\nwait 1\nshow barrel\n");
+        shows = output.Split("> show level_1(Clone)");
+        Assert.DoesNotContain("mFire", shows[1]);
+        Assert.True(Count(shows[2], "    atkBox") < Count(shows[1], "    atkBox"), output);
+        Assert.Contains("      explosive\n        mFire", output);
+    }
+
+    [Fact]
+    public void Subway_TheFogLightsTheHeroTheTrainBringsAZombieAndTheMapsEdgeStopsHim()
+    {
+        string output = GameRun.Launch(Opened(4), Cell(4) + "show level_4(Clone)\n" + Walk + "1.2\nshow role\nwait 2.4\nshow role\n"
+            + "wait 3\nshow level_4(Clone)\nwait 3\nshow role\n");
+        string[] roles = output.Split("> show role"), level = output.Split("> show level_4(Clone)");
+        Assert.Contains("light(Clone)", roles[1]);         // in the fog (map-local 3 to 9) he carries the ring light
+        Assert.DoesNotContain("light(Clone)", roles[2]);   // past it, not
+        Assert.Contains("platform\n  train", level[1]);    // the zombie rides out of sight
+        Assert.Contains("platform\n  monster_animation_1 at", level[2]);   // the train ran past the platform and left it there
+        // through the passage to map-local (18, 3), then east: the map's edge (local 20, less his radius 0.2) holds him
+        float x = X(roles[3], "role");
+        Assert.True(x > 9.6f && x <= 9.8f, roles[3]);
+    }
+
+    [Fact]
+    public void LastStand_TheWormBitesAndCallsTheBossFiresAFanAndTheSpitterSpits()
+    {
+        string output = GameRun.Launch(Opened(9), Cell(4) + Walk + "2.7\nrelease img_battlebg_1\nwait 1\n"
+            + "event worm_1 attacking1\nevent worm_1 call mouth\nshow mHpTextObj\nshow level_9(Clone)\nwait 2.5\nshow level_9(Clone)\n"
+            + Walk + "7\nrelease img_battlebg_1\n" + string.Concat(System.Linq.Enumerable.Repeat("click CinemaView(Clone)\nwait 1\n", 4))
+            + "event monster_animation_Boss_1 shoot muzzle\nframes 2\nshow level_9_1(Clone)\nwait 0.8\nshow mHpTextObj\n"
+            + "event monster_animation_2 shoot mouth\nwait 0.5\nshow mHpTextObj\n");
+        // the ambush at map-local 10: the worm's bite (150) and the zombie it calls; its three animations done, it is gone
+        Assert.Contains("mHpTextObj text=\"1750\"", output);
+        string[] worm = output.Split("> show level_9(Clone)");
+        Assert.Contains("  monster_animation_1(Clone) at", worm[1]);
+        Assert.DoesNotContain("worm_1", worm[2]);
+        // the second map: the boss's fan of three flies; the middle one hits (his 80), then a spitter's shot
+        Assert.Equal(3, Count(After(output, "> show level_9_1(Clone)"), "boss_shoot_1(Clone) at"));
+        Assert.Contains("mHpTextObj text=\"1670\"", output);
+        Assert.True(Number(After(output, "> event monster_animation_2"), "mHpTextObj text=\"") < 1670, output);
+    }
+
+    [Fact]
+    public void Escort_TheVipFollowsTheSoldierFightsAndTheGasStationsTurretFires()
+    {
+        // level 7: found, the VIP follows to the exit; the soldier kills on the way (the hero never fires); the level is won
+        string output = GameRun.Launch(Opened(7), Cell(2) + "show mTaskMsgTxt\n" + Walk + "3.3\nrelease img_battlebg_1\nshow mTaskMsgTxt\n"
+            + "wait 3\n" + Walk + "3.5\nrelease img_battlebg_1\nwait 2\nshow level_7(Clone)\nwait 3\n");
+        Assert.Contains("mTaskMsgTxt text=\"Find the VIP\"", output);
+        Assert.Contains("mTaskMsgTxt text=\"Take him to the exit\"", output);
+        string level = After(output, "> show level_7(Clone)");
+        Assert.True(X(level, "npc_vip") > 8 && X(level, "soldier") > 8, level);
+        Assert.Contains("prop_", level);
+        Assert.Contains("[android] onMissionSuccess Escort", output);
+
+        // level 5: the turret at map-local (14, 10) wakes within 4 units, turns to the hero and fires two tracers (60 each)
+        output = GameRun.Launch(Opened(7), Cell(0) + "press 480 270 img_battlebg_1\ndrag 60 20 img_battlebg_1\nwait 4.6\n"
+            + "release img_battlebg_1\nshow mHpTextObj\nwait 3\nshow mHpTextObj\n");
+        Assert.Contains("mHpTextObj text=\"1900\"", output);
+        int hp = Number(After(output, "> wait 3"), "mHpTextObj text=\"");
+        Assert.True(hp < 1900 && (1900 - hp) % 60 == 0, output);
     }
 }

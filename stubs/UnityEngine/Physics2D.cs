@@ -1,5 +1,6 @@
 // Stand-in for Unity's 2D physics (UnityEngine): Rigidbody2D integration, collider shapes in world space, trigger and
-// collision messages from overlapping shapes (no contact solving), raycasts, layers as names.
+// collision messages from overlapping shapes, a dynamic body stopped at a solid collider (no other contact solving), raycasts,
+// layers as names.
 using System;
 using System.Collections.Generic;
 
@@ -180,6 +181,15 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
         public static Vector2 gravity = new Vector2(0, -9.81f);
         static Dictionary<(int, int), (Collider2D a, Collider2D b)> touching = new Dictionary<(int, int), (Collider2D, Collider2D)>();
+        static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();   // the project's layer collision matrix
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            var k = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
+            if (ignore) ignoredLayers.Add(k); else ignoredLayers.Remove(k);
+        }
+        static bool Ignored(Collider2D a, Collider2D b)
+            => ignoredLayers.Contains((Math.Min(a.gameObject.layer, b.gameObject.layer), Math.Max(a.gameObject.layer, b.gameObject.layer)));
 
         static List<Collider2D> Colliders()
         {
@@ -194,11 +204,17 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
+            var solids = Colliders().FindAll(c => !c.isTrigger && !Dynamic(c.attachedRigidbody));
             foreach (GameObject root in Engine.RootObjects())
                 foreach (GameObject g in root.Tree())
                     if (g.activeInHierarchy)
                         foreach (Component c in g.components.ToArray())
-                            if (c is Rigidbody2D rb) rb.Step(dt);
+                            if (c is Rigidbody2D rb)
+                            {
+                                Vector3 from = rb.transform.position;
+                                rb.Step(dt);
+                                if (Dynamic(rb)) Block(rb, from, solids);
+                            }
             var cols = Colliders();
             var shapes = cols.ConvertAll(c => c.WorldShape());
             var bodies = cols.ConvertAll(c => c.attachedRigidbody);
@@ -208,7 +224,7 @@ namespace UnityEngine
                 {
                     Collider2D a = cols[i], b = cols[j];
                     Rigidbody2D ra = bodies[i], rb = bodies[j];
-                    if (ra == null && rb == null || ra != null && ra == rb) continue;
+                    if (ra == null && rb == null || ra != null && ra == rb || Ignored(a, b)) continue;
                     if (!a.isTrigger && !b.isTrigger && !Dynamic(ra) && !Dynamic(rb)) continue;
                     if (!shapes[i].MayTouch(shapes[j]) || !Overlap(shapes[i], shapes[j])) continue;
                     now[(Math.Min(a.id, b.id), Math.Max(a.id, b.id))] = a.id < b.id ? (a, b) : (b, a);
@@ -222,6 +238,31 @@ namespace UnityEngine
         }
 
         static bool Dynamic(Rigidbody2D r) => r != null && r.bodyType == RigidbodyType2D.Dynamic;
+
+        // contact, minimal: a dynamic body's solid colliders do not move into a solid collider of a static or kinematic
+        // object (map bounds, closed doors) that they were clear of; the step's move and velocity along a blocked axis are undone
+        static void Block(Rigidbody2D rb, Vector3 from, List<Collider2D> solids)
+        {
+            Vector3 to = rb.transform.position;
+            var mine = Array.FindAll(rb.gameObject.GetComponents<Collider2D>(), c => c.enabled && !c.isTrigger);
+            if (to == from || mine.Length == 0) return;
+            var clear = new List<Collider2D>();
+            rb.transform.position = from;
+            foreach (Collider2D s in solids) if (s.gameObject != rb.gameObject && !Ignored(mine[0], s) && !Touches(mine, s)) clear.Add(s);
+            bool Free(Vector3 p) { rb.transform.position = p; return !clear.Exists(s => Touches(mine, s)); }
+            if (Free(to)) return;
+            if (Free(new Vector3(to.x, from.y, to.z))) { rb.velocity.y = 0; return; }
+            if (Free(new Vector3(from.x, to.y, to.z))) { rb.velocity.x = 0; return; }
+            rb.transform.position = from;
+            rb.velocity = Vector2.zero;
+        }
+
+        static bool Touches(Collider2D[] mine, Collider2D other)
+        {
+            Shape o = other.WorldShape();
+            foreach (Collider2D m in mine) { Shape s = m.WorldShape(); if (s.MayTouch(o) && Overlap(s, o)) return true; }
+            return false;
+        }
 
         static void Contact(Collider2D a, Collider2D b, string phase)
         {
