@@ -20,17 +20,8 @@ public class BattleTests
     static string Veteran(Action change, params int[] guns) => Profile.Seed(() =>
     {
         PlayerData.OpenedLevel = 2;
-        PlayerRole role = PlayerData.mListRole[0];
-        PlayerData.getWeaponByGetIdx(role.mCurUsedWeapon[0]).mIsUsed = false;
-        for (int i = 0; i < guns.Length; i++)
-        {
-            playerWeapon w = PlayerData.addWeapon(guns[i]);
-            w.mIsUsed = true;
-            w.mUsedRoleId = role.mRoleId;
-            role.mCurUsedWeapon[i] = w.mId;
-        }
+        Profile.Arm(guns);
         change?.Invoke();
-        PlayerPrefs.SetString("teachequip", "True");
     });
 
     static string Repeat(string lines, int n) => string.Concat(Enumerable.Repeat(lines, n));

@@ -110,4 +110,19 @@ public static class Profile
         UnityEngine.PlayerPrefs.Save();
         return dir;
     }
+
+    // Puts these guns in the role's slots (the first profile's gun leaves), with the equip tutorial done.
+    public static void Arm(params int[] guns)
+    {
+        PlayerRole role = PlayerData.mListRole[0];
+        if (guns.Length > 0) PlayerData.getWeaponByGetIdx(role.mCurUsedWeapon[0]).mIsUsed = false;
+        for (int i = 0; i < guns.Length; i++)
+        {
+            playerWeapon w = PlayerData.addWeapon(guns[i]);
+            w.mIsUsed = true;
+            w.mUsedRoleId = role.mRoleId;
+            role.mCurUsedWeapon[i] = w.mId;
+        }
+        UnityEngine.PlayerPrefs.SetString("teachequip", "True");
+    }
 }

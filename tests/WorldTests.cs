@@ -24,19 +24,7 @@ public class WorldTests
 
     // A player past the tutorials with the levels up to `opened` open and these guns in the slots, written by the game's own
     // saver; such a list scrolled to its newest shows the levels in its recycled cells, so a fight names its cell.
-    static string Opened(int opened, params int[] guns) => Profile.Seed(() => {
-        PlayerData.OpenedLevel = opened;
-        PlayerRole role = PlayerData.mListRole[0];
-        for (int i = 0; i < guns.Length; i++)
-        {
-            if (i == 0) PlayerData.getWeaponByGetIdx(role.mCurUsedWeapon[0]).mIsUsed = false;
-            playerWeapon w = PlayerData.addWeapon(guns[i]);
-            w.mIsUsed = true;
-            w.mUsedRoleId = role.mRoleId;
-            role.mCurUsedWeapon[i] = w.mId;
-        }
-        UnityEngine.PlayerPrefs.SetString("teachequip", "True");
-    });
+    static string Opened(int opened, params int[] guns) => Profile.Seed(() => { PlayerData.OpenedLevel = opened; Profile.Arm(guns); });
     static string Cell(int cell) => "wait 7\nclick Panel\nwait 2\nclick Content/mCellItem(Clone)[" + cell + "]\nwait 2\nclick btn_missionfight\nwait 4\n";
     const string Walk = "press 480 270 img_battlebg_1\ndrag 60 0 img_battlebg_1\nwait ";
 
