@@ -132,11 +132,9 @@ namespace Start
         }
 
         // ---- touches ----
-        static bool Handles<T>(GameObject g)
-        {
-            foreach (T h in g.GetComponents<T>()) if (!(h is Behaviour b) || b.isActiveAndEnabled) return true;
-            return false;
-        }
+        // a handler that is a component counts only while active and enabled
+        static bool Live(object h) => !(h is Behaviour b) || b.isActiveAndEnabled;
+        static bool Handles<T>(GameObject g) => Array.Exists(g.GetComponents<T>(), h => Live(h));
         static GameObject HandlerUp<T>(GameObject g)
         {
             for (Transform t = g.transform; t != null; t = t.parent) if (Handles<T>(t.gameObject)) return t.gameObject;
@@ -147,7 +145,7 @@ namespace Start
             if (g == null) return false;
             bool any = false;
             foreach (T h in g.GetComponents<T>())
-                if (!(h is Behaviour b) || b.isActiveAndEnabled)
+                if (Live(h))
                 {
                     any = true;
                     try { call(h); } catch (Exception e) { Debug.LogException(e); }
@@ -171,12 +169,17 @@ namespace Start
             if (!taken) Say("nothing on " + path + " takes a touch");
         }
 
+        // graphics that are no raycast target let the touch through to what holds them (a list cell to its list)
+        static bool LetsThrough(GameObject g)
+        {
+            Graphic[] gs = g.GetComponents<Graphic>();
+            return gs.Length > 0 && Array.TrueForAll(gs, gr => !gr.raycastTarget);
+        }
+
         static bool Down(GameObject target, Vector2 at)
         {
             pointer = new PointerEventData(UnityEngine.Object.FindObjectOfType<EventSystem>()) { position = at, pressPosition = at };
-            // graphics that are no raycast target let the touch through to what holds them (a list cell to its list)
-            while (target.transform.parent != null && target.GetComponents<Graphic>().Length > 0
-                && Array.TrueForAll(target.GetComponents<Graphic>(), gr => !gr.raycastTarget)) target = target.transform.parent.gameObject;
+            while (target.transform.parent != null && LetsThrough(target)) target = target.transform.parent.gameObject;
             pressTarget = target;
             dragging = false;
             pressed = HandlerUp<IPointerDownHandler>(target);

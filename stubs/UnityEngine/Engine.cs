@@ -28,7 +28,7 @@ namespace UnityEngine
 
         public static event Action AfterCoroutines;
         public static bool Quitting { get; internal set; }
-        public static int FrameCount { get; private set; }
+        internal static int FrameCount { get; private set; }
         internal static bool Building => building > 0;
         internal static bool BuildingPrefab => buildingPrefab > 0;
 
@@ -53,8 +53,6 @@ namespace UnityEngine
         public static void Frame()
         {
             FrameCount++;
-            Time.frameCount = FrameCount;
-            Time.unscaledDeltaTime = FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
             clock += (double)FrameTime * Time.timeScale;
             realClock += FrameTime;
@@ -274,15 +272,15 @@ namespace UnityEngine
                 if (mb.awoken && mb.started && mb.isActiveAndEnabled) Call(mb, name);
         }
 
-        internal static void Send(IList<GameObject> targets, string name, object value, SendMessageOptions options)
+        // no receiver is an error, as with Unity's default SendMessageOptions.RequireReceiver
+        internal static void Send(IList<GameObject> targets, string name, object value)
         {
             bool any = false;
             foreach (GameObject g in targets)
                 if (g.activeInHierarchy)
                     foreach (Component c in g.components.ToArray())
                         if (c is MonoBehaviour mb && !mb.destroyed && Invoke(mb, name, value, value != null)) any = true;
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + name + " has no receiver!");
+            if (!any) Debug.LogError("SendMessage " + name + " has no receiver!");
         }
 
         // ---- coroutines ----
@@ -367,10 +365,8 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; } = Engine.FrameTime;
-        public static float unscaledDeltaTime { get; internal set; } = Engine.FrameTime;
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static int frameCount { get; internal set; }
         public static float timeScale = 1;
         public static float fixedDeltaTime = 0.02f;
     }

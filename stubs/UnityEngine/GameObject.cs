@@ -112,8 +112,8 @@ namespace UnityEngine
             return c;
         }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Engine.Send(new[] { this }, methodName, value, options);
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Engine.Send(new List<GameObject>(Tree()), methodName, value, options);
+        public void SendMessage(string methodName, object value = null) => Engine.Send(new[] { this }, methodName, value);
+        public void BroadcastMessage(string methodName, object value = null) => Engine.Send(new List<GameObject>(Tree()), methodName, value);
 
         public static GameObject Find(string name)
         {
@@ -137,6 +137,4 @@ namespace UnityEngine
             return l.ToArray();
         }
     }
-
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 }

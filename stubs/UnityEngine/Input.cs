@@ -16,8 +16,8 @@ namespace UnityEngine
 
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0;
         public static Vector3 mousePosition { get; private set; }
-        public static bool GetMouseButton(int button) => held[button] || downFrame[button] == Time.frameCount;
-        public static bool GetMouseButtonDown(int button) => downFrame[button] == Time.frameCount;
+        public static bool GetMouseButton(int button) => held[button] || downFrame[button] == Engine.FrameCount;
+        public static bool GetMouseButtonDown(int button) => downFrame[button] == Engine.FrameCount;
     }
 
     public static class GUI

@@ -138,8 +138,8 @@ namespace UnityEngine
         // advance to the current frame (lazily: once per frame when asked)
         void Sim()
         {
-            if (!begun) { begun = true; playing = playOnAwake; stepped = Time.frameCount; }
-            for (; stepped < Time.frameCount; stepped++)
+            if (!begun) { begun = true; playing = playOnAwake; stepped = Engine.FrameCount; }
+            for (; stepped < Engine.FrameCount; stepped++)
             {
                 if (!go.activeInHierarchy) continue;
                 float dt = Time.deltaTime;

@@ -46,8 +46,7 @@ namespace UnityEngine
                 return copy;
             }
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            var objs = new List<GameObject>();
-            Collect(src, objs);
+            var objs = new List<GameObject>(src.Tree());
             foreach (GameObject g in objs)
             {
                 GameObject c = (GameObject)g.RawClone();
@@ -79,12 +78,6 @@ namespace UnityEngine
             Engine.AddRoot(root);
             if (!Engine.Building) Engine.AwakeTree(root);
             return map[original] as Object;
-        }
-
-        static void Collect(GameObject g, List<GameObject> into)
-        {
-            into.Add(g);
-            foreach (Transform c in g.transform.children) Collect(c.gameObject, into);
         }
 
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-    public enum ForceMode2D { Force = 0, Impulse = 1 }
 
     public class Rigidbody2D : Component
     {
@@ -17,22 +16,16 @@ namespace UnityEngine
         Vector2 force;
         float torque;
         // rotational inertia from the body's collider (a 0.5 circle when it has none)
-        public float inertia
+        float Inertia()
         {
-            get
-            {
-                Collider2D c = go.GetComponent<Collider2D>();
-                Vector3 s = transform.lossyScale;
-                if (c is BoxCollider2D b) { float w = b.size.x * s.x, h = b.size.y * s.y; return mass * (w * w + h * h) / 12 + mass * b.offset.sqrMagnitude; }
-                float r = c is CircleCollider2D k ? k.radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y)) : 0.5f;
-                return mass * r * r / 2;
-            }
+            Collider2D c = go.GetComponent<Collider2D>();
+            Vector3 s = transform.lossyScale;
+            if (c is BoxCollider2D b) { float w = b.size.x * s.x, h = b.size.y * s.y; return mass * (w * w + h * h) / 12 + mass * b.offset.sqrMagnitude; }
+            float r = c is CircleCollider2D k ? k.radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y)) : 0.5f;
+            return mass * r * r / 2;
         }
-        public void AddTorque(float t) => AddTorque(t, ForceMode2D.Force);
-        public void AddTorque(float t, ForceMode2D mode) { if (mode == ForceMode2D.Force) torque += t; else if (inertia > 0) angularVelocity += t / inertia * Mathf.Rad2Deg; }
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        public void AddForce(Vector2 f) => AddForce(f, ForceMode2D.Force);
-        public void AddForce(Vector2 f, ForceMode2D mode) { if (mode == ForceMode2D.Force) force += f; else if (mass > 0) velocity += f / mass; }
+        public void AddTorque(float t) => torque += t;
+        public void AddForce(Vector2 f) => force += f;
 
         internal void Step(float dt)
         {
@@ -41,6 +34,7 @@ namespace UnityEngine
             {
                 velocity += (Physics2D.gravity * gravityScale + (mass > 0 ? force / mass : Vector2.zero)) * dt;
                 velocity *= 1f / (1f + dt * drag);
+                float inertia = Inertia();
                 if (inertia > 0) angularVelocity += torque / inertia * Mathf.Rad2Deg * dt;
                 angularVelocity *= 1f / (1f + dt * angularDrag);
             }
@@ -123,32 +117,26 @@ namespace UnityEngine
     public class EdgeCollider2D : Collider2D
     {
         public Vector2[] points = { new Vector2(-0.5f, 0), new Vector2(0.5f, 0) };
-        public int pointCount => points.Length;
         internal override Shape WorldShape() => new Shape { pts = Array.ConvertAll(points, W) };
     }
 
     public struct ContactPoint2D
     {
-        public Vector2 point, normal;
-        public Collider2D collider, otherCollider;
+        public Vector2 point;
     }
 
     public class Collision2D
     {
-        public Collider2D collider, otherCollider;
-        public Rigidbody2D rigidbody, otherRigidbody;
+        public Collider2D collider;
         public ContactPoint2D[] contacts;
-        public Vector2 relativeVelocity;
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point, normal;
-        public float distance, fraction;
-        public Transform transform => collider != null ? collider.transform : null;
+        public Vector2 point;
+        public float distance;
         public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
         public static implicit operator bool(RaycastHit2D h) => h.collider != null;
     }
@@ -204,7 +192,11 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            var solids = Colliders().FindAll(c => !c.isTrigger && !Dynamic(c.attachedRigidbody));
+            // moving bodies changes no collider's active state: one list serves the blocking and the contacts
+            var cols = Colliders();
+            var bodies = cols.ConvertAll(c => c.attachedRigidbody);
+            var solids = new List<Collider2D>();
+            for (int i = 0; i < cols.Count; i++) if (!cols[i].isTrigger && !Dynamic(bodies[i])) solids.Add(cols[i]);
             foreach (GameObject root in Engine.RootObjects())
                 foreach (GameObject g in root.Tree())
                     if (g.activeInHierarchy)
@@ -215,9 +207,7 @@ namespace UnityEngine
                                 rb.Step(dt);
                                 if (Dynamic(rb)) Block(rb, from, solids);
                             }
-            var cols = Colliders();
             var shapes = cols.ConvertAll(c => c.WorldShape());
-            var bodies = cols.ConvertAll(c => c.attachedRigidbody);
             var now = new Dictionary<(int, int), (Collider2D, Collider2D)>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++)
@@ -276,14 +266,7 @@ namespace UnityEngine
                 {
                     Shape ms = me.WorldShape();
                     Vector2 centre = ms.circle ? ms.c : (Vector2)me.bounds.center;
-                    Vector2 p = Closest(other.WorldShape(), centre);
-                    Rigidbody2D rm = me.attachedRigidbody, ro = other.attachedRigidbody;
-                    arg = new Collision2D
-                    {
-                        collider = other, otherCollider = me, rigidbody = ro, otherRigidbody = rm,
-                        relativeVelocity = (ro != null ? ro.velocity : Vector2.zero) - (rm != null ? rm.velocity : Vector2.zero),
-                        contacts = new[] { new ContactPoint2D { point = p, normal = (centre - p).normalized, collider = me, otherCollider = other } },
-                    };
+                    arg = new Collision2D { collider = other, contacts = new[] { new ContactPoint2D { point = Closest(other.WorldShape(), centre) } } };
                 }
                 var targets = new List<GameObject> { me.gameObject };
                 Rigidbody2D body = me.attachedRigidbody;
@@ -345,9 +328,8 @@ namespace UnityEngine
         }
 
         // distance along the ray to the shape, or -1
-        static float RayHit(Shape s, Vector2 o, Vector2 dir, float max, out Vector2 normal)
+        static float RayHit(Shape s, Vector2 o, Vector2 dir, float max)
         {
-            normal = -dir;
             if (Contains(s, o)) return 0;
             float best = -1;
             if (s.circle)
@@ -356,9 +338,7 @@ namespace UnityEngine
                 float b = Vector2.Dot(m, dir), c = m.sqrMagnitude - s.r * s.r, disc = b * b - c;
                 if (disc < 0) return -1;
                 float t = -b - (float)Math.Sqrt(disc);
-                if (t < 0 || t > max) return -1;
-                normal = (o + dir * t - s.c).normalized;
-                return t;
+                return t < 0 || t > max ? -1 : t;
             }
             foreach (var (a, e) in Segments(s))
             {
@@ -366,23 +346,17 @@ namespace UnityEngine
                 float den = Cross(dir, sd);
                 if (Math.Abs(den) < 1e-12f) continue;
                 float t = Cross(a - o, sd) / den, u = Cross(a - o, dir) / den;
-                if (t < 0 || t > max || u < 0 || u > 1 || best >= 0 && t >= best) continue;
-                best = t;
-                normal = new Vector2(-sd.y, sd.x).normalized;
-                if (Vector2.Dot(normal, dir) > 0) normal = -normal;
+                if (t >= 0 && t <= max && u >= 0 && u <= 1 && (best < 0 || t < best)) best = t;
             }
             return best;
         }
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, DefaultRaycastLayers);
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             var all = RaycastAll(origin, direction, distance, layerMask);
             return all.Length > 0 ? all[0] : default;
         }
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction) => RaycastAll(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance) => RaycastAll(origin, direction, distance, DefaultRaycastLayers);
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             var hits = new List<RaycastHit2D>();
@@ -391,9 +365,8 @@ namespace UnityEngine
             foreach (Collider2D c in Colliders())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                float t = RayHit(c.WorldShape(), origin, dir, distance, out Vector2 n);
-                if (t < 0) continue;
-                hits.Add(new RaycastHit2D { collider = c, point = origin + dir * t, normal = n, distance = t, fraction = float.IsInfinity(distance) ? 0 : t / distance });
+                float t = RayHit(c.WorldShape(), origin, dir, distance);
+                if (t >= 0) hits.Add(new RaycastHit2D { collider = c, point = origin + dir * t, distance = t });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();

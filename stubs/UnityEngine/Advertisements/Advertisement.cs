@@ -14,24 +14,23 @@ namespace UnityEngine.Advertisements
 
 	public static class Advertisement
 	{
-		public static bool isInitialized { get; private set; }
-		public static bool isShowing { get; private set; }
+		static bool initialized, showing;
 
 		public static void Initialize(string gameId, bool testMode = false)
 		{
 			Console.WriteLine("[ads] initialize " + gameId + (testMode ? " test" : ""));
-			Engine.NextFrame(() => isInitialized = true);
+			Engine.NextFrame(() => initialized = true);
 		}
 
-		public static bool IsReady(string placementId = null) { return isInitialized && !isShowing; }
+		public static bool IsReady(string placementId = null) { return initialized && !showing; }
 
 		public static void Show(string placementId = null, ShowOptions showOptions = null)
 		{
 			ShowResult result = IsReady(placementId) ? ShowResult.Finished : ShowResult.Failed;
 			Console.WriteLine("[ads] show " + (placementId ?? "default") + ": " + result);
-			isShowing = result == ShowResult.Finished;
+			showing = result == ShowResult.Finished;
 			Engine.NextFrame(() => {
-				isShowing = false;
+				showing = false;
 				if (showOptions != null && showOptions.resultCallback != null)
 					showOptions.resultCallback(result);
 			});

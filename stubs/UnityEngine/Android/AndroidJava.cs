@@ -15,9 +15,6 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args) { mClassName = className; }
 
 		public void Call(string methodName, params object[] args) { AndroidPlugin.Call(methodName, args); }
-		public T Call<T>(string methodName, params object[] args) { AndroidPlugin.Call(methodName, args); return default(T); } // the plug-in's methods return nothing
-		public void CallStatic(string methodName, params object[] args) { AndroidPlugin.Call(methodName, args); }
-		public T CallStatic<T>(string methodName, params object[] args) { AndroidPlugin.Call(methodName, args); return default(T); }
 
 		public T GetStatic<T>(string fieldName)
 		{

@@ -20,11 +20,8 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public int pointerId;
         public Vector2 position, delta, pressPosition;
-        public InputButton button;
         public Camera pressEventCamera => null; // screen-space overlay canvases: no camera
     }
 

@@ -12,16 +12,13 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
-        public bool interactable = true;
         public ColorBlock colors = new ColorBlock { normalColor = Color.white };
-        public Graphic targetGraphic;
-        public Image image { get => (targetGraphic ?? (targetGraphic = GetComponent<Image>())) as Image; set => targetGraphic = value; }
-        public bool IsInteractable() => interactable;
+        Image targetGraphic;
+        public Image image => targetGraphic ?? (targetGraphic = GetComponent<Image>());
 
         // a press on a control stops at the control (nothing behind it sees the press)
-        protected bool isPointerDown;
-        public virtual void OnPointerDown(PointerEventData eventData) => isPointerDown = true;
-        public virtual void OnPointerUp(PointerEventData eventData) => isPointerDown = false;
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+        public virtual void OnPointerUp(PointerEventData eventData) { }
     }
 
     // the device's typed text goes into the input field on screen
@@ -38,8 +35,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
-            onClick.Invoke();
+            if (IsActive()) onClick.Invoke();
         }
     }
 
