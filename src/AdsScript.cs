@@ -1,12 +1,10 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
-using System.Collections.Generic;
 
 /// <summary>
-/// Ads. The server's getAdsRamData gives the ad networks' shares of the video requests as
-/// "network,percent" pairs joined by ';' (e.g. "unityads,100"); each video request picks a
-/// network by those weights. Only Unity Ads ("unityads") is built in; until the server answers
-/// it takes every request. The network's name is passed on to the video callback.
+/// Ads, through Unity Ads, the only network built in. The server's getAdsRamData names the video
+/// network with its share of the requests ("unityads,100"); with one network there is nothing to
+/// share out, and its name is passed on to the video callback.
 /// </summary>
 public static class AdsScript
 {
@@ -18,9 +16,7 @@ public static class AdsScript
     public static VideoComplete mVideoCallback;
 
     private const string mGameId = "1000000";
-    private const string mUnityAds = "unityads";
-    private static List<string> mNetworks = new List<string>{ mUnityAds };
-    private static List<int> mWeights = new List<int>{ 100 };
+    private static string mNetwork = "unityads";
 
     public static void initAds()
     {
@@ -29,27 +25,9 @@ public static class AdsScript
 
     public static void adsDataCallback(int state, string data)
     {
-        if (state == 0)
+        if (state == 1 && data.Length > 0)
         {
-            return;
-        }
-        List<string> networks = new List<string>();
-        List<int> weights = new List<int>();
-        string[] items = data.Trim().Split(';');
-        for (int i = 0; i < items.Length; i++)
-        {
-            string[] kv = items[i].Split(',');
-            int weight;
-            if (kv.Length == 2 && int.TryParse(kv[1], out weight) && weight > 0)
-            {
-                networks.Add(kv[0].Trim());
-                weights.Add(weight);
-            }
-        }
-        if (networks.Count > 0)
-        {
-            mNetworks = networks;
-            mWeights = weights;
+            mNetwork = data.Split(',')[0];
         }
     }
 
@@ -73,37 +51,14 @@ public static class AdsScript
 
     public static void RequestVideo()
     {
-        int total = 0;
-        for (int i = 0; i < mWeights.Count; i++)
-        {
-            total += mWeights[i];
-        }
-        int roll = Random.Range(0, total);
-        string network = mNetworks[mNetworks.Count - 1];
-        for (int i = 0; i < mWeights.Count; i++)
-        {
-            if (roll < mWeights[i])
-            {
-                network = mNetworks[i];
-                break;
-            }
-            roll -= mWeights[i];
-        }
-        if (network != mUnityAds)
-        {
-            videoResult(network, false);
-            return;
-        }
         ShowOptions options = new ShowOptions();
-        options.resultCallback = result => videoResult(network, result == ShowResult.Finished);
-        Advertisement.Show("rewardedVideo", options);
-    }
-
-    static void videoResult(string network, bool success)
-    {
-        if (mVideoCallback != null)
+        options.resultCallback = result =>
         {
-            mVideoCallback(success, network);
-        }
+            if (mVideoCallback != null)
+            {
+                mVideoCallback(result == ShowResult.Finished, mNetwork);
+            }
+        };
+        Advertisement.Show("rewardedVideo", options);
     }
 }

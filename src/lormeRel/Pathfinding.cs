@@ -30,7 +30,6 @@ namespace lormeRel
             }
             dist[start] = 0f;
             open.Add(start);
-            HashSet<StEvdanorPoint> done = new HashSet<StEvdanorPoint>();
             while (open.Count > 0)
             {
                 int best = 0;
@@ -47,15 +46,12 @@ namespace lormeRel
                 {
                     return;
                 }
-                done.Add(cur);
                 for (int i = 0; i < cur.mLinesOut.Count; i++)
                 {
                     StEvdanorLine line = cur.mLinesOut[i];
                     StEvdanorPoint next = line.mTo;
-                    if (done.Contains(next) || next == start)
-                    {
-                        continue;
-                    }
+                    // Weights are not negative, so a node already taken (the start included)
+                    // is never improved.
                     float d = dist[cur] + line.mDistance;
                     float old;
                     if (!dist.TryGetValue(next, out old))

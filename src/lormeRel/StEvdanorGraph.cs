@@ -8,8 +8,6 @@ namespace lormeRel
     /// </summary>
     public class StEvdanorLine
     {
-        public int mId;
-        public StEvdanorPoint mFrom;
         public StEvdanorPoint mTo;
         public float mDistance;
     }
@@ -56,7 +54,6 @@ namespace lormeRel
         public int mMaxPoibtId = -1;
         public int mSrcPointNum;
         public float mMaxDistance;
-        private int mLineId;
 
         /// <summary>
         /// An id already held by another point moves the new point to the next free id, so two
@@ -68,7 +65,6 @@ namespace lormeRel
             {
                 p.mId++;
             }
-            p.mGraph = this;
             mPoints[p.mId] = p;
             if (p.mId > mMaxPoibtId)
             {
@@ -105,18 +101,15 @@ namespace lormeRel
             return null;
         }
 
+        /// <summary>
+        /// lineId is the map file's numbering of the edges; nothing reads it.
+        /// </summary>
         public void AddLine(StEvdanorPoint from, StEvdanorPoint to, float distance, int lineId)
         {
             StEvdanorLine line = new StEvdanorLine();
-            line.mId = lineId;
-            line.mFrom = from;
             line.mTo = to;
             line.mDistance = distance;
             from.mLinesOut.Add(line);
-            if (lineId >= mLineId)
-            {
-                mLineId = lineId + 1;
-            }
         }
 
         /// <summary>
@@ -134,8 +127,8 @@ namespace lormeRel
             {
                 return false;
             }
-            AddLine(p, target, dis, mLineId);
-            AddLine(target, p, dis, mLineId);
+            AddLine(p, target, dis, 0);
+            AddLine(target, p, dis, 0);
             return true;
         }
     }

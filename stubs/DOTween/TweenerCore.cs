@@ -10,15 +10,14 @@ namespace DG.Tweening.Core
 
     public class TweenerCore<T1, T2, TPlugOptions> : Tweener where TPlugOptions : struct
     {
-        public T2 endValue;
-        public TPlugOptions plugOptions;
+        readonly T2 endValue;
         readonly DOGetter<T1> getter;
         readonly DOSetter<T1> setter;
-        readonly Func<T1, T2, float, TPlugOptions, T1> plugin; // start, end, eased position -> value
+        readonly Func<T1, T2, float, T1> plugin; // start, end, eased position -> value
         T1 startValue;
 
         internal TweenerCore(object target, DOGetter<T1> getter, DOSetter<T1> setter, T2 endValue, float duration,
-            Func<T1, T2, float, TPlugOptions, T1> plugin)
+            Func<T1, T2, float, T1> plugin)
         {
             this.target = target;
             this.getter = getter;
@@ -29,13 +28,13 @@ namespace DG.Tweening.Core
         }
 
         internal override void Startup() => startValue = getter();
-        internal override void Apply(float easedPosition) => setter(plugin(startValue, endValue, easedPosition, plugOptions));
+        internal override void Apply(float easedPosition) => setter(plugin(startValue, endValue, easedPosition));
     }
 }
 
 namespace DG.Tweening.Plugins.Options
 {
     public struct NoOptions { }
-    public struct FloatOptions { public bool snapping; }
-    public struct VectorOptions { public bool snapping; }
+    public struct FloatOptions { }
+    public struct VectorOptions { }
 }

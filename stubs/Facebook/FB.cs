@@ -43,10 +43,7 @@ namespace Facebook.Unity
 
 		public static void ActivateApp() { Console.WriteLine("[facebook] activateApp"); }
 
-		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback) { LogIn(permissions, callback); }
-		public static void LogInWithPublishPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback) { LogIn(permissions, callback); }
-
-		static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
+		public static void LogInWithPublishPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
 			Engine.NextFrame(() => {
 				sToken = Guid.NewGuid().ToString("N");

@@ -8,7 +8,6 @@ namespace Spine
     public class Skeleton
     {
         public SkeletonData data;
-        public float R = 1, G = 1, B = 1, A = 1;
         readonly Dictionary<string, Bone> bones = new Dictionary<string, Bone>();
 
         internal Skeleton(SkeletonData data) { this.data = data; }
@@ -45,11 +44,7 @@ namespace Spine
 
     public class Skin
     {
-        public struct AttachmentKeyTuple
-        {
-            public readonly int slotIndex;
-            public readonly string name;
-        }
+        public struct AttachmentKeyTuple { }
 
         public Dictionary<AttachmentKeyTuple, Attachment> Attachments { get; } = new Dictionary<AttachmentKeyTuple, Attachment>();
     }

@@ -14,7 +14,6 @@ namespace Spine.Unity
         public Skeleton skeleton;
         public bool valid;
         public float timeScale = 1;
-        public bool loop;
         string animationName; // the inspector's starting animation (the start's registry sets it through AnimationName)
 
         public Spine.AnimationState AnimationState => state;
@@ -24,7 +23,7 @@ namespace Spine.Unity
             set
             {
                 animationName = value;
-                if (state != null && !string.IsNullOrEmpty(value)) state.SetAnimation(0, value, loop);
+                if (state != null && !string.IsNullOrEmpty(value)) state.SetAnimation(0, value, false);
             }
         }
         public Skeleton Skeleton => skeleton;
@@ -38,7 +37,7 @@ namespace Spine.Unity
             skeleton = new Skeleton(data);
             state = new Spine.AnimationState(data);
             valid = true;
-            if (!string.IsNullOrEmpty(animationName)) state.SetAnimation(0, animationName, loop);
+            if (!string.IsNullOrEmpty(animationName)) state.SetAnimation(0, animationName, false);
         }
 
         void Update()
@@ -101,13 +100,8 @@ namespace Spine.Unity
 
     public static class SkeletonExtensions
     {
-        public static void SetColor(this Skeleton skeleton, Color color)
-        {
-            skeleton.R = color.r;
-            skeleton.G = color.g;
-            skeleton.B = color.b;
-            skeleton.A = color.a;
-        }
+        // a blank skeleton draws nothing, so there is nothing to tint
+        public static void SetColor(this Skeleton skeleton, Color color) { }
 
         public static Vector3 GetWorldPosition(this Bone bone, Transform spineGameObjectTransform)
             => spineGameObjectTransform.TransformPoint(new Vector3(bone.WorldX, bone.WorldY, 0));
