@@ -188,6 +188,16 @@ namespace Start
             return go;
         }
 
+        // A static body with its tag, layer and box.
+        static GameObject Solid(GameObject map, string name, float x, float y, string tag, string layer, float w, float h)
+        {
+            var go = Put(map, name, x, y);
+            Layer(go, tag, layer);
+            Get<Rigidbody2D>(go).bodyType = RigidbodyType2D.Static;
+            Get<BoxCollider2D>(go).size = new Vector2(w, h);
+            return go;
+        }
+
         static nearToRoleLogic Near(GameObject map, string name, float x, float y, float dis, NearToRoleType type, string data = "", bool destroy = true)
         {
             var n = Put(map, name, x, y).AddComponent<nearToRoleLogic>();
@@ -219,11 +229,8 @@ namespace Start
         // A survivor (tag "npc", the monsters' melee box finds it) and where it runs to once the hero reaches it.
         static void Civilian(GameObject map, float x, float y, GameObject dest)
         {
-            var go = Put(map, "npc_animation_1", x, y);
-            go.tag = "npc";
-            Get<Rigidbody2D>(go).gravityScale = 0;
-            Get<CircleCollider2D>(go).radius = 0.2f;
-            var c = go.AddComponent<CivilianLogic>();
+            var c = Ally<CivilianLogic>(map, "npc_animation_1", x, y);
+            c.tag = "npc";
             Object.DestroyImmediate(c.mdestnation.gameObject);
             c.mdestnation = dest.transform;
         }
@@ -231,10 +238,7 @@ namespace Start
         // A door (tag and layer "door", a static body the bullets' hits report): 300 HP through three damage states.
         static DoorLogic Door(GameObject map, string name, float x, float y, DOOR_TYPE type)
         {
-            var go = Put(map, name, x, y);
-            Layer(go, "door", "door");
-            Get<Rigidbody2D>(go).bodyType = RigidbodyType2D.Static;
-            Get<BoxCollider2D>(go).size = new Vector2(0.4f, 2);
+            var go = Solid(map, name, x, y, "door", "door", 0.4f, 2);
             var d = go.AddComponent<DoorLogic>();
             d.mType = type;
             d.info = new DoorLogic.AtkedDoorInfo { mAllHp = 300, states = new[] {
@@ -250,10 +254,7 @@ namespace Start
         // An explosive barrel: the tagged body, and under its skeleton's root bone the logic with its blast zone.
         static GameObject Barrel(GameObject map, float x, float y)
         {
-            var go = Put(map, "barrel", x, y);
-            Layer(go, "explosive", "maplayer");
-            Get<Rigidbody2D>(go).bodyType = RigidbodyType2D.Static;
-            Get<BoxCollider2D>(go).size = new Vector2(0.5f, 0.5f);
+            var go = Solid(map, "barrel", x, y, "explosive", "maplayer", 0.5f, 0.5f);
             Get<Spine.Unity.SkeletonAnimation>(go);
             Get<Spine.Unity.SkeletonUtility>(go);
             var logic = Obj("explosive", Obj("root", Obj("SkeletonUtility-Root", go)));
@@ -276,10 +277,7 @@ namespace Start
         // A turret (tag and layer "turret") that turns to the hero within 4 units and fires two tracers at a time.
         static void Turret(GameObject map, float x, float y)
         {
-            var go = Put(map, "turret", x, y);
-            Layer(go, "turret", "turret");
-            Get<Rigidbody2D>(go).bodyType = RigidbodyType2D.Static;
-            Get<BoxCollider2D>(go).size = new Vector2(0.6f, 0.6f);
+            var go = Solid(map, "turret", x, y, "turret", "turret", 0.6f, 0.6f);
             var t = go.AddComponent<Turret>();
             Object.DestroyImmediate(t.mActiveObject);
             t.mActiveObject = null;   // none: it wakes by distance
@@ -307,12 +305,9 @@ namespace Start
 
         static void Buffer(GameObject map, float x, float y, bufferItemType type)
         {
-            var b = Put(map, "bufferItem", x, y).AddComponent<GameBufferItem>();
-            b.mBufType = type;
+            var b = Prefabs.Buffer(Put(map, "bufferItem", x, y), type);
             b.mShowTime = 600;
             b.mActiveDistance = 0.5f;
-            b.mDamage = type == bufferItemType.bufferItemType_XUANYUN ? 0 : type == bufferItemType.bufferItemType_DAMAGE ? 300 : 60;
-            b.mXuanYunShijian = type == bufferItemType.bufferItemType_XUANYUN ? 3 : 0;
         }
 
         // A fog zone: while the hero is in it he carries the ring light.
@@ -339,8 +334,7 @@ namespace Start
         static T Ally<T>(GameObject map, string name, float x, float y) where T : Component
         {
             var go = Put(map, name, x, y);
-            Get<Rigidbody2D>(go).gravityScale = 0;
-            Get<CircleCollider2D>(go).radius = 0.2f;
+            Prefabs.Body(go, 0.2f, false);
             return go.AddComponent<T>();
         }
 

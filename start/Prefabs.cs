@@ -54,11 +54,7 @@ namespace Start
             for (int i = 0; i < 3; i++)
             {
                 bufferItemType t = bufs[i];
-                float damage = new[] { 300f, 0, 60 }[i], stun = new[] { 0, 3f, 0 }[i];   // blast, stun, rotating shots
-                Engine.RegisterPrefab("Prefabs/bufferBomb" + (i + 1), root => {
-                    var b = root.AddComponent<GameBufferItem>();
-                    b.mBufType = t; b.mDamage = damage; b.mXuanYunShijian = stun;
-                });
+                Engine.RegisterPrefab("Prefabs/bufferBomb" + (i + 1), root => Buffer(root, t));
             }
             Engine.RegisterPrefab("Prefabs/bfshoot", root => { Body(root, 0.1f, true); root.AddComponent<BufferShoot>(); });
             foreach (string p in new[] { "Prefabs/monster_animation_1", "Prefabs/monster_animation_2", "Prefabs/monster_animation_dog_1" })
@@ -73,14 +69,10 @@ namespace Start
             });
 
             // level maps (the data's map and scn files; 20 x 12 units, the hero starts at (2, 6))
-            for (int i = 0; i <= 11; i++)
-            {
-                string n = i.ToString();
-                int lv = i;
-                Engine.RegisterPrefab("Prefabs/map/level_" + n, root => { Map(root, "map_" + n + ".txt", "scn_" + n + ".bytes", 20, 12,
-                    new Vector2(2, 6), n == "9" ? "Prefabs/map/level_9_1" : null, new Vector2(18, 6)); Levels.Content(root, lv); });
-            }
-            Engine.RegisterPrefab("Prefabs/map/level_9_1", root => { Map(root, "map_9_1.txt", "scn_9_1.bytes", 20, 12, new Vector2(2, 6), null, Vector2.zero); Levels.Content(root, 91); });
+            void Level(string n, int content, string next, Vector2 exit) =>
+                Engine.RegisterPrefab("Prefabs/map/level_" + n, root => { Map(root, n, next, exit); Levels.Content(root, content); });
+            for (int i = 0; i <= 11; i++) Level(i.ToString(), i, i == 9 ? "Prefabs/map/level_9_1" : null, new Vector2(18, 6));
+            Level("9_1", 91, null, Vector2.zero);
             Levels.Register();   // the levels' own prefabs
         }
 
@@ -148,7 +140,17 @@ namespace Start
             for (int i = 0; i < go.transform.childCount; i++) Ui(go.transform.GetChild(i).gameObject);
         }
 
-        static Rigidbody2D Body(GameObject go, float radius, bool trigger)
+        // An item's effect: a blast (300), a stun (3 s) or rotating shots (60 each).
+        internal static GameBufferItem Buffer(GameObject go, bufferItemType type)
+        {
+            var b = go.AddComponent<GameBufferItem>();
+            b.mBufType = type;
+            b.mDamage = type == bufferItemType.bufferItemType_XUANYUN ? 0 : type == bufferItemType.bufferItemType_DAMAGE ? 300 : 60;
+            b.mXuanYunShijian = type == bufferItemType.bufferItemType_XUANYUN ? 3 : 0;
+            return b;
+        }
+
+        internal static Rigidbody2D Body(GameObject go, float radius, bool trigger)
         {
             var rb = Get<Rigidbody2D>(go);
             rb.gravityScale = 0;
@@ -188,21 +190,27 @@ namespace Start
             ab.mRocket = root;
         }
 
-        // A level map: its bounds (EdgeCollider2D, tag "map" on "maplayer"), its map and scn files, the hero's start
-        // and, when the level goes on, the exit to the next map.
-        internal static void Map(GameObject root, string mapfile, string scnfile, float w, float h, Vector2 start, string next, Vector2 exit)
+        // A level map: its bounds, its map and scn files (map_N.txt, scn_N.bytes), the hero's start and, when the level
+        // goes on, the exit to the next map.
+        static void Map(GameObject root, string n, string next, Vector2 exit)
         {
-            Layer(root, "map", "maplayer");
-            Get<EdgeCollider2D>(root).points = new[] { new Vector2(0, 0), new Vector2(w, 0), new Vector2(w, h), new Vector2(0, h), new Vector2(0, 0) };
+            Bounds(root, 20, 12);
             var ms = root.AddComponent<MapScript>();
             UnityEngine.Object.DestroyImmediate(ms.mRole);
             ms.mRole = null;   // found by name when the map is read
-            ms.mapfile = mapfile;
-            ms.scenefile = scnfile;
-            ms.mRolePosFlag.transform.localPosition = start;
+            ms.mapfile = "map_" + n + ".txt";
+            ms.scenefile = "scn_" + n + ".bytes";
+            ms.mRolePosFlag.transform.localPosition = new Vector2(2, 6);
             ms.mnextMap = next ?? "";
             ms.mChangeMapFlag.transform.localPosition = exit;
             ms.mChangeMapFlag.SetActive(next != null);
+        }
+
+        // A map's bounds: an EdgeCollider2D round 0..w x 0..h, tag "map" on "maplayer" (they block waypoint links across them).
+        internal static void Bounds(GameObject go, float w, float h)
+        {
+            Layer(go, "map", "maplayer");
+            Get<EdgeCollider2D>(go).points = new[] { new Vector2(0, 0), new Vector2(w, 0), new Vector2(w, h), new Vector2(0, h), new Vector2(0, 0) };
         }
 
         // A monster: body trigger tagged "monster" on "monsterlayer", its melee box (a layer of its own), skeleton and renderer.

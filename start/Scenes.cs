@@ -23,10 +23,8 @@ namespace Start
             Engine.RegisterScene("Settlement", () => { MainCamera(); Obj("SettlementScene").AddComponent<SettlementScene>(); });
             Engine.RegisterScene(Editor, () => {
                 MainCamera();
-                // the map being edited (mapObj): a level's bounds on "maplayer", as Prefabs.Map, which block links across them
-                GameObject map = Obj("map").AddComponent<LoadMapData>().mapObj;
-                Layer(map, "map", "maplayer");
-                Get<EdgeCollider2D>(map).points = new[] { new Vector2(0, 0), new Vector2(20, 0), new Vector2(20, 12), new Vector2(0, 12), new Vector2(0, 0) };
+                // the map being edited (mapObj): a level's bounds (Prefabs.Bounds), which block links across them
+                Prefabs.Bounds(Obj("map").AddComponent<LoadMapData>().mapObj, 20, 12);
             });
         }
 
@@ -103,8 +101,7 @@ namespace Start
 
             // The hero: playerContral names Config.mcurBattleRoleObjectName after this object.
             var hero = Obj("role");
-            Get<Rigidbody2D>(hero).gravityScale = 0;
-            Get<CircleCollider2D>(hero).radius = 0.2f;
+            Prefabs.Body(hero, 0.2f, false);
             hero.AddComponent<playerContral>();
             var fire = Obj("fireBox", hero);
             var flame = Get<BoxCollider2D>(fire);   // the flamethrower's reach ahead of the hero (his +y)

@@ -1,11 +1,9 @@
 using System;
-using System.Globalization;
 using System.Linq;
-using System.Text;
-using System.Text.RegularExpressions;
 using lormeRel;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 // Battle (J24-J29, J35): the loading screen, the hero and the HUD, ammo, grenades, potion, pause, death.
 public class BattleTests
@@ -17,24 +15,8 @@ public class BattleTests
 
     // A player past the first tutorials (levels 0-2 open, no reward due today, the equip tutorial taught) with
     // these guns in the three slots; change() adjusts the profile before it is saved.
-    static string Veteran(Action change, params int[] guns) => Profile.Seed(() =>
-    {
-        PlayerData.OpenedLevel = 2;
-        Profile.Arm(guns);
-        change?.Invoke();
-    });
+    static string Veteran(Action change, params int[] guns) => Profile.Armed(2, change, guns);
 
-    static string Repeat(string lines, int n) => string.Concat(Enumerable.Repeat(lines, n));
-    // the level's three monsters strike, as their art's "attacking1" event would; those within reach hurt the hero
-    static string Strikes(int n, string after = "") =>
-        Repeat(string.Concat(Enumerable.Range(0, 3).Select(i => "event monster_animation_1[" + i + "] attacking1 atkBox\n" + after)), n);
-
-    // the texts a show line gave, in order
-    static string[] Texts(string output, string name) =>
-        Regex.Matches(output, "^ *" + Regex.Escape(name) + " text=\"([^\"]*)\"", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
-    static float[] Xs(string output, string name) =>
-        Regex.Matches(output, "^ *" + Regex.Escape(name) + " at \\(([-0-9.]+), ", RegexOptions.Multiline)
-            .Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
     static int Hp(string s) => int.Parse(s);
 
     [Fact]

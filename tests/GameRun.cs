@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using lormeRel;
 
 // Runs the start as its own process, as a player would launch it: the game keeps its state in
@@ -27,16 +30,15 @@ public static class GameRun
         return dir;
     }
 
+    // The start on that data folder, its standard input and output redirected.
+    public static ProcessStartInfo Start(string dataDir, string args = "") =>
+        new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Start.dll") + "\" " + args + "--data \"" + dataDir + "\"")
+        { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = dataDir };
+
     public static string Launch(string dataDir, string script, string extraArgs = "")
     {
-        var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Start.dll") + "\" --seed 1 --data \"" + dataDir + "\" " + extraArgs)
-        {
-            RedirectStandardInput = true,
-            RedirectStandardOutput = true,
-            RedirectStandardError = true,
-            UseShellExecute = false,
-            WorkingDirectory = dataDir,
-        };
+        var psi = Start(dataDir, "--seed 1 " + extraArgs + " ");
+        psi.RedirectStandardError = true;
         using (var p = Process.Start(psi))
         {
             var err = p.StandardError.ReadToEndAsync();
@@ -54,6 +56,22 @@ public static class GameRun
 
     // what a launch printed after the first mark
     public static string After(string output, string mark) => output.Substring(output.IndexOf(mark) + mark.Length);
+    public static int Count(string text, string what) => text.Split(what).Length - 1;
+    // the whole number printed right after the first mark
+    public static int Number(string output, string mark)
+    {
+        string t = After(output, mark);
+        int n = 0;
+        while (n < t.Length && char.IsDigit(t[n])) n++;
+        return int.Parse(t.Substring(0, n));
+    }
+    // the texts show lines gave that object, in order
+    public static string[] Texts(string output, string name) =>
+        Regex.Matches(output, "^ *" + Regex.Escape(name) + " text=\"([^\"]*)\"", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
+    // the x of that physics body in each show line, in order
+    public static float[] Xs(string output, string name) =>
+        Regex.Matches(output, "^ *" + Regex.Escape(name) + " at \\(([-0-9.]+), ", RegexOptions.Multiline)
+            .Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
 
     // ---- device scripts ----
 
@@ -61,6 +79,11 @@ public static class GameRun
     public const string ToCity = "wait 7\nclick Panel\nwait 2\n";
     // from the title of a later launch: the city's level list, the mission dialog, the fight
     public static string Fight(int level) => "wait 7\nclick Panel\nwait 4\nclick mCellItem(Clone)[" + level + "]\nwait 2\nclick btn_missionfight\nwait 12\n";
+    public static string Repeat(string lines, int n) => string.Concat(Enumerable.Repeat(lines, n));
+    // the level's first three monsters strike n times, as their art's "attacking1" event would (after each, those lines);
+    // those within reach hurt the hero
+    public static string Strikes(int n, string after = "") =>
+        Repeat(string.Concat(Enumerable.Range(0, 3).Select(i => "event monster_animation_1[" + i + "] attacking1 atkBox\n" + after)), n);
     // three taps through a cutscene
     public const string Taps = "click CinemaView(Clone)\nwait 3\nclick CinemaView(Clone)\nwait 3\nclick CinemaView(Clone)\nwait 1\n";
     // first launch: the title, the intro, level 0 and its opening cutscene
@@ -73,6 +96,21 @@ public static class GameRun
     public const string Win0 = Level0 + ToTheGun + Fire + "wait 5\n";
     // level 1 won on a later launch: east to the depot, its cutscene tapped away
     public static readonly string Win1 = Fight(1) + East + "wait 7.5\nrelease img_battlebg_1\nclick CinemaView(Clone)\nwait 8\n";
+}
+
+// The progress of the first sessions, each made once (each launch starting from the one before's save): level 0 won on
+// the first launch (the success screen shown, its box kept, Next), then level 1 (Back to the city).
+public static class Progress
+{
+    public static readonly Lazy<(string Dir, string Output)> Won0 = new Lazy<(string, string)>(() => {
+        string dir = GameRun.NewDataDir();
+        return (dir, GameRun.Launch(dir, GameRun.Win0 + "show\nshow UI_MissionSuccess(Clone)\nshow UI_equipbox 1(Clone)\nclick btn_sell2\nwait 1\n"
+            + "show UI_equipbox 1(Clone)\nclick btn_keep\nwait 2\nshow btn_next\ntap SettlementSuccess.keyNext\nwait 2\n"));
+    });
+    public static readonly Lazy<(string Dir, string Output)> Won1 = new Lazy<(string, string)>(() => {
+        string dir = GameRun.Copy(Won0.Value.Dir);
+        return (dir, GameRun.Launch(dir, GameRun.Win1 + "show UI_MissionSuccess(Clone)\ntap SettlementSuccess.keyBack\nwait 2\n"));
+    });
 }
 
 // Reads a launch's progress file back with the game's own loader (GameLoder.initData reads the
@@ -110,6 +148,14 @@ public static class Profile
         UnityEngine.PlayerPrefs.Save();
         return dir;
     }
+
+    // Seed() with the levels up to `opened` open and these guns in the slots (Arm); change() adjusts it before it is saved.
+    public static string Armed(int opened, Action change, params int[] guns) => Seed(() =>
+    {
+        PlayerData.OpenedLevel = opened;
+        Arm(guns);
+        change?.Invoke();
+    });
 
     // Puts these guns in the role's slots (the first profile's gun leaves), with the equip tutorial done.
     public static void Arm(params int[] guns)

@@ -1,41 +1,27 @@
 using System;
-using System.Text;
 using lormeRel;
 using Xunit;
 using static GameRun;
 
 // The Settlement scene (issue 12): the failure and success screens and the progress file, reached from battles
-// played with the device. The profiles below are each made once: level 0 won on the first launch, then level 1,
-// then level 2 (each launch starting from the one before's save).
+// played with the device. The profiles below are each made once: level 0 won on the first launch, then level 1
+// (Progress), then level 2 (each launch starting from the one before's save).
 public class ResultsTests
 {
     const string Success = "show UI_MissionSuccess(Clone)\n";
 
     // the first wave, beside the hero, strikes (40 a blow) as the art's keyed events would; 30 rounds fell him
-    static string Hits(int rounds)
-    {
-        var sb = new StringBuilder("wait 2\n");
-        for (int i = 0; i < rounds; i++)
-            sb.Append("event monster_animation_1[0] attacking1 atkBox\nevent monster_animation_1[1] attacking1 atkBox\n"
-                + "event monster_animation_1[2] attacking1 atkBox\nwait 0.2\n");
-        return sb.ToString();
-    }
+    static string Hits(int rounds) => "wait 2\n" + Repeat(Strikes(1) + "wait 0.2\n", rounds);
     static readonly string DieAndGiveUp = Hits(30) + "click btn_giveup\nwait 3\n";   // the revive dialog's give-up
 
-    static string out0, out1, out2;
-    static readonly Lazy<string> Won0 = new Lazy<string>(() => {
-        string dir = GameRun.NewDataDir();
-        out0 = GameRun.Launch(dir, Win0 + Success + "show UI_equipbox 1(Clone)\nclick btn_sell2\nwait 1\nshow UI_equipbox 1(Clone)\n"
-            + "click btn_keep\nwait 2\nshow btn_next\ntap SettlementSuccess.keyNext\nwait 2\n");
-        return dir;
-    });
-    static readonly Lazy<string> Won1 = new Lazy<string>(() => {
-        string dir = Copy(Won0.Value);
-        out1 = GameRun.Launch(dir, Win1 + Success + "tap SettlementSuccess.keyBack\nwait 2\n");
-        return dir;
-    });
+    // levels 0 and 1 won (Progress), then level 2
+    static string Won0 => Progress.Won0.Value.Dir;
+    static string out0 => Progress.Won0.Value.Output;
+    static string Won1 => Progress.Won1.Value.Dir;
+    static string out1 => Progress.Won1.Value.Output;
+    static string out2;
     static readonly Lazy<string> Won2 = new Lazy<string>(() => {
-        string dir = Copy(Won1.Value);
+        string dir = Copy(Won1);
         out2 = GameRun.Launch(dir, Fight(2) + "wait 70\n" + Success + "show UI_appraise(Clone)\ntap RateView.keyToRate\nwait 1\n"
             + "tap SettlementSuccess.keyNext\nwait 2\nshow img_citybg_1\n");
         return dir;
@@ -74,15 +60,15 @@ public class ResultsTests
         Assert.Equal(new[] { 0, 0, 0 }, PlayerData.mStarNum[0].ToArray());
 
         // once level 2 is open, Upgrade takes the player to the upgrade view
-        output = GameRun.Launch(Copy(Won1.Value), Fight(2) + DieAndGiveUp + "tap SettlementFaild.keyUpgrade\nwait 2\nshow UI_upgrade(Clone)\n");
+        output = GameRun.Launch(Copy(Won1), Fight(2) + DieAndGiveUp + "tap SettlementFaild.keyUpgrade\nwait 2\nshow UI_upgrade(Clone)\n");
         Assert.Contains("[android] onEvent faild_clickupgrade param,1", output);
         Assert.Contains("> show UI_upgrade(Clone)\nUI_upgrade(Clone)\n", output);
     }
 
     [Fact]
-    public void J37_SuccessOpensTheNextLevelPaysCashAndExpOpensTheBoxesAndOffersTheRating()
+    public void J37_SuccessOpensTheNextLevelPaysCashAndExpCarriedOverALevelUpOpensTheBoxesAndOffersTheRating()
     {
-        Assert.True(Profile.Load(Won2.Value));
+        string won2 = Won2.Value;
         // level 0, won fast with all three tasks: the best grade, 1.4 x 300 cash, 1.4 x 100 exp of the 204 for level 2
         Assert.Contains("[android] onMissionSuccess First Contact", out0);
         string screen = Until(After(out0, "> " + Success), "> ");
@@ -98,9 +84,17 @@ public class ResultsTests
         Assert.Contains("btn_keep button", Until(box, "> click btn_keep"));
         Assert.Contains("btn_next sprite=null", After(box, "> show btn_next"));
         Assert.Contains("[scene] UIScene", After(out0, "> tap SettlementSuccess.keyNext"));
-        // level 1: the exp crosses 204, the role goes up a level
+        // level 0: 1.4 x 100 = 140 of 204
+        Assert.True(Profile.Load(Won0));
+        Assert.Equal(0, PlayerData.mListRole[0].Level);
+        Assert.Equal(140, PlayerData.mListRole[0].Experience);
+        // level 1: the exp crosses 204, the role goes up a level; 1.4 x 150 = 210 more: level 1 with 140 + 210 - 204 = 146 of 264
         Assert.Contains("[android] EventLevel 1", out1);
         Assert.Contains("level text=\"LV. 2\"", out1);
+        Assert.Contains("exppecent sprite=null fill=0.553", out1);
+        Assert.True(Profile.Load(Won1));
+        Assert.Equal(1, PlayerData.mListRole[0].Level);
+        Assert.Equal(146, PlayerData.mListRole[0].Experience);
         // level 2 (two tasks of three): a lower grade; opening level 3 offers the rating, which gives 5 gems
         screen = Until(After(out2, "> " + Success), "> ");
         Assert.Contains("star2 sprite=settle_star2\n    task2 text=\"Use only the AK47\"", screen);
@@ -109,12 +103,13 @@ public class ResultsTests
         Assert.Contains("[android] onTdReward rate 5", out2);
         Assert.Contains("txt_strength_1 (1) text=\"5\"", out2);
         // three levels won: three open, the "clear 10 levels" achievement at 3
+        Assert.True(Profile.Load(won2));
         Assert.Equal(3, PlayerData.OpenedLevel);
         Assert.Equal(3, PlayerData.getAchiveValues((int)achive.achiveType_passLevel));
     }
 
     [Fact]
-    public void J38_WhatTheSessionsChangedIsThereAtTheNextLaunch()
+    public void J38_WhatTheSessionsChangedIsThereAtTheNextLaunchAndInTheProgressFileFieldByField()
     {
         string dir = Copy(Won2.Value);
         string before = After(out2, "> show img_citybg_1");
@@ -130,6 +125,22 @@ public class ResultsTests
         Assert.Contains("txt_city_1 text=\"The Bridge\"\n          img_citystar_1 sprite=settle_star\n          img_citystar_2 sprite=settle_star\n"
             + "          img_citystar_3 sprite=settle_star1\n          txt_city_1 (1) text=\"B\"", city);
         Assert.Contains("txt_lv_1 text=\"LV. 3\"", city);
+        // the progress file reads back field by field
+        Assert.True(Profile.Load(Won2.Value));
+        Assert.Equal(Number(before, "txt_strength_3 text=\""), PlayerData.Gold);
+        Assert.Equal(5, PlayerData.Diamond);
+        Assert.Equal(3, PlayerData.OpenedLevel);
+        Assert.Equal(new[] { 1, 1, 1 }, PlayerData.mStarNum[0].ToArray());
+        Assert.Equal(new[] { 1, 1, 1 }, PlayerData.mStarNum[1].ToArray());
+        Assert.Equal(new[] { 1, 1, 0 }, PlayerData.mStarNum[2].ToArray());
+        Assert.Equal(new[] { 0, 0, 0 }, PlayerData.mStarNum[3].ToArray());
+        Assert.Equal(new[] { 5, 5, 3, -1 }, PlayerData.mLevelScore.GetRange(0, 4).ToArray());
+        // level 2: 1.1 x (200 + 0.5) = 220 more: level 2 with 146 + 220 - 264 = 102
+        Assert.Equal(2, PlayerData.mListRole[0].Level);
+        Assert.Equal(102, PlayerData.mListRole[0].Experience);
+        Assert.True(PlayerData.isGetWeapon(0) && PlayerData.isGetWeapon(4));
+        Assert.True(PlayerData.mIsTeachGame0);
+        Assert.Equal(3, PlayerData.getAchiveValues((int)achive.achiveType_passLevel));
     }
 
     [Fact]
@@ -147,40 +158,5 @@ public class ResultsTests
         Assert.Equal(2, PlayerData.mLevelScore[2]);   // the grade is the last one
         Assert.Equal(new[] { 1, 1, 0 }, PlayerData.mStarNum[2].ToArray());   // stars are never taken back
         Assert.Equal(3, PlayerData.OpenedLevel);   // a replay opens nothing
-    }
-
-    [Fact]
-    public void ExperienceCarriesOverALevelUp()
-    {
-        // level 0: 1.4 x 100 = 140 of 204
-        Assert.True(Profile.Load(Won0.Value));
-        Assert.Equal(0, PlayerData.mListRole[0].Level);
-        Assert.Equal(140, PlayerData.mListRole[0].Experience);
-        // level 1: 1.4 x 150 = 210 more: level 1 with 140 + 210 - 204 = 146 of 264
-        Assert.True(Profile.Load(Won1.Value));
-        Assert.Equal(1, PlayerData.mListRole[0].Level);
-        Assert.Equal(146, PlayerData.mListRole[0].Experience);
-        Assert.Contains("exppecent sprite=null fill=0.553", out1);
-    }
-
-    [Fact]
-    public void TheSaveReadsBackFieldByField()
-    {
-        Assert.True(Profile.Load(Won2.Value));
-        string gold = After(After(out2, "> show img_citybg_1"), "txt_strength_3 text=\"");
-        Assert.Equal(int.Parse(gold.Substring(0, gold.IndexOf('"'))), PlayerData.Gold);
-        Assert.Equal(5, PlayerData.Diamond);
-        Assert.Equal(3, PlayerData.OpenedLevel);
-        Assert.Equal(new[] { 1, 1, 1 }, PlayerData.mStarNum[0].ToArray());
-        Assert.Equal(new[] { 1, 1, 1 }, PlayerData.mStarNum[1].ToArray());
-        Assert.Equal(new[] { 1, 1, 0 }, PlayerData.mStarNum[2].ToArray());
-        Assert.Equal(new[] { 0, 0, 0 }, PlayerData.mStarNum[3].ToArray());
-        Assert.Equal(new[] { 5, 5, 3, -1 }, PlayerData.mLevelScore.GetRange(0, 4).ToArray());
-        // level 2: 1.1 x (200 + 0.5) = 220 more: level 2 with 146 + 220 - 264 = 102
-        Assert.Equal(2, PlayerData.mListRole[0].Level);
-        Assert.Equal(102, PlayerData.mListRole[0].Experience);
-        Assert.True(PlayerData.isGetWeapon(0) && PlayerData.isGetWeapon(4));
-        Assert.True(PlayerData.mIsTeachGame0);
-        Assert.Equal(3, PlayerData.getAchiveValues((int)achive.achiveType_passLevel));
     }
 }

@@ -129,9 +129,7 @@ public class TitleTests
     public void J18_BackSavesAndQuitsPauseSavesAndResumeMovesTheSideMissionTimers()
     {
         string dir = Seeded(() => PlayerData.mTaskLevelTime0 = 500);
-        var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Start.dll") + "\" --data \"" + dir + "\"")
-        { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = dir };
-        using (var p = Process.Start(psi))
+        using (var p = Process.Start(GameRun.Start(dir)))
         {
             p.StandardInput.Write("wait 7\npause\nwait 10\n");
             p.StandardInput.Flush();

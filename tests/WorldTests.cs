@@ -9,44 +9,44 @@ using static GameRun;
 // (the profiles below, each made once by its own launches).
 public class WorldTests
 {
-    // the scripts (Level0, ToTheGun, Fire, East, Fight, Win0, Win1), Copy and After are GameRun's
-    static string won0Output;
-    static readonly Lazy<string> Won0 = new Lazy<string>(() => {
-        string dir = GameRun.NewDataDir();
-        won0Output = GameRun.Launch(dir, Win0 + "show\nclick btn_keep\nwait 1\n");
-        return dir;
-    });
-    static readonly Lazy<string> Won1 = new Lazy<string>(() => {
-        string dir = Copy(Won0.Value);
-        GameRun.Launch(dir, Win1);
-        return dir;
-    });
+    // the scripts (Level0, ToTheGun, Fire, East, Fight, Win0, Win1), Copy, After, Count and Number are GameRun's; the first
+    // sessions' progress is Progress's
+    static string Won0 => Progress.Won0.Value.Dir;
+    static string Won1 => Progress.Won1.Value.Dir;
 
     // A player past the tutorials with the levels up to `opened` open and these guns in the slots, written by the game's own
     // saver; such a list scrolled to its newest shows the levels in its recycled cells, so a fight names its cell.
-    static string Opened(int opened, params int[] guns) => Profile.Seed(() => { PlayerData.OpenedLevel = opened; Profile.Arm(guns); });
-    static string Cell(int cell) => "wait 7\nclick Panel\nwait 2\nclick Content/mCellItem(Clone)[" + cell + "]\nwait 2\nclick btn_missionfight\nwait 4\n";
-    const string Walk = "press 480 270 img_battlebg_1\ndrag 60 0 img_battlebg_1\nwait ";
+    static string Opened(int opened, params int[] guns) => Profile.Armed(opened, null, guns);
+    static string Cell(int cell) => ToCity + "click Content/mCellItem(Clone)[" + cell + "]\nwait 2\nclick btn_missionfight\nwait 4\n";
+    const string Walk = East + "wait ";
 
     [Fact]
-    public void J30_MonstersComeFromTheTriggerChaseHitTheHeroAndDieForAchievements()
+    public void J30_MonstersComeFromTheTriggerChaseHitTheHeroAndDieForAchievementsEachKillLeavingOneThing()
     {
         string dir = GameRun.NewDataDir();
         string output = GameRun.Launch(dir, Level0 + "show level_0(Clone)\nwait 2\n"
-            + "event monster_animation_1[0] attacking1 atkBox\nevent monster_animation_1[1] attacking1 atkBox\nevent monster_animation_1[2] attacking1 atkBox\n"
-            + "show mHpTextObj\n" + ToTheGun + Fire + "show level_0(Clone)\nshow mCivilianMsg\nwait 5\n");
+            + Strikes(1) + "show mHpTextObj\n" + ToTheGun + Fire + "show level_0(Clone)\nshow Canvas\nwait 5\n");
 
         // the start's trigger zone woke the first wave: three from the level's scn file, beside the hero
         string wave = After(output, "> show level_0(Clone)");
-        Assert.Equal(3, wave.Substring(0, wave.IndexOf("> wait")).Split("monster_animation_1 at").Length - 1);
+        Assert.Equal(3, Count(wave.Substring(0, wave.IndexOf("> wait")), "monster_animation_1 at"));
         // those in reach hit the hero, 40 each (their level 0 and the role's level 0 add nothing)
-        string hp = After(output, "mHpTextObj text=\"");
-        int left = int.Parse(hp.Substring(0, hp.IndexOf('"')));
+        int left = Number(output, "mHpTextObj text=\"");
         Assert.True(left < 1900 && (1900 - left) % 40 == 0, "HP " + left);
         // the pistol killed three: the objective counted them
         Assert.Contains("mCivilianMsg text=\"Kill:3/3\"", output);
         Assert.Contains("[scene] Settlement", output);
+        // the drop chances sum to a hundred: a kill leaves ammo, cash, a grenade, a cryo grenade or a potion, on the ground
+        // or picked up by the hero
+        string ground = output.Split("> show level_0(Clone)")[2].Split("> show Canvas")[0];
+        int kills = Number(output, "mCivilianMsg text=\"Kill:");
+        int dropped = Count(ground, "prop_")
+            + (Number(output, "mGoldTextObj text=\"") - 1000) / 50
+            + Number(output, "mTextBomb1Obj text=\"") - 3 + Number(output, "mTextBomb2Obj text=\"") - 3
+            + Number(output, "mBulletNumObject text=\"" + Number(output, "mBulletNumObject text=\"") + "/") / 200;
         Assert.True(Profile.Load(dir));
+        dropped += PlayerData.getAchiveValues(19);   // potions taken
+        Assert.True(kills == 3 && dropped >= kills, kills + " kills, " + dropped + " left");
         Assert.True(PlayerData.getAchiveValues(14) >= 3);  // common zombies (more came while the win played)
         Assert.Equal(PlayerData.getAchiveValues(14), PlayerData.getAchiveValues(0));   // all with a handgun
         Assert.Equal(2, PlayerData.getAchiveValues(18));   // the kinds met: _1
@@ -55,15 +55,15 @@ public class WorldTests
     [Fact]
     public void J31_CashOnTheStreetAndTheTrialGunOfLevel2()
     {
-        Assert.True(Profile.Load(Won0.Value));
+        Assert.True(Profile.Load(Won0));
         int gold = PlayerData.Gold;
-        string output = GameRun.Launch(Copy(Won0.Value), Fight(1) + "show mGetPropTxt\nshow mGoldTextObj\n");
+        string output = GameRun.Launch(Copy(Won0), Fight(1) + "show mGetPropTxt\nshow mGoldTextObj\n");
         // the bundle at the start
         Assert.Contains("mGetPropTxt text=\"Cash+100\"", output);
         Assert.Contains("mGoldTextObj text=\"" + (gold + 100) + "\"", output);
 
         // level 2 (the newest open): the AK47 lying at the start is picked up as a trial gun, and the offer opens
-        output = GameRun.Launch(Copy(Won1.Value), Fight(2) + "show mCurGunIocn\nclick btnwp\nwait 1\nshow TrialDialog(Clone)\nclick btn_use\nwait 1\nshow mBulletNumObject\n");
+        output = GameRun.Launch(Copy(Won1), Fight(2) + "show mCurGunIocn\nclick btnwp\nwait 1\nshow TrialDialog(Clone)\nclick btn_use\nwait 1\nshow mBulletNumObject\n");
         Assert.Contains("mCurGunIocn sprite=gun_10", output);
         Assert.Contains("txt_name text=\"AK47\"", output);
         Assert.Contains("mBulletNumObject text=\"30/1170\"", output);   // the free trial's rounds
@@ -72,7 +72,7 @@ public class WorldTests
     [Fact]
     public void J32_TheSurvivorTheFindTheRotatingShotsAndTheGateOfLevel1()
     {
-        string output = GameRun.Launch(Copy(Won0.Value), Fight(1).Replace("wait 12", "wait 2.5")
+        string output = GameRun.Launch(Copy(Won0), Fight(1).Replace("wait 12", "wait 2.5")
             + "show level_1(Clone)\nwait 9.5\n" + East + "wait 1.4\nshow level_1(Clone)\nrelease img_battlebg_1\nwait 3\nshow level_1(Clone)\n");
         string[] shows = output.Split("> show level_1(Clone)");
         // the survivor met at the start runs to the shelter (and is gone there later)
@@ -92,7 +92,7 @@ public class WorldTests
     [Fact]
     public void J33_AMessageALookAtTheDepotAShortcutAndTheCutsceneOfLevel1()
     {
-        string output = GameRun.Launch(Copy(Won0.Value), Fight(1) + East + "wait 1.3\nshow mTxtMsg\nwait 0.5\nclick mCurGunIocn\nwait 3\n"
+        string output = GameRun.Launch(Copy(Won0), Fight(1) + East + "wait 1.3\nshow mTxtMsg\nwait 0.5\nclick mCurGunIocn\nwait 3\n"
             + "wait 3\nrelease img_battlebg_1\nshow role\nshow CinemaView(Clone)\nclick CinemaView(Clone)\nwait 6\n");
         Assert.Contains("mTxtMsg text=\"The depot is past the gate.\"", output);
         // the camera's look at the depot holds input off
@@ -107,9 +107,9 @@ public class WorldTests
     [Fact]
     public void J34_Level0IsWonByItsKillsLevel1IsLostWhenItsTimeRunsOut()
     {
-        string dir = Won0.Value;
-        Assert.Contains("[android] onMissionSuccess First Contact", won0Output ?? "");
-        Assert.Contains("  UI_MissionSuccess(Clone)", won0Output ?? "");
+        string dir = Won0, won0Output = Progress.Won0.Value.Output;
+        Assert.Contains("[android] onMissionSuccess First Contact", won0Output);
+        Assert.Contains("  UI_MissionSuccess(Clone)", won0Output);
         Assert.True(Profile.Load(dir));
         Assert.Equal(1, PlayerData.OpenedLevel);
 
@@ -117,15 +117,6 @@ public class WorldTests
         Assert.Contains("mCivilianMsg text=\"04:5", output);   // the level's 5 minutes running out
         Assert.Contains("[android] onMissionFaild Supply Run time over", output);
         Assert.Contains("  UI_MissionFaild(Clone)", After(output, "> wait 295"));
-    }
-
-    static int Count(string text, string what) => text.Split(what).Length - 1;
-    static int Number(string output, string from)
-    {
-        string t = After(output, from);
-        int n = 0;
-        while (n < t.Length && char.IsDigit(t[n])) n++;
-        return int.Parse(t.Substring(0, n));
     }
 
     [Fact]
@@ -142,38 +133,16 @@ public class WorldTests
     }
 
     [Fact]
-    public void DropChances_SumToAHundredSoEveryKillLeavesOneThing()
-    {
-        // a kill leaves ammo, cash, a grenade, a cryo grenade or a potion: on the ground, or picked up by the hero
-        string dir = GameRun.NewDataDir();
-        string output = GameRun.Launch(dir, Level0 + ToTheGun + Fire + "show level_0(Clone)\nshow Canvas\nwait 5\n");
-        string ground = After(output, "> show level_0(Clone)").Split("> show Canvas")[0];
-        int kills = Number(output, "mCivilianMsg text=\"Kill:");
-        int left = Count(ground, "prop_")
-            + (Number(output, "mGoldTextObj text=\"") - 1000) / 50
-            + Number(output, "mTextBomb1Obj text=\"") - 3 + Number(output, "mTextBomb2Obj text=\"") - 3
-            + Number(output, "mBulletNumObject text=\"" + Number(output, "mBulletNumObject text=\"") + "/") / 200;
-        Assert.True(Profile.Load(dir));
-        left += PlayerData.getAchiveValues(19);   // potions taken
-        Assert.True(kills == 3 && left >= kills, kills + " kills, " + left + " left");
-    }
-
-    [Fact]
     public void DoorStates_ABarricadeStandsAtTwentyHpAndFallsAtZero()
     {
         // level 1: the first zombie comes against the barricade (300 HP) and hits it, 40 a blow
-        string hits = "";
-        for (int i = 0; i < 7; i++) hits += "event monster_animation_1[0] attacking1 atkBox\n";
-        string output = GameRun.Launch(Copy(Won0.Value), Fight(1).Replace("wait 12", "wait 4") + hits + "wait 1.5\nshow barricade\n"
+        string hits = Repeat("event monster_animation_1[0] attacking1 atkBox\n", 7);
+        string output = GameRun.Launch(Copy(Won0), Fight(1).Replace("wait 12", "wait 4") + hits + "wait 1.5\nshow barricade\n"
             + "event monster_animation_1[0] attacking1 atkBox\nwait 1.5\nshow level_1(Clone)\n");
         Assert.Contains("barricade at (-3, 2.4)\n  objetBlackLayer", output);   // 20 HP left: still standing
         Assert.DoesNotContain("objetBlackLayer", After(output, "> show level_1(Clone)").Split("gate at")[0]);
     }
-    static float X(string output, string name)
-    {
-        string t = After(output, name + " at (");
-        return float.Parse(t.Substring(0, t.IndexOf(',')), System.Globalization.CultureInfo.InvariantCulture);
-    }
+    static float X(string output, string name) => Xs(output, name)[0];
 
     [Fact]
     public void Burning_TheFlameSetsAZombieAlightForFiveSecondsAndAShotBarrelBlastsTheZombiesNearIt()
@@ -217,7 +186,7 @@ public class WorldTests
     {
         string output = GameRun.Launch(Opened(9), Cell(4) + Walk + "2.7\nrelease img_battlebg_1\nwait 1\n"
             + "event worm_1 attacking1\nevent worm_1 call mouth\nshow mHpTextObj\nshow level_9(Clone)\nwait 2.5\nshow level_9(Clone)\n"
-            + Walk + "7\nrelease img_battlebg_1\n" + string.Concat(System.Linq.Enumerable.Repeat("click CinemaView(Clone)\nwait 1\n", 4))
+            + Walk + "7\nrelease img_battlebg_1\n" + Repeat("click CinemaView(Clone)\nwait 1\n", 4)
             + "event monster_animation_Boss_1 shoot muzzle\nframes 2\nshow level_9_1(Clone)\nwait 0.8\nshow mHpTextObj\n"
             + "event monster_animation_2 shoot mouth\nwait 0.5\nshow mHpTextObj\n");
         // the ambush at map-local 10: the worm's bite (150) and the zombie it calls; its three animations done, it is gone
