@@ -1272,7 +1272,7 @@ public class MonsterAi : BaseScript {
 						}
 					case MonsterData.MONSTER_HP_EVENT.MONSTER_HP_EVENT_ShakeScreen:
 						mHpEventIdx++;
-						Camera.main.SendMessage("shake",6);
+						Camera.main.SendMessage("shake",6f);
 						break;
 					case MonsterData.MONSTER_HP_EVENT.MONSTER_HP_EVENT_ActiveObj:{
 							mHpEventIdx++;

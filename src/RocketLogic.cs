@@ -112,7 +112,7 @@ public class RocketLogic : MonoBehaviour
 						Destroy (rig);
 						mBomb = true;
 						Camera.main.SendMessage ("playeSound", "explode_rocket1");
-						Camera.main.SendMessage ("shake", 4);
+						Camera.main.SendMessage ("shake", 4f);
 				}
 		}
 

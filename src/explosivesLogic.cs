@@ -123,7 +123,7 @@ public class explosivesLogic : BaseScript {
 	{
 		if (e.data.name == "attacking") {
 			// damage monster
-			Camera.main.SendMessage("shake",6);
+			Camera.main.SendMessage("shake",6f);
 			AtkMonster(mDamage);
 		}
 	}

@@ -269,7 +269,7 @@ public class nearToRoleLogic : MonoBehaviour {
 					}
 					else
 					{
-						Camera.main.SendMessage("shake",5);
+						Camera.main.SendMessage("shake",5f);
 					}
 					
 

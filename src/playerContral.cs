@@ -1126,7 +1126,7 @@ public class playerContral : MonoBehaviour {
 
                 if (mCurWeaponData.mGunType == GUN_TYPE.GUN_TYPE_SANDANG)
                 {
-                    Camera.main.SendMessage("shake", 3);
+                    Camera.main.SendMessage("shake", 3f);
                 }
                 for (int i = 0; i < fireNum; i++)
                 {
@@ -1135,7 +1135,7 @@ public class playerContral : MonoBehaviour {
                     {
                         bulletObj = BulletPool.getInstance().GetBullet(mBulletObject[i]);
                         bulletObj.SetActive(true);
-                        Camera.main.SendMessage("shake", 2);
+                        Camera.main.SendMessage("shake", 2f);
                     } else
                     {
                         bulletObj = BulletPool.getInstance().GetBullet(mBulletObject[i]);

@@ -62,7 +62,7 @@ namespace Start
                     Engine.NextFrame(() => Input.SetMouseButtonUp(b)); // up the frame after the down frame
                     break;
                 case "gui": GUI.QueueButton(rest); break;
-                case "type": Type(rest); break;
+                case "type": GUI.QueueText(rest); break;
                 case "event": KeyedEvent(rest); break;
                 case "pause": Engine.SendApplicationPause(true); break;
                 case "resume": Engine.SendApplicationPause(false); break;
@@ -251,6 +251,8 @@ namespace Start
                 foreach (Component c in g.GetComponents<Component>())
                     if ((c.GetType().Name == type || c.GetType().FullName == type) && (!(c is Behaviour b) || b.enabled)) found.Add(c);
             if (found.Count != 1) { Say(found.Count == 0 ? "refused: no active " + type : "refused: " + found.Count + " active " + type + " components"); return; }
+            // the main camera's script takes the plug-in's answers and the messages, no button's tap
+            if (found[0] is MianCamera) { Say("refused: " + type + " is no button's target"); return; }
             if (!Touchable()) return;
             int argc = w.Length > 1 ? 1 : 0;
             MethodInfo m = Array.Find(found[0].GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance),
@@ -269,13 +271,6 @@ namespace Start
             }
             try { m.Invoke(found[0], args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
-        }
-
-        // the keyboard: into the input field on screen (when just one is), else the next GUI.TextField
-        static void Type(string text)
-        {
-            InputField[] fields = UnityEngine.Object.FindObjectsOfType<InputField>();
-            if (fields.Length == 1) fields[0].text = text; else GUI.QueueText(text);
         }
 
         static void KeyedEvent(string rest)

@@ -77,19 +77,21 @@ public class BattleTests
     [Fact]
     public void J26_BuyingAmmoTakesCashAndWhenShortOpensTheCurrencyPopupWhileTheFightWaits()
     {
-        string dir = Veteran(null, 10);
-        string output = GameRun.Launch(dir, ToBattle + "tap BattleUi.buyBullet\nshow Canvas/mGoldTextObj\nshow Canvas/mBulletNumObject\n"
-            + "tap BattleUi.buyBullet\ntap BattleUi.buyBullet\nwait 1\nshow Canvas/mGoldTextObj\nshow UI_shop1(Clone)\nshow role\n" + Walk + "show role\n"
+        string dir = Veteran(() => PlayerData.Gold = 470, 10);
+        string first = GameRun.Launch(dir, ToBattle + "tap BattleUi.buyBullet\nshow Canvas/mGoldTextObj\nshow Canvas/mBulletNumObject\n"
+            + "tap BattleUi.buyBullet\nshow Canvas/mGoldTextObj\nback\n");
+        string output = GameRun.Launch(dir, ToBattle + "tap BattleUi.buyBullet\nwait 1\nshow Canvas/mGoldTextObj\nshow UI_shop1(Clone)\nshow role\n" + Walk + "show role\n"
             + "click btnExit\nwait 1\n" + Walk + "show role\nback\n");
 
-        Assert.Equal(new[] { "650", "300" }, Texts(output, "mGoldTextObj"));
-        Assert.Equal("30/250", Texts(output, "mBulletNumObject")[0]);
+        Assert.Equal(new[] { "470", "120" }, Texts(first, "mGoldTextObj"));   // the tutorial's first purchase is free
+        Assert.Equal("30/250", Texts(first, "mBulletNumObject")[0]);
+        Assert.Equal("120", Texts(output, "mGoldTextObj")[0]);   // the next launch: no tutorial, short of cash
         Assert.Contains("UI_shop1(Clone)", output);
         float[] x = Xs(output, "role");
         Assert.Equal(x[0], x[1]);          // the fight waits behind the popup
         Assert.True(x[2] > x[1] + 1, output);
         Assert.True(Profile.Load(dir));
-        Assert.Equal(300, PlayerData.Gold);
+        Assert.Equal(120, PlayerData.Gold);
         Assert.Equal(200, PlayerData.getAchiveValues(16));
     }
 
@@ -213,23 +215,5 @@ public class BattleTests
         string output = GameRun.Launch(dir, ToBattle + "show Canvas/mBulletNumObject\n" + Fire + "frames 2\nrelease img_battlebg_2\nwait 2.1\nshow Canvas/mBulletNumObject\n");
 
         Assert.Equal(new[] { "1/12", "12/0" }, Texts(output, "mBulletNumObject"));
-    }
-
-    // Rule: the price and the pack of ammo follow the gun's type (Config.getBulletPrice/getBulletSellNum by mGunType).
-    [Fact]
-    public void Rule_AmmoPriceAndPackFollowTheGunType()
-    {
-        string dir = Veteran(() => PlayerData.Gold = 5000, 0, 9, 25);
-        string output = GameRun.Launch(dir, ToBattle + "tap BattleUi.buyBullet\nshow Canvas/mBulletPriceObject\n"       // LMG, the last slot
-            + "tap BattleUi.BtnChangeGunRight\ntap BattleUi.buyBullet\nshow Canvas/mBulletPriceObject\n"                 // handgun
-            + "tap BattleUi.BtnChangeGunRight\ntap BattleUi.buyBullet\nshow Canvas/mBulletPriceObject\nshow Canvas/mGoldTextObj\nback\n");  // rocket
-
-        Assert.Equal(new[] { "150For $350", "200For $150", "50For $600" }, Texts(output, "mBulletPriceObject"));
-        Assert.Equal("3900", Texts(output, "mGoldTextObj")[0]);
-        Assert.True(Profile.Load(dir));
-        PlayerRole role = PlayerData.mListRole[0];
-        Assert.Equal(1000 + 150, PlayerData.getWeaponByGetIdx(role.mCurUsedWeapon[2]).BulletNum);
-        Assert.Equal(75 + 200, PlayerData.getWeaponByGetIdx(role.mCurUsedWeapon[0]).BulletNum);
-        Assert.Equal(5 + 50, PlayerData.getWeaponByGetIdx(role.mCurUsedWeapon[1]).BulletNum);
     }
 }

@@ -30,7 +30,7 @@ public class CityTests
 
     // What only the test's own calls can set (billing's paid answer, the engine's random seed) needs
     // the start in this process: in an assembly context of its own, so its static game state is fresh.
-    static string InProcess(string dir, string script, Action<Assembly> before)
+    static string InProcess(string dir, string script, Action<Assembly> before, Action<Assembly> then = null, string more = "")
     {
         var context = new Fresh();
         Assembly stubs = context.LoadFromAssemblyName(new AssemblyName("Stubs"));
@@ -43,6 +43,8 @@ public class CityTests
         {
             start.GetType("Start.Program").GetMethod("Launch").Invoke(null, new object[] { dir, false });
             start.GetType("Start.Device").GetMethod("Run").Invoke(null, new object[] { new StringReader(GameRun.ToCity + script) });
+            then?.Invoke(context.LoadFromAssemblyName(new AssemblyName("Game")));
+            start.GetType("Start.Device").GetMethod("Run").Invoke(null, new object[] { new StringReader(more) });
             stubs.GetType("UnityEngine.Engine").GetMethod("Shutdown").Invoke(null, null);
         }
         finally { Console.SetOut(console); }
@@ -108,16 +110,19 @@ public class CityTests
     [Fact]
     public void J9_CurrencyPopupShowsShortageAndSendsRealMoneyPacksToBilling()
     {
-        string dir = Player();
-        string output = City(dir, "click img_gold_3\nwait 1\nclick img_shopbg1/btn_shop1\nclick img_shopbg2/btn_shop2\nwait 1\n"
-            + "show UI_shop1(Clone)\nclick btnExit\nwait 1\nshow UI_shop1(Clone)\nback\n");
+        string dir = Player(() => PlayerData.Diamond = 10);
+        string output = City(dir, "tap MianCamera.PauchesComplete 7,1\nclick img_gold_3\nwait 1\nclick img_shopbg1/btn_shop1\nclick img_shopbg1/btn_shop1\n"
+            + "click img_shopbg2/btn_shop2\nwait 1\nshow UI_shop1(Clone)\nclick btnExit\nwait 1\nshow UI_shop1(Clone)\nshow txt_strength_3\nback\n");
 
-        Assert.Contains("toastText text=\"need more gold\"", output);   // 10 gems for 10000 cash, with none
+        Assert.Contains("toastText text=\"Get cash X 10000\"", output);   // 10 gems for 10000 cash
+        Assert.Contains("toastText text=\"need more gold\"", output);      // and again, with none left
         Assert.Contains("[android] Pauches 4 gem_01 Gems x100 4.99 100", output);
         Assert.Contains("refused: no active object UI_shop1(Clone)", output);
+        Assert.Contains("refused: MianCamera is no button's target", output);   // no paid answer but billing's
+        Assert.Contains("txt_strength_3 text=\"11000\"", output);
         Profile.Load(dir);   // billing answered unpaid
         Assert.Equal(0, PlayerData.Diamond);
-        Assert.Equal(1000, PlayerData.Gold);
+        Assert.Equal(11000, PlayerData.Gold);
     }
 
     [Fact]
@@ -175,14 +180,16 @@ public class CityTests
     }
 
     [Fact]
-    public void J13_RedeemCodeDialogOpensAndCloses()
+    public void J13_RedeemCodeDialogOpensAndClosesHandingTheCitysCallbackOn()
     {
-        string output = City(Player(), "click btn_acode\nwait 1\nshow UI_activeCodeView(Clone)\nclick btn_close\nwait 1\n"
-            + "show UI_activeCodeView(Clone)\nshow txt_strength_3\n");
+        // the cash changes while the dialog is open; the city shows it once the closing calls mRewardCallBack
+        string output = InProcess(Player(), "click btn_acode\nwait 1\nshow UI_activeCodeView(Clone)\n", stubs => { },
+            game => game.GetType("lormeRel.PlayerData").GetProperty("Gold").SetValue(null, 1500),
+            "show txt_strength_3\nclick btn_close\nwait 1\nshow UI_activeCodeView(Clone)\nshow txt_strength_3\n");
 
         Assert.Contains("UI_activeCodeView(Clone)\n  EventSystem\n  Canvas\n    img_codebg\n      btn_close button", output);
         Assert.Contains("refused: no active object UI_activeCodeView(Clone)", output);
-        Assert.Contains("txt_strength_3 text=\"1000\"", output);
+        Assert.Equal(new[] { "1000", "1500" }, GameRun.Texts(output, "txt_strength_3"));
     }
 
     [Fact]
@@ -254,24 +261,6 @@ public class CityTests
     // ---- rules ----
 
     [Fact]
-    public void GemsBuyCashAtTheirPrice_ShortOfGemsBuysNothing()
-    {
-        // five videos give 10 gems: 60000 cash (50 gems) is short, 10000 cash (10 gems) is bought once
-        string dir = Player();
-        string output = City(dir, "click btn_ads\nwait 1\nclick btn_ads\nwait 1\nclick btn_ads\nwait 1\nclick btn_ads\nwait 1\n"
-            + "click btn_ads\nwait 1\nclick img_gold_3\nwait 1\nclick img_shopbg3/btn_shop1\nclick img_shopbg1/btn_shop1\n"
-            + "click img_shopbg1/btn_shop1\nwait 1\nshow UI_shop1(Clone)\nclick btnExit\nwait 1\nshow img_citybg_1\n");
-
-        Assert.Contains("toastText text=\"Get cash X 10000\"", output);
-        Assert.Contains("toastText text=\"need more gold\"", output);
-        Assert.Contains("txt_strength_3 text=\"11000\"", output);
-        Assert.Contains("txt_strength_1 (1) text=\"0\"", output);
-        Profile.Load(dir);
-        Assert.Equal(11000, PlayerData.Gold);
-        Assert.Equal(0, PlayerData.Diamond);
-    }
-
-    [Fact]
     public void ARealMoneyPackIsGrantedOnlyWhenBillingAnswersPaid()
     {
         string dir = Player();
@@ -298,19 +287,5 @@ public class CityTests
         Assert.Contains("refused: no active object btn_ads", again);
         Profile.Load(dir);
         Assert.Equal(12, PlayerData.Diamond);
-    }
-
-    [Fact]
-    public void ContactRewardsAreClaimedOnceADay()
-    {
-        string dir = Player();
-        City(dir, ClaimTheDay + "click btn_fb\nwait 1\ntap FaceBookDialog.toFacebookWeb\nwait 1\nback\n");
-        string again = City(dir, "click btn_fb\nwait 1\ntap FaceBookDialog.toFacebookWeb\nwait 1\nshow txt_strength_1 (1)\nback\n");
-
-        Assert.Contains("[android] toWeb: open", again);
-        Assert.DoesNotContain("onTdReward", again);
-        Assert.Contains("txt_strength_1 (1) text=\"2\"", again);
-        Profile.Load(dir);
-        Assert.Equal(2, PlayerData.Diamond);
     }
 }

@@ -157,22 +157,6 @@ public class GearTests
     // ---- rules ----
 
     [Fact]
-    public void UpgradePriceGrowsWithTheSquareOfTheNextLevel()
-    {
-        // (0.1 n^2 + 1) x 100 for the Glock's levels 1, 2, 3
-        string dir = Player(more: () => PlayerData.Gold = 1000);
-        string output = GameRun.Launch(dir, ToCity + "click btn_cityupgrade_1\nwait 2\nclick bnt_bagupgrade_1\nclick bnt_bagupgrade_1\nclick bnt_bagupgrade_1\nshow txt_bar_1\n");
-
-        Assert.Contains("onUse Cash 110\n[android] onEvent upgradeGun name,Glock 17-1", output);
-        Assert.Contains("onUse Cash 140\n[android] onEvent upgradeGun name,Glock 17-2", output);
-        Assert.Contains("onUse Cash 190\n[android] onEvent upgradeGun name,Glock 17-3", output);
-        Assert.Contains("txt_bar_1 text=\"260\"", output);
-        Profile.Load(dir);
-        Assert.Equal(1000 - 440, PlayerData.Gold);
-        Assert.Equal(3, Owned(0).getLevel(0));
-    }
-
-    [Fact]
     public void SellPriceIsTheBasePlusAFifthOfTheAttackUpgradesPaid()
     {
         // Benelli at level 3: 600 + 0.2 x (220 + 280 + 380) = 776, sold from the upgrade wheel

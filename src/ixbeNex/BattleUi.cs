@@ -534,6 +534,7 @@ namespace ixbeNex
             tbg.SetNativeSize ();
 
             //更新枪械价格
+            mBulletPriceObject.SetActive (true);
             Text txt = mBulletPriceObject.GetComponent<Text> ();
             if (Config.resType == res_Location.res_Location_cht) {
                 txt.text = "現金" + Config.getBulletPrice ((int)weapon.mGunType) + "子彈" + Config.getBulletSellNum ((int)weapon.mGunType);
@@ -762,11 +763,10 @@ namespace ixbeNex
                 GameObject con2 = findUiByName (gameObject, "img_battlebg_2");
                 JoyStick joy2 = con2.GetComponent<JoyStick> ();
                 joy2.enabled = true;
-                // needGold is only used for the affordability check; the amount actually deducted
-                // below is always the full price, even during the free tutorial purchase.
                 needGold = 0;
                 Config.mIsTeachedBuyBullet = true; 
                 Destroy (mAtkTips.gameObject);
+                PlayerPrefs.SetString ("mIsTeachedBuyBullet", Config.mIsTeachedBuyBullet.ToString ());
                 PlayerPrefs.Save ();
             }
             // Not enough cash opens the shop; the game-state check keeps a second dialog from
@@ -784,15 +784,15 @@ namespace ixbeNex
                 return;
             }
 
-            // Cash is taken and rounds added by the gun type's price and pack size; achievement 16
-            // counts the total rounds bought.
-            PlayerData.Gold -= Config.getBulletPrice ((int)weapon.mGunType);
+            // Cash is taken (the checked price) and rounds added by the gun type's pack size;
+            // achievement 16 counts the total rounds bought.
+            PlayerData.Gold -= needGold;
             wp.BulletNum += Config.getBulletSellNum ((int)weapon.mGunType);
             PlayerData.setAvhiveValue (16, PlayerData.getAchiveValues (16) + Config.getBulletSellNum ((int)weapon.mGunType));
             updateBulletNum (mPlayer.UsedGunIdx);
             updateGold ();
             Camera.main.SendMessage ("playClickSound");
-            androidMethd.onUse ("Cash", Config.getBulletPrice ((int)weapon.mGunType));
+            androidMethd.onUse ("Cash", needGold);
             androidMethd.onEvent ("buyBullet", "GameName," + Config.mLevelData [PlayerData.mCurFightLevel].mName);
         }
 

@@ -7,15 +7,9 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
 
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-        Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-        Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
-    }
+    public enum SystemLanguage { English }
 
     public static class Application
     {
@@ -24,16 +18,7 @@ namespace UnityEngine
         public static string dataPath { get; internal set; } = "";
         public static string bundleIdentifier => "com.game.shooter";
         public static int targetFrameRate = -1;
-        public static SystemLanguage systemLanguage
-        {
-            get
-            {
-                string n = CultureInfo.CurrentUICulture.Name;
-                if (n.StartsWith("zh")) return n.Contains("Hant") || n.EndsWith("TW") || n.EndsWith("HK") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
-                string e = CultureInfo.CurrentUICulture.EnglishName.Split(' ')[0];
-                return Enum.TryParse(e, out SystemLanguage l) ? l : n == "" ? SystemLanguage.English : SystemLanguage.Unknown;
-            }
-        }
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static void Quit() => Engine.Quitting = true;
     }
 

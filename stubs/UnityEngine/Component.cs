@@ -55,7 +55,7 @@ namespace UnityEngine
         {
             if (!go.activeInHierarchy || destroyed)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                Debug.LogError("StartCoroutine on the inactive object '" + name + "': not started");
                 return null;
             }
             return Engine.StartRoutine(this, routine);
@@ -63,7 +63,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName)
         {
             var m = Engine.FindMethod(GetType(), methodName, false);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+            if (m == null) { Debug.LogError("StartCoroutine: no method '" + methodName + "' to start"); return null; }
             return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
         public void StopAllCoroutines() { foreach (Coroutine c in routines.ToArray()) c.Stop(); }

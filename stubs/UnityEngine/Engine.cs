@@ -110,7 +110,7 @@ namespace UnityEngine
         {
             if (!scenes.TryGetValue(name, out Action build))
             {
-                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
+                Debug.LogError("no scene named '" + name + "' is registered");
                 return;
             }
             foreach (GameObject g in roots.ToArray()) if (!g.keep) DestroyNow(g);
@@ -272,7 +272,7 @@ namespace UnityEngine
                 if (mb.awoken && mb.started && mb.isActiveAndEnabled) Call(mb, name);
         }
 
-        // no receiver is an error, as with Unity's default SendMessageOptions.RequireReceiver
+        // a message that no script takes is an error
         internal static void Send(IList<GameObject> targets, string name, object value)
         {
             bool any = false;
@@ -280,7 +280,7 @@ namespace UnityEngine
                 if (g.activeInHierarchy)
                     foreach (Component c in g.components.ToArray())
                         if (c is MonoBehaviour mb && !mb.destroyed && Invoke(mb, name, value, value != null)) any = true;
-            if (!any) Debug.LogError("SendMessage " + name + " has no receiver!");
+            if (!any) Debug.LogError("SendMessage " + name + ": no active script takes it");
         }
 
         // ---- coroutines ----

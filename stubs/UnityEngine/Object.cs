@@ -36,7 +36,7 @@ namespace UnityEngine
 
         static Object Clone(Object original)
         {
-            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (original == null) throw new ArgumentException("Instantiate: no object to copy");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
             if (src == null)
             {   // an asset: a plain copy

@@ -65,7 +65,7 @@ namespace UnityEngine
         {
             if (assetToUnload is GameObject || assetToUnload is Component)
             {
-                Debug.LogError("UnloadAsset may only be used on individual assets and can not be used on GameObject's / Components or AssetBundles");
+                Debug.LogError("UnloadAsset takes one asset, not an object or a component");
                 return;
             }
             foreach (var kv in new List<KeyValuePair<string, Object>>(cache))

@@ -20,7 +20,7 @@ namespace UnityEngine
 		{
 			if (mClassName == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity")
 				return (T)(object)new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity");
-			throw new InvalidOperationException("java.lang.NoSuchFieldError: " + mClassName + "." + fieldName);
+			throw new InvalidOperationException("no static field " + mClassName + "." + fieldName);
 		}
 
 		public void Dispose() { }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI controls (UnityEngine.UI): Selectable, Button (onClick on a click), InputField, ColorBlock and ScrollRect
+// Stand-in for Unity's UI controls (UnityEngine.UI): Selectable, Button (onClick on a click), ColorBlock and ScrollRect
 // (dragging moves its content inside its own rect and reports the normalized position).
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -19,13 +19,6 @@ namespace UnityEngine.UI
         // a press on a control stops at the control (nothing behind it sees the press)
         public virtual void OnPointerDown(PointerEventData eventData) { }
         public virtual void OnPointerUp(PointerEventData eventData) { }
-    }
-
-    // the device's typed text goes into the input field on screen
-    public class InputField : Selectable
-    {
-        string m_Text = "";
-        public string text { get => m_Text; set => m_Text = value ?? ""; }
     }
 
     public class Button : Selectable, IPointerClickHandler
