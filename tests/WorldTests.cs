@@ -25,7 +25,7 @@ public class WorldTests
     {
         string dir = GameRun.NewDataDir();
         string output = GameRun.Launch(dir, Level0 + "show level_0(Clone)\nwait 2\n"
-            + Strikes(1) + "show mHpTextObj\n" + ToTheGun + Fire + "show level_0(Clone)\nshow Canvas\nwait 5\n");
+            + Strikes(1) + "show mHpTextObj\n" + ToTheGun + "show level_0(Clone)\n" + Fire + "show level_0(Clone)\nshow Canvas\nwait 5\n");
 
         // the start's trigger zone woke the first wave: three from the level's scn file, beside the hero
         string wave = After(output, "> show level_0(Clone)");
@@ -33,12 +33,15 @@ public class WorldTests
         // those in reach hit the hero, 40 each (their level 0 and the role's level 0 add nothing)
         int left = Number(output, "mHpTextObj text=\"");
         Assert.True(left < 1900 && (1900 - left) % 40 == 0, "HP " + left);
+        // having struck, they follow the hero as he walks east: the two beside him step after him
+        float[] xs = Xs(output, "monster_animation_1");
+        Assert.True(xs[3] > xs[0] && xs[4] > xs[1], string.Join(" ", xs));
         // the pistol killed three: the objective counted them
         Assert.Contains("mCivilianMsg text=\"Kill:3/3\"", output);
         Assert.Contains("[scene] Settlement", output);
         // the drop chances sum to a hundred: a kill leaves ammo, cash, a grenade, a cryo grenade or a potion, on the ground
         // or picked up by the hero
-        string ground = output.Split("> show level_0(Clone)")[2].Split("> show Canvas")[0];
+        string ground = output.Split("> show level_0(Clone)")[3].Split("> show Canvas")[0];
         int kills = Number(output, "mCivilianMsg text=\"Kill:");
         int dropped = Count(ground, "prop_")
             + (Number(output, "mGoldTextObj text=\"") - 1000) / 50

@@ -44,7 +44,7 @@ namespace UnityEngine
         bool seen;
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
-        // after LateUpdate: a renderer entering or leaving every camera's view tells its object's scripts
+        // after LateUpdate: a renderer entering or leaving every camera's view tells its object's scripts once they have started
         internal static void UpdateVisibility()
         {
             var views = new List<Rect>();
@@ -66,10 +66,10 @@ namespace UnityEngine
                             var br = new Rect(b.min.x, b.min.y, b.size.x, b.size.y);
                             foreach (Rect view in views) v |= view.Overlaps(br) || view.Contains(b.center);
                         }
-                        if (v == r.seen) continue;
+                        if (v == r.seen || g.components.Exists(c => c is MonoBehaviour m && !m.started && m.isActiveAndEnabled)) continue;
                         r.seen = v;
                         foreach (Component c in g.components.ToArray())
-                            if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Engine.Call(mb, v ? "OnBecameVisible" : "OnBecameInvisible");
+                            if (c is MonoBehaviour mb && mb.started && !mb.destroyed) Engine.Call(mb, v ? "OnBecameVisible" : "OnBecameInvisible");
                     }
         }
     }
