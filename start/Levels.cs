@@ -87,6 +87,7 @@ namespace Start
                 case 2:   // the bridge: hold it; barrels and a turret on it, a cryo item (the trial gun is offered here)
                     Target(map, Task(LevelTarget_type.LevelTarget_survivalTime, "Hold the bridge for 60 s|坚守大桥60秒", 0, 60));
                     Pickup(map, "Prefabs/prop_gun", 2.3f, 6, PROP_ITEM.PROP_ITEM_GUN, 10, 200);
+                    Pickup(map, "Prefabs/prop_box1", 2, 6.3f, PROP_ITEM.PROP_ITEM_BOX, 0, 2);   // a gold box (box.xml id 2)
                     Barrel(map, 10, 7);
                     Barrel(map, 14, 5);
                     Turret(map, 18, 10);

@@ -225,9 +225,9 @@ namespace Start
             var md = root.AddComponent<MonsterData>();
             md.mHp = 100;
             md.mPrefableName = path;   // the pool it goes back to
-            // what a kill leaves: one of ammo, cash, grenade, cryo grenade, potion (bands summing to 100), now and then an item
-            md.mDrop = new MonsterData.DropData { mBulletRdm = 20, mMoneyRdm = 40, mMoneyNum = 50, mBomb1Rdm = 10, mBomb2Rdm = 10, mHpRdm = 20,
-                mNuclearRdm = 3, mIceBombRdm = 3, mRotateShootRdm = 3 };
+            // what a kill leaves: one of a wooden box (box 0), ammo, cash, grenade, cryo grenade, potion (bands of 100), now and then an item
+            md.mDrop = new MonsterData.DropData { mBoxRdm = 5, mBoxId = 0, mBulletRdm = 20, mMoneyRdm = 35, mMoneyNum = 50, mBomb1Rdm = 10,
+                mBomb2Rdm = 10, mHpRdm = 20, mNuclearRdm = 3, mIceBombRdm = 3, mRotateShootRdm = 3 };
             UnityEngine.Object.DestroyImmediate(ai.mMapObject);
             ai.mMapObject = null;   // the map it is placed in (Start)
             ai.mAtkBox.name = "atkBox";

@@ -22,7 +22,8 @@ public class ResultsTests
     static string out2;
     static readonly Lazy<string> Won2 = new Lazy<string>(() => {
         string dir = Copy(Won1);
-        out2 = GameRun.Launch(dir, Fight(2) + "wait 70\n" + Success + "show UI_appraise(Clone)\ntap RateView.keyToRate\nwait 1\n"
+        out2 = GameRun.Launch(dir, Fight(2) + "wait 70\n" + Success + "show UI_equipbox 1(Clone)\nclick btn_sell2\nwait 2\n"
+            + "show UI_appraise(Clone)\ntap RateView.keyToRate\nwait 1\n"
             + "tap SettlementSuccess.keyNext\nwait 2\nshow img_citybg_1\n");
         return dir;
     });
@@ -99,6 +100,10 @@ public class ResultsTests
         screen = Until(After(out2, "> " + Success), "> ");
         Assert.Contains("star2 sprite=settle_star2\n    task2 text=\"Use only the AK47\"", screen);
         Assert.Contains("score sprite=settle_img_b", screen);
+        // the gold box found at the start opens: an AK47, sold for its price (2500) before the rating
+        Assert.Contains("boxNum text=\"X 1\"", screen);
+        Assert.Contains("txt_equipgun_1 text=\"AK47\"", out2);
+        Assert.Contains("[android] onPurchase Cash 2500 0", After(out2, "> click btn_sell2"));
         Assert.Contains("[android] onEvent showRateView param,1", out2);
         Assert.Contains("[android] onTdReward rate 5", out2);
         Assert.Contains("txt_strength_1 (1) text=\"5\"", out2);
@@ -106,6 +111,7 @@ public class ResultsTests
         Assert.True(Profile.Load(won2));
         Assert.Equal(3, PlayerData.OpenedLevel);
         Assert.Equal(3, PlayerData.getAchiveValues((int)achive.achiveType_passLevel));
+        Assert.False(PlayerData.isGetWeapon(10));   // the AK47 sold
     }
 
     [Fact]
