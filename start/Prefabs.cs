@@ -126,7 +126,14 @@ namespace Start
             var go = Obj("ListView", canvas);
             Size(go, w, h);
             var content = Obj("Content", go);
-            Get<ScrollRect>(go).content = Size(content, w, h);
+            var sr = Get<ScrollRect>(go);
+            var rt = sr.content = Size(content, w, h);
+            if (arr == TabviewView.Arrangement.Horizontal)
+            {   // the level map's: stretched across the view and anchored at its top, the pivot TabviewView gives it on the
+                // view's top left corner; it scrolls sideways only
+                rt.anchorMin = new Vector2(0, 1); rt.anchorMax = Vector2.one; rt.sizeDelta = new Vector2(0, h);
+                rt.pivot = new Vector2(0, 0.5f); rt.anchoredPosition = Vector2.zero; sr.vertical = false;
+            }
             var sl = go.AddComponent<ScrollList>();
             sl.arrangement = arr;
             sl.mCellItemSize = new Vector2(cw, ch);

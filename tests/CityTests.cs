@@ -61,13 +61,19 @@ public class CityTests
     public void J6_LevelMapOpensTheBriefingAndFightLoadsTheLevel_ALockedLevelRefuses()
     {
         string output = City(Player(), "show ListView\nclick mCellItem(Clone)[2]\nwait 1\nshow UI_mission(Clone)\n"
-            + "click mCellItem(Clone)[1]\nwait 1\nshow UI_mission(Clone)\nclick btn_missionfight\nwait 1\nshow\n");
+            + "click mCellItem(Clone)[1]\nwait 1\nshow UI_mission(Clone)\nclick btn_missionback\nwait 1\n"
+            // the map dragged to its end (the last cell built) and back, then its first cell tapped where it shows
+            + "press 480 270 ListView\n" + GameRun.Repeat("drag -300 0 ListView\n", 8) + "release ListView\nshow ListView\n"
+            + "press 480 270 ListView\n" + GameRun.Repeat("drag 300 0 ListView\n", 8) + "release ListView\n"
+            + "press 140 270 ListView\nrelease ListView\nwait 1\nshow img_missionbg_1/txt_mission_1\nclick btn_missionfight\nwait 1\nshow\n");
 
         Assert.Contains("txt_city_1 text=\"The Bridge\"", output);
         Assert.Contains("      img_citylucked_1", output);
         Assert.Contains("refused: no active object UI_mission(Clone)", output);   // level 2 is locked
         Assert.Contains("txt_mission_1 text=\"Fight through to the supply depot.\"", output);
         Assert.Contains("txt_mission_2 text=\"Finish with at least 50% HP\"", output);
+        Assert.Contains("mCellItem(Clone) sprite=city_mission_9", output);   // the map's last cell
+        Assert.Contains("txt_mission_1 text=\"Clear the street of zombies.\"", output);   // First Contact after the drags
         Assert.Contains("[scene] LoadingScene", output);
         Assert.Contains("scene LoadingScene\n  Main Camera\n  Canvas\n    mTxt", output);
     }

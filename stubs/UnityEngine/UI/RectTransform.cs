@@ -1,24 +1,36 @@
-// Stand-in for Unity's UI layout types in UnityEngine: RectTransform (rect from sizeDelta and pivot, anchored at the
-// parent's centre), Canvas (a root canvas covers the screen, screen-space overlay: world units are screen pixels),
-// RectTransformUtility, TextAnchor and ICanvasRaycastFilter.
+// Stand-in for Unity's UI layout types in UnityEngine: RectTransform (rect from sizeDelta, anchors and pivot; anchored
+// at the parent's centre unless told), Canvas (a root canvas covers the screen, screen-space overlay: world units are
+// screen pixels), RectTransformUtility, TextAnchor and ICanvasRaycastFilter.
 namespace UnityEngine
 {
     public class RectTransform : Transform
     {
-        Vector2 size = new Vector2(100, 100), piv = new Vector2(0.5f, 0.5f);
+        Vector2 size = new Vector2(100, 100), piv = new Vector2(0.5f, 0.5f), aMin = new Vector2(0.5f, 0.5f), aMax = new Vector2(0.5f, 0.5f);
 
         public Vector2 sizeDelta { get => size; set => size = value; }
         public Vector2 pivot { get => piv; set => piv = value; }
+        public Vector2 anchorMin { get => aMin; set => aMin = value; }
+        public Vector2 anchorMax { get => aMax; set => aMax = value; }
         public Rect rect
         {
             get
             {
                 Vector2 s = Canvas.IsRoot(this) ? new Vector2(Screen.width, Screen.height) : size;
+                // stretched between its anchors: the parent's size there plus sizeDelta
+                if (aMin != aMax && parentT is RectTransform p) { Rect r = p.rect; s += new Vector2(r.width * (aMax.x - aMin.x), r.height * (aMax.y - aMin.y)); }
                 return new Rect(-piv.x * s.x, -piv.y * s.y, s.x, s.y);
             }
         }
-        // the anchor point is the parent rect's centre
-        Vector2 AnchorPoint => parentT is RectTransform p ? p.rect.center : Vector2.zero;
+        // the anchor point: in the parent's rect, between the anchors as the pivot lies in this rect
+        Vector2 AnchorPoint
+        {
+            get
+            {
+                if (!(parentT is RectTransform p)) return Vector2.zero;
+                Rect r = p.rect;
+                return new Vector2(r.x + r.width * (aMin.x + (aMax.x - aMin.x) * piv.x), r.y + r.height * (aMin.y + (aMax.y - aMin.y) * piv.y));
+            }
+        }
         public Vector2 anchoredPosition
         {
             get => (Vector2)localPosition - AnchorPoint;
