@@ -179,6 +179,16 @@ namespace Start
         static bool Down(GameObject target, Vector2 at)
         {
             pointer = new PointerEventData(UnityEngine.Object.FindObjectOfType<EventSystem>()) { position = at, pressPosition = at };
+            // a raycast filter drawn above the target (later in the hierarchy) that takes the point takes the touch
+            GameObject hit = target;
+            bool above = false;
+            foreach (GameObject o in Active())
+            {
+                if (above && o.GetComponent<Graphic>() is Graphic gr && gr is ICanvasRaycastFilter f && gr.isActiveAndEnabled && gr.raycastTarget
+                    && RectTransformUtility.RectangleContainsScreenPoint(gr.rectTransform, at, null) && f.IsRaycastLocationValid(at, null)) hit = o;
+                above |= o == target;
+            }
+            if (hit != target) { Say("refused: " + hit.name + " lies over " + target.name); target = hit; }
             while (target.transform.parent != null && LetsThrough(target)) target = target.transform.parent.gameObject;
             pressTarget = target;
             dragging = false;

@@ -41,7 +41,9 @@ namespace Start
             Engine.RegisterPrefab("Prefabs/teachPanel", root => {
                 var gv = root.AddComponent<GuidView>();
                 root.AddComponent<GuideHighlightMask>();
+                Size(root, 960, 540);   // the dim mask covers the screen
                 Size(gv.mClip, 100, 100);
+                gv.mDescrib.transform.SetParent(gv.mTxtPanel.transform, false);   // the text unfolds and hides with its panel
                 Ui(root);
             });
 
@@ -89,7 +91,12 @@ namespace Start
                 return;
             }
             var canvas = UiCanvas(root);
-            if (type == typeof(CityView)) List(canvas, TabviewView.Arrangement.Horizontal, 960, 360, 280, 360);
+            if (type == typeof(CityView))
+            {   // the level map, and the bottom row side by side (CityView raises them to y -200)
+                List(canvas, TabviewView.Arrangement.Horizontal, 960, 360, 280, 360);
+                string[] row = { "btn_cityequip_1", "btn_cityupgrade_1", "btn_cityskill_1", "btn_cityshop", "btnachive" };
+                for (int i = 0; i < row.Length; i++) Size(Obj(row[i], canvas), 120, 100).localPosition = new Vector3(160 * i - 320, -200, 0);
+            }
             if (type == typeof(EquipView)) List(canvas, TabviewView.Arrangement.Vertical, 400, 400, 400, 100);
             if (type == typeof(ArsenalView)) List(canvas, TabviewView.Arrangement.Vertical, 400, 420, 400, 120);
             if (type == typeof(DailyReward))

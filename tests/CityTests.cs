@@ -10,12 +10,12 @@ public class CityTests
 {
     // ---- helpers ----
 
-    // The title opens the city once level 0 is won (PlayerData.mIsTeachGame0). Such a player as the first
-    // launch leaves the rest: level 1 open, the other tutorials not taught, today's daily reward due (and with
-    // it the day's counts: the server's date made it so); plus what the test changes.
+    // The title opens the city once level 0 is won (PlayerData.mIsTeachGame0), and the city's guides mask all
+    // but their own taps until level 2 is open and the weapon and upgrade are taught. Such a player, with
+    // today's daily reward due (and with it the day's counts: the server's date made it so); plus what the test changes.
     static string Player(Action more = null) => Profile.Seed(() =>
     {
-        PlayerData.mIsTeachAddeuip = PlayerData.mIsTeachUpgrade = PlayerData.mIsTeachChangeGun = false;
+        PlayerData.OpenedLevel = 2;
         PlayerData.mCanGetDailyReward = true;
         foreach (string reward in new[] { "fbshre", "fbinvite", "fbWeb" }) PlayerPrefs.SetString(reward, "True");
         more?.Invoke();
@@ -62,16 +62,16 @@ public class CityTests
     [Fact]
     public void J6_LevelMapOpensTheBriefingAndFightLoadsTheLevel_ALockedLevelRefuses()
     {
-        string output = City(Player(), "show ListView\nclick mCellItem(Clone)[2]\nwait 1\nshow UI_mission(Clone)\n"
+        string output = City(Player(), "show ListView\nclick mCellItem(Clone)[3]\nwait 1\nshow UI_mission(Clone)\n"
             + "click mCellItem(Clone)[1]\nwait 1\nshow UI_mission(Clone)\nclick btn_missionback\nwait 1\n"
             // the map dragged to its end (the last cell built) and back, then its first cell tapped where it shows
             + "press 480 270 ListView\n" + GameRun.Repeat("drag -300 0 ListView\n", 8) + "release ListView\nshow ListView\n"
             + "press 480 270 ListView\n" + GameRun.Repeat("drag 300 0 ListView\n", 8) + "release ListView\n"
             + "press 140 270 ListView\nrelease ListView\nwait 1\nshow img_missionbg_1/txt_mission_1\nclick btn_missionfight\nwait 1\nshow\n");
 
-        Assert.Contains("txt_city_1 text=\"The Bridge\"", output);
+        Assert.Contains("txt_city_1 text=\"Hospital\"", output);
         Assert.Contains("      img_citylucked_1", output);
-        Assert.Contains("refused: no active object UI_mission(Clone)", output);   // level 2 is locked
+        Assert.Contains("refused: no active object UI_mission(Clone)", output);   // level 3 is locked
         Assert.Contains("txt_mission_1 text=\"Fight through to the supply depot.\"", output);
         Assert.Contains("txt_mission_2 text=\"Finish with at least 50% HP\"", output);
         Assert.Contains("mCellItem(Clone) sprite=city_mission_9", output);   // the map's last cell
@@ -125,10 +125,10 @@ public class CityTests
         Assert.Contains("[android] Pauches 4 gem_01 Gems x100 4.99 100", output);
         Assert.Contains("refused: no active object UI_shop1(Clone)", output);
         Assert.Contains("refused: MianCamera is no button's target", output);   // no paid answer but billing's
-        Assert.Contains("txt_strength_3 text=\"11000\"", output);
+        Assert.Contains("txt_strength_3 text=\"12000\"", output);   // with the day's 1000
         Profile.Load(dir);   // billing answered unpaid
         Assert.Equal(0, PlayerData.Diamond);
-        Assert.Equal(11000, PlayerData.Gold);
+        Assert.Equal(12000, PlayerData.Gold);
     }
 
     [Fact]

@@ -94,22 +94,26 @@ public static class GameRun
     public const string Fire = "press 480 270 img_battlebg_2\nwait 10\nrelease img_battlebg_2\n";
     // level 0 won on the first launch: the pistol kills the three, the success screen
     public const string Win0 = Level0 + ToTheGun + Fire + "wait 5\n";
+    // the city's guides, whose mask lets only the guided taps through: after level 0, change the weapon; after level 1, upgrade it
+    public const string WeaponGuide = "click btn_cityequip_1\nwait 2\nclick equip_btn_2\nclick ListView/Content/mCellItem(Clone)[0]\nclick btn_on_1\nclick btn_gold_1\nwait 2\n";
+    public const string UpgradeGuide = "click btn_cityupgrade_1\nwait 2\nclick mObjectItem(Clone)[0]\nclick bnt_bagupgrade_1\nwait 1\nclick btn_gold_1\nwait 2\n";
     // level 1 won on a later launch: east to the depot, its cutscene tapped away
     public static readonly string Win1 = Fight(1) + East + "wait 7.5\nrelease img_battlebg_1\nclick CinemaView(Clone)\nwait 8\n";
 }
 
 // The progress of the first sessions, each made once (each launch starting from the one before's save): level 0 won on
-// the first launch (the success screen shown, its box kept, Next), then level 1 (Back to the city).
+// the first launch (the success screen shown, its box kept, Next, the city's weapon guide), then level 1 (Back to the
+// city, its upgrade guide).
 public static class Progress
 {
     public static readonly Lazy<(string Dir, string Output)> Won0 = new Lazy<(string, string)>(() => {
         string dir = GameRun.NewDataDir();
         return (dir, GameRun.Launch(dir, GameRun.Win0 + "show\nshow UI_MissionSuccess(Clone)\nshow UI_equipbox 1(Clone)\nclick btn_sell2\nwait 1\n"
-            + "show UI_equipbox 1(Clone)\nclick btn_keep\nwait 2\nshow btn_next\ntap SettlementSuccess.keyNext\nwait 2\n"));
+            + "show UI_equipbox 1(Clone)\nclick btn_keep\nwait 2\nshow btn_next\ntap SettlementSuccess.keyNext\nwait 2\n" + GameRun.WeaponGuide));
     });
     public static readonly Lazy<(string Dir, string Output)> Won1 = new Lazy<(string, string)>(() => {
         string dir = GameRun.Copy(Won0.Value.Dir);
-        return (dir, GameRun.Launch(dir, GameRun.Win1 + "show UI_MissionSuccess(Clone)\ntap SettlementSuccess.keyBack\nwait 2\n"));
+        return (dir, GameRun.Launch(dir, GameRun.Win1 + "show UI_MissionSuccess(Clone)\ntap SettlementSuccess.keyBack\nwait 2\n" + GameRun.UpgradeGuide));
     });
 }
 

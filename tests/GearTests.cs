@@ -132,19 +132,20 @@ public class GearTests
         // A first launch: the intro leads to level 0; quitting it opens the city's first tutorial.
         string first = GameRun.Launch(GameRun.NewDataDir(), ToCity + "wait 11\ntap BattleUi.keyPause\nwait 0.5\ntap PauseView.keyQuit\nwait 2\n"
             + "show teachPanel(Clone)\nclick btn_cityequip_1\nclick ListView/Content/mCellItem(Clone)[0]\nwait 1\nshow UI_mission(Clone)\n");
-        Assert.Contains("teachPanel(Clone) sprite=null\n  mArrow\n  mDescrib text=\"choose battle level\"", first);
+        Assert.Contains("teachPanel(Clone) sprite=null\n  mArrow\n  mTxtPanel\n    mDescrib text=\"choose battle level\"", first);
         Assert.Contains("nothing on btn_cityequip_1 takes a touch", first);
-        Assert.Contains("      txt_mission_3 text=\"Use only handguns\"\n    teachPanel(Clone)", first);
+        Assert.Contains("      txt_mission_3 text=\"Use only handguns\"\n    teachPanel(Clone) sprite=null\n      mArrow\n      mClip\n", first);   // its text panel hidden
 
         // Level 0 won, level 2 open: the weapon tutorial, then the upgrade tutorial.
         string dir = Player(false, false, () => PlayerData.OpenedLevel = 2);
-        string output = GameRun.Launch(dir, ToCity + "show mDescrib\nclick btn_cityequip_1\nwait 2\nshow mDescrib\nclick equip_btn_2\nshow mDescrib\n"
+        string output = GameRun.Launch(dir, ToCity + "show mDescrib\nclick btn_cityupgrade_1\nclick btn_cityequip_1\nwait 2\nshow mDescrib\nclick equip_btn_2\nshow mDescrib\n"
             + "click ListView/Content/mCellItem(Clone)[0]\nclick btn_on_1\nclick btn_gold_1\nwait 2\nshow mDescrib\n"
             + "click btn_cityupgrade_1\nwait 2\nclick mObjectItem(Clone)[0]\nclick bnt_bagupgrade_1\nwait 1\nshow UI_upgrade(Clone)/Canvas\nclick btn_gold_1\nwait 2\nshow mDescrib\n");
         string[] steps = { "Try to change your weapon", "Tap here go to select main weapon", "Tap here go to select weapon and put it on",
             "Tap here go to Upgrade page" };
         int at = 0;
         foreach (string s in steps) { at = output.IndexOf("mDescrib text=\"" + s + "\"", at); Assert.True(at > 0, s + "\n" + output); }
+        Assert.Contains("refused: teachPanel(Clone) lies over btn_cityupgrade_1", output);   // outside the hole
         Assert.Contains("[android] onEvent teach tid,4", output);
         Assert.Contains("[android] onEvent teach tid,5", output);
         Assert.Contains("  teachArrow(Clone)", output);
