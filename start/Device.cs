@@ -184,7 +184,7 @@ namespace Start
             bool above = false;
             foreach (GameObject o in Active())
             {
-                if (above && o.GetComponent<Graphic>() is Graphic gr && gr is ICanvasRaycastFilter f && gr.isActiveAndEnabled && gr.raycastTarget
+                if (above && o.GetComponent<ICanvasRaycastFilter>() is ICanvasRaycastFilter f && f is Graphic gr && gr.isActiveAndEnabled && gr.raycastTarget
                     && RectTransformUtility.RectangleContainsScreenPoint(gr.rectTransform, at, null) && f.IsRaycastLocationValid(at, null)) hit = o;
                 above |= o == target;
             }

@@ -83,7 +83,7 @@ public class CityTests
     [Fact]
     public void J7_ASideMissionAppearsInItsSlot_FightingItClearsTheSlot()
     {
-        string dir = Player(() => { PlayerData.OpenedLevel = 2; PlayerData.mTaskLevelTime0 = PlayerData.mTaskLevelTime1 = 2; });
+        string dir = Player(() => PlayerData.mTaskLevelTime0 = PlayerData.mTaskLevelTime1 = 2);
         string output = City(dir, "wait 2\nshow img_citybg_5\nshow img_citybg_6\nclick img_citybg_5\nwait 1\n"
             + "show img_missionbg_1/txt_mission_1\nclick btn_missionfight\nwait 1\nback\n");
 
