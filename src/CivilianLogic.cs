@@ -320,9 +320,12 @@ public class CivilianLogic : MonoBehaviour {
 	}
 
 	public void excuteDamage(float damage = 0f){
-		// Removes its graph point first so the pathfinding graph no longer holds this civilian.
-		if (this.mFlushPoint) {
+		// Removes its graph point first so the pathfinding graph no longer holds this civilian;
+		// a later flush makes a new one rather than deleting its old id, which another may hold.
+		if (this.mPoint != null) {
 			this.mGraph.deltPoint (this.mPoint.mId);
+			this.mPoint = null;
+			this.mFlushPoint = false;
 		}
 
 		if (this.mFAttacker != null) {

@@ -177,12 +177,11 @@ public class DoorLogic : MonoBehaviour
 				break;
 			case DOOR_TYPE.DOOR_TYPE_NEEDATTACKBYROLE:
 			case DOOR_TYPE.DOOR_TYPE_NEEDATTACKBYALL:
-				// Burn damage is applied every frame for mContinueTime seconds, so total burn
-				// scales with frame rate.
+				// Burn damage is per second for mContinueTime seconds, scaled by frame time.
 				if(mContinueTime>0)
 				{
 					mContinueTime -= Time.deltaTime;
-					excuteDamage(mContinueDamage);
+					excuteDamage(mContinueDamage*Time.deltaTime);
 				}
 				break;
 			default:
@@ -207,7 +206,7 @@ public class DoorLogic : MonoBehaviour
 	//门直接被打开需要调用这个方法
 	public void excuteDamage(float damage,bool needfire = false)
 	{
-		if(mState == DOOR_STATE.DOOR_STATE_DESTORY)
+		if(mState == DOOR_STATE.DOOR_STATE_DESTORY || info.mAllHp <= 0)
 		{
 			return;
 		}
@@ -230,8 +229,7 @@ public class DoorLogic : MonoBehaviour
 			info.mCurStateIdx = bestIdx;
 			spineAnimationState.SetAnimation(0,info.states[bestIdx].curAnimaName,false);
 		}
-		// Nothing stops repeated calls between now and the animation end; each call subtracts
-		// again and reruns this block until spineAmiantionCompelte sets DESTORY.
+		// Runs once: a door at zero hp takes no more damage while its last animation plays.
 		if(info.mAllHp <= 0)
 		{
 			if(mIsHideDoor)

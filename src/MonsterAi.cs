@@ -416,15 +416,14 @@ public class MonsterAi : BaseScript {
 						float cos = Mathf.Cos((eulerAngles.z+90)*Mathf.Deg2Rad);
 						
 						Vector2 targetPos = Vector2.zero;
-						targetPos.x = 100*cos;
-						targetPos.y = 100*sin;
+						targetPos.x = pos.x + 100*cos;
+						targetPos.y = pos.y + 100*sin;
 						
 						Vector2 srcPos = Vector2.zero;
 						srcPos.x = pos.x;
 						srcPos.y = pos.y;
 						// The direction aims from the muzzle toward a point 100 units out along
-						// the angle, measured from the origin. It is only close to the pure angle
-						// while the muzzle is near the origin compared with 100.
+						// the angle.
 						Vector2 dis = targetPos - srcPos;
 						if(bsi==null){
 							MonsterShootItem msi = obj.GetComponent<MonsterShootItem>();
@@ -805,8 +804,8 @@ public class MonsterAi : BaseScript {
 		bool repeatadd = false;
 		while(true){
 			// mflushRolePoint is static and cleared in LateUpdate. Only the first monster that
-			// paths toward the player in a frame rebuilds the player's graph node; later monsters
-			// reuse the static mLastTarget.
+			// paths toward the player in a frame links the player's graph node; later monsters
+			// take that node back into the static mLastTarget, which a civilian may have taken.
 			if(mflushRolePoint == false && temp == null){
 				mTargetEnemy = mRole;
 				mflushRolePoint = true;
@@ -820,6 +819,9 @@ public class MonsterAi : BaseScript {
 				if(mLastTarget.mLinesOut.Count<=0){
 					addPointToGraph(mLastTarget);
 				}
+			}else{
+				mTargetEnemy = mRole;
+				mLastTarget = mPlayer.flushPoint(mMapObject,mGraph);
 			}
 			// A true result means this monster has a direct line to the target, so the graph
 			// search is skipped and the path is just target plus parent.
@@ -974,7 +976,7 @@ public class MonsterAi : BaseScript {
 			if(mHitEftActionName!=null&&mHitEftActionName.Length>0){
 				animation.AnimationState.SetAnimation(0, mHitEftActionName, true);
 			}else{
-				animation.AnimationState.SetAnimation(0, eftAnimals[Random.Range(0, 2)], true);
+				animation.AnimationState.SetAnimation(0, eftAnimals[Random.Range(0, 3)], true);
 			}
 			mHitEft.transform.parent = transform;
 			Vector3 pos = Vector3.zero;
@@ -1177,7 +1179,7 @@ public class MonsterAi : BaseScript {
 			if(mHitEftActionName!=null&&mHitEftActionName.Length>0){
 				animation.AnimationState.SetAnimation(0, mHitEftActionName, true);
 			}else{
-				animation.AnimationState.SetAnimation(0, eftAnimals[Random.Range(0, 2)], true);
+				animation.AnimationState.SetAnimation(0, eftAnimals[Random.Range(0, 3)], true);
 			}
 			mHitEft.transform.parent = transform;
 			Vector3 pos = Vector3.zero;

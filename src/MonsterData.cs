@@ -162,10 +162,9 @@ public class MonsterData : MonoBehaviour
         {
             if (mEventDelta <= 0)
                 return;
-            // In non-looping mode, mLoopNum is decremented on each firing. The event keeps firing
-            // while mLoopNum is 0 and stops after it goes below 0, so a value of N gives N+1
-            // firings.
-            if (mLoopNum < 0 && !mLoop)
+            // In non-looping mode, mLoopNum is decremented on each firing and the event stops once
+            // it reaches 0, so a value of N gives N firings.
+            if (mLoopNum <= 0 && !mLoop)
                 return;
             // While the monster is changing state or dying, the timer does not advance, so time in
             // those states never counts toward the next firing.
@@ -259,11 +258,12 @@ public class MonsterData : MonoBehaviour
                         {
                             // While the monster is idle, the timer is held at the threshold so the
                             // swap retries each frame. The attack animation name is changed only
-                            // once the monster is outside idle. In non-looping mode, mLoopNum was
-                            // still decremented.
+                            // once the monster is outside idle; a retry gives the loop count back.
                             if (monster.mAnimaIdx == MONSTER_ANIMA_STATE.MONSTER_ANIMA_STATE_IDEL)
                             {
                                 mTimecount = mEventDelta;
+                                if (!mLoop)
+                                    mLoopNum++;
                             }
                             else
                             {

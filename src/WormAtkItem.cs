@@ -28,7 +28,7 @@ public class WormAtkItem : MonoBehaviour {
 	private void AnimaComplete(Spine.TrackEntry entry)
 	{
 		// With neither follow-up animation set, the object is removed after its first animation.
-		if(mEndAnima == null && mNormalAnima ==null )
+		if(string.IsNullOrEmpty(mEndAnima) && string.IsNullOrEmpty(mNormalAnima))
 		{
 			Destroy(gameObject);
 			return;

@@ -271,9 +271,9 @@ public class explosivesLogic : BaseScript {
 
 	public void OnTriggerEnter2D(Collider2D other) {
 		if (other.gameObject.CompareTag ("monster") && other.isTrigger) {
-			// Every entry adds the monster again, so a monster that leaves while not active and
-			// comes back can appear twice and be hit twice.
-			attackedMonster.Add(other.gameObject);
+			// A monster that left while not active is still listed, so it is not added again.
+			if(!attackedMonster.Contains(other.gameObject))
+				attackedMonster.Add(other.gameObject);
 		} 
 	}
 
