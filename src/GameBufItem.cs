@@ -75,10 +75,13 @@ public class GameBufferItem : MonoBehaviour {
 		if (mActionState == spineActionState.spineActionState_standby) {
 			mShowTime -= Deltatime;
 			// isdismiss makes the die animation start only once; actionComplete then destroys the
-			// item because mShowTime is at or below 0.
+			// item because mShowTime is at or below 0. An expired item no longer triggers.
 			if (mShowTime <= 0 && !isdismiss) { //马上消散 但还没消散
 				isdismiss = true;
 				mSkeleton.state.SetAnimation(0, "die", false);
+				return;
+			}
+			if (isdismiss) {
 				return;
 			}
 

@@ -152,7 +152,7 @@ public class LevelTarget : MonoBehaviour {
 				{
 					info.activedObject.SetActive(true);
 				}
-				if(tasks.Count<=mCurTaskIdx)
+				if(tasks.Count<=mCurTaskIdx || (ispassLeveltimeIdx && tasks.Count <= (mCurTaskIdx+1)))
 				{
 					if(monsterAi!=null)
 					{
@@ -416,9 +416,8 @@ public class LevelTarget : MonoBehaviour {
 			{
 				int num = 0;
 				GameObject nearestObject = null;
-				// distance starts at 0, so `temp < distance` is never true for real distances and
-				// nearestObject stays null.
-				float distance = 0;
+				// distance starts far beyond any item, so the first item left sets nearestObject.
+				float distance = 100000f;
 				for(int i=0;i<info.mObjList.Count;i++)
 				{
 					if(info.mObjList[i] == null)
@@ -496,6 +495,11 @@ public class LevelTarget : MonoBehaviour {
 				else if(mTimeOver)
 				{
 					mCurTaskIdx += 1;
+					mUpdateMsg = true;
+					if(info.activedObject!=null)
+					{
+						info.activedObject.SetActive(true);
+					}
 				}
 				checkCivilianIsBlocking = true;
 				this.strbuilder.Append("Prop:");

@@ -60,8 +60,8 @@ public class MapScript : MonoBehaviour {
 		EdgeCollider2D collider = this.GetComponent<EdgeCollider2D>();
 		Vector3 max = collider.bounds.max;
 		Vector3 min = collider.bounds.min;
-		Config.mMapWidth = Mathf.Abs(max.x) + Mathf.Abs(min.x);
-		Config.mMApHight = Mathf.Abs(max.y) + Mathf.Abs(min.y);
+		Config.mMapWidth = max.x - min.x;
+		Config.mMApHight = max.y - min.y;
 		Config.mMapMinX = min.x;
 		Config.mMapMinY = min.y;
 		Config.mcurActivedMap = this;
@@ -215,7 +215,7 @@ public class MapScript : MonoBehaviour {
 			myWWW.Dispose();
 		} else if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer) {
 			inString = FileUtils.GetTxtFileContent(filePath);
-		} else if (Application.platform == RuntimePlatform.IPhonePlayer) {
+		} else {
 			inString = FileUtils.GetTxtFileContent(filePath);
 		}
 		float maxDistance = 0f;

@@ -252,8 +252,9 @@ public class Turret : MonoBehaviour {
 						RaycastHit2D[] hit12 = Physics2D.RaycastAll(vp2,vd);
 						///bomb1
 						int count = hit11.Length;
-						float dis = 0;
-						Vector2 endPos = Vector2.zero;
+						// With no hit the bullet flies the ray's 100 units along the barrel.
+						float dis = 100;
+						Vector2 endPos = vp1 + vd;
 						for(int i= 0;i< count;i++)
 						{
 							RaycastHit2D hit2 = hit11[i];
@@ -310,14 +311,14 @@ public class Turret : MonoBehaviour {
 						Vector3 angle2 = mBulletObject1.transform.eulerAngles;
 						bll1.mHitEft.transform.rotation =Quaternion.Euler(angle2);
 						// Flight time assumes 30 units per second, e.g. a hit 6 units away takes
-						// 0.2 seconds; with no hit, dis stays 0 and the bullet targets the origin
-						// instantly.
+						// 0.2 seconds.
 						float ttime= dis/30;
 						bll1.MovetTo(endPos,ttime);
 						
 						///bomb2
 						int count2 = hit12.Length;
-						float dis2 = 0;
+						float dis2 = 100;
+						endPos = vp2 + vd;
 						for(int i= 0;i< count2;i++)
 						{
 							RaycastHit2D hit2 = hit12[i];
@@ -326,8 +327,6 @@ public class Turret : MonoBehaviour {
 								dis2 = hit2.distance;
 								
 								bll2.mHitEft.transform.position = hit2.point;
-								// endPos is reused from the first shot, so if this ray hits
-								// nothing the second bullet goes to the first bullet's end point.
 								endPos = hit2.point;
 								break;
 							}

@@ -17,8 +17,8 @@ namespace lormeRel
         /// </summary>
         public static void initData()
         {
-            // Other platforms, including the macOS editor, set neither path and keep whatever
-            // Config already held.
+            // The other platforms (Windows, macOS and Linux editors and players) read both from
+            // plain folders.
             if (Application.platform == RuntimePlatform.Android)
             {
                 Config.mWritePath = Application.persistentDataPath + "/";
@@ -31,7 +31,7 @@ namespace lormeRel
                 Config.mWritePath = Application.persistentDataPath + "/";
                 Config.StreamingAssetsPath = Application.dataPath + "/Raw/";
             }
-            else if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
+            else
             {
                 Config.mWritePath = Application.persistentDataPath + "/";
                 Config.StreamingAssetsPath = Application.dataPath + "/StreamingAssets/";
