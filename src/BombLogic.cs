@@ -125,13 +125,13 @@ public class BombLogic : BaseScript {
 						float damaged = 800 + 700 * (1.5f - distance) / 1.5f;
 						ma.excuteDamage (damaged, false, false);
 					}
-				}
 
-				// Checked after damage, so a monster killed by this blast adds one to achievement
-				// 7; one already dead before the blast is counted too.
-				if (ma.monsterState == MONSTER_STATE.MONSTER_STATE_DETH) {
-					//成就-爆破专家
-					PlayerData.setAvhiveValue (7, PlayerData.getAchiveValues (7) + 1);
+					// Checked after damage, so a monster killed by this blast adds one to achievement
+					// 7; one already dead before the blast is not counted.
+					if (ma.monsterState == MONSTER_STATE.MONSTER_STATE_DETH) {
+						//成就-爆破专家
+						PlayerData.setAvhiveValue (7, PlayerData.getAchiveValues (7) + 1);
+					}
 				}
 			}
 

@@ -58,7 +58,9 @@ public class BulletLogic : BaseScript {
 	}
 
 	void resetDely(){
-		this.mHitParticle.Play ();
+		if (this.showeft) {
+			this.mHitParticle.Play ();
+		}
 		this.mTimeCount = 0;
 	}
 
@@ -104,7 +106,7 @@ public class BulletLogic : BaseScript {
 		}
 
 		// Plays the hit particle halfway through the scale-out.
-		CallBackDelay (time / 2,resetDely);
+		CallBackDelay (delay + time / 2,resetDely);
 	}
 
 	void compelteMove(){

@@ -176,7 +176,7 @@ public class FollowedAttacter : MonoBehaviour
             else
             {
                 mRigidbody.velocity = Vector2.zero;
-                if (AnimaIdx != 0)
+                if (AnimaIdx == 1)
                 {
                     AnimaIdx = 0;
                     mSpineAnimation.state.SetAnimation(0, "standby2", true);
@@ -440,8 +440,8 @@ public class FollowedAttacter : MonoBehaviour
             RaycastHit2D[] hits = Physics2D.RaycastAll(dir, force, 30, mBulletRayMask);
             int len = hits.Length;
             int hitSum = 0;
-            float distance = 0;
-            Vector2 fpos = Vector2.zero;
+            float distance = 30;
+            Vector2 fpos = dir + force.normalized * 30;
             for (int j = 0; j < len; j++)
             {
                 RaycastHit2D hit = hits[j];
@@ -505,8 +505,7 @@ public class FollowedAttacter : MonoBehaviour
             bulletpos.z = -0.5f;
             bullet.transform.position = bulletpos;
 
-            // If nothing is hit, distance and fpos stay 0, so the bullet goes to the world origin
-            // over Random.Range(0.1, 0).
+            // If nothing is hit, the bullet flies the ray's 30 units along its direction.
             float timing = distance / 12.0f;
             timing = Random.Range(0.1f, timing);
             bullobj.MovetTo(fpos, timing, 0);

@@ -549,6 +549,10 @@ public class playerContral : MonoBehaviour {
         }
         else
         {
+            // Keyboard axes with the stick idle (Windows): they give the animation; the caller sets the velocity.
+            spd.x = Input.GetAxis("Horizontal");
+            spd.y = Input.GetAxis("Vertical");
+            moveAngel = Vector2.Angle(Vector2.right, spd) * (spd.y < 0 ? -1 : 1);
             mRigibody.velocity = Vector2.zero;
         }
 
@@ -1214,14 +1218,14 @@ public class playerContral : MonoBehaviour {
                         // contact. Monsters are counted against the penetration limit instead.
                         RaycastHit2D[] hitInfos = Physics2D.RaycastAll(shootStartPoint, shootEndPoint, 30f, mBulletRayMask);
 
-                        float finDis = 0f;
+                        float finDis = 30f;
                         int hitMonsterNum = 0;
                         float FireEfSpeed = 12f;
                         if (mCurWeaponData.mGunType == GUN_TYPE.GUN_TYPE_RIFLE)
                         {
                             FireEfSpeed = 20f;
                         }
-                        Vector2 finPoint = Vector2.zero;
+                        Vector2 finPoint = shootStartPoint + shootEndPoint.normalized * 30f;
                         
                         for (int index = 0; index < hitInfos.Length; index++)
                         {
@@ -1348,7 +1352,7 @@ public class playerContral : MonoBehaviour {
                                 // Each monster hit counts toward getPenetration(). When the limit
                                 // is reached the tracer stops 0.2 units past that monster and its
                                 // hit effect is hidden. If fewer monsters are hit, the tracer runs
-                                // on to the wall, or finDis stays 0 when nothing solid is hit.
+                                // on to the wall, or to the ray's 30 units when nothing solid is hit.
                                 if (hitMonsterNum >= getPenetration())
                                 {
                                     finDis = hit.distance;
@@ -1969,13 +1973,11 @@ public class playerContral : MonoBehaviour {
             {
                 for (int i = 0; i < Config.mLMGBulletNum; i++)
                 {
-                    GameObject bullet = Instantiate<GameObject>(Resources.Load<GameObject>(mCurWeaponData.mBulletPrefab));
                     mBulletObject.Add(mCurWeaponData.mBulletPrefab);
                 }
             }
             else
             {
-                GameObject bullet = Instantiate<GameObject>(Resources.Load<GameObject>(mCurWeaponData.mBulletPrefab));
                 mBulletObject.Add(mCurWeaponData.mBulletPrefab);
             }
         }
@@ -1983,7 +1985,6 @@ public class playerContral : MonoBehaviour {
         {
             for (int i = 0; i < Config.mSanDangQiangBulletNum; i++)
             {
-                GameObject bullet = Instantiate<GameObject>(Resources.Load<GameObject>(mCurWeaponData.mBulletPrefab));
                 mBulletObject.Add(mCurWeaponData.mBulletPrefab);
             }
         }

@@ -52,7 +52,7 @@ public class BattleTests
             + "tap BattleUi.keyEquipBullet\nframes 1\nshow Canvas/mBulletNumObject\nwait 2.1\nshow Canvas/mBulletNumObject\n"
             + "tap BattleUi.BtnChangeGunRight\nshow Canvas/mCurGunIocn\n" + Fire + "frames 2\nrelease img_battlebg_2\nshow Canvas/mBulletNumObject\n"
             + "tap BattleUi.BtnChangeGunRight\nshow Canvas/mCurGunIocn\n" + Fire + "frames 2\nrelease img_battlebg_2\nshow Canvas/mBulletNumObject\n"
-            + "show RocketBulet(Clone)\nwait 2.6\nshow Canvas/mBulletNumObject\n");
+            + "show RocketBulet(Clone)\nwait 2.6\nshow Canvas/mBulletNumObject\nshow\n" + Repeat("tap BattleUi.BtnChangeGunRight\n", 3) + "show\n");
 
         Assert.Contains("mHpTextObj text=\"1900\"", output);
         Assert.Contains("mCurGunIocn sprite=gun_10", output);
@@ -72,6 +72,16 @@ public class BattleTests
         Assert.Equal("0/5", ammo[5]);
         Assert.Contains("RocketBulet(Clone)", output);   // flying or bursting
         Assert.Equal("1/4", ammo[6]);           // the empty launcher reloaded by itself
+        // a round of the three guns leaves no more bullets in the scene than before it
+        string[] scene = output.Split("> show\n");
+        Assert.Equal(Count(scene[1], "sd_bullet(Clone)"), Count(scene[2], "sd_bullet(Clone)"));
+    }
+
+    [Fact]
+    public void J25_OnWindowsTheKeysWalkTheHeroAndTeachTheMoveAsTheStickDoes()
+    {
+        string output = GameRun.Launch(GameRun.NewDataDir(), Level0 + "axis Horizontal 1\nwait 0.3\naxis Horizontal 0\nwait 0.5\n");
+        Assert.Contains("[android] onEvent teach-getoffcar param,1", output);
     }
 
     [Fact]
