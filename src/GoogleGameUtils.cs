@@ -233,10 +233,12 @@ public class GoogleGameUtils {
 					fileStream.Close();
 
 
-				// The toast only warns. The commit below still runs with whatever was read.
+				// Nothing read: the toast warns and nothing is committed, so the cloud copy stays.
 				if(saveData.Length <= 0 || readLen <= 0)
 				{
 					lormeRel.androidMethd.showMobileToast("backup data faild");
+					lormeRel.androidMethd.DisProgress();
+					return;
 				}
 
 				// Time since the Unix epoch, so each save reports more playtime than the last.

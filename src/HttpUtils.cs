@@ -39,5 +39,6 @@ public class HttpUtils  {
 			callback(0,www.error);
 		}else
 			callback(1,www.text);
+		www.Dispose();
 	}
 }

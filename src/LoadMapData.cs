@@ -90,8 +90,8 @@ public class LoadMapData :MonoBehaviour
     void drawLine()
     {
         if (mLines == null) return;
-        // mcanexport is false only while drawLine runs, and drawLine runs inside Update on the
-        // same thread, so the export button in OnGUI always sees it true.
+        // mcanexport is false only while drawLine runs, or after one that did not finish; drawLine
+        // runs inside Update on the same thread, so the export button refuses then, as no wait ends.
         mcanexport = false;
         // Links are rebuilt from scratch every frame, so moving, adding or removing a point shows
         // up in the next frame's lines.
@@ -128,9 +128,10 @@ public class LoadMapData :MonoBehaviour
         saveFileName= GUI.TextField(new Rect(120, 40, 100, 30), saveFileName, 15);
         if (GUI.Button(new Rect(10, 40, 100, 30), "导出数据"))
         {
-            while (!mcanexport)
+            if (!mcanexport)
             {
                 Debug.Log("waite");
+                return;
             }
 
             if (saveFileName.Length <= 0)
@@ -145,20 +146,24 @@ public class LoadMapData :MonoBehaviour
                 Vector3 to = item.Value.mObj1.transform.localPosition;
 
                 // Each link is written as "x0,y0:x1,y1;" using local positions, e.g. points at
-                // (1,2) and (3,4) give "1,2:3,4". Floats use the current culture's formatting, and
-                // loading parses with the same culture.
-                str += (from.x);
+                // (1,2) and (3,4) give "1,2:3,4". Floats are written with '.' decimals whatever the
+                // culture, as loading and MapScript read them.
+                str += (from.x.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 str += ",";
-                str += (from.y);
+                str += (from.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 str += ":";
-                str += (to.x);
+                str += (to.x.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 str += ",";
-                str += (to.y);
+                str += (to.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 str += ";";
             }
 
-            // Drops the trailing ";" left by the loop. With no links str is empty and Substring(0,
-            // -1) throws, so nothing is written.
+            // Drops the trailing ";" left by the loop. With no links there is nothing to write.
+            if (str.Length <= 0)
+            {
+                Debug.Log("导出失败,没有连线");
+                return;
+            }
             str = str.Substring(0, str.Length - 1);
             Debug.Log("data:" + str);
             FileUtils.WriteFileByStr(Application.dataPath + "/StreamingAssets/map", saveFileName + ".txt", str);
@@ -208,7 +213,7 @@ public class LoadMapData :MonoBehaviour
                         // Points are loaded at local z = -2, while points placed by clicking keep
                         // the world z of the mouse conversion set to 0. An empty segment, such as
                         // one from an empty file, makes float.Parse throw.
-                        Vector3 tmpV = new Vector3(float.Parse(linestrPoints[0]), float.Parse(linestrPoints[1]), -2);
+                        Vector3 tmpV = new Vector3(float.Parse(linestrPoints[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(linestrPoints[1], System.Globalization.CultureInfo.InvariantCulture), -2);
                         bool isHavePoint = false;
                         foreach (var item2 in mPoints)
                         {
@@ -393,10 +398,9 @@ public class TriggerParam : MonoBehaviour
         //绘制触发器到怪物的连线
         for (int i = 0; i < gameobj.Length; i++)
         {
-            if (gameobj[i] == null) continue;
+            // Entries without a monster object set are skipped.
+            if (gameobj[i] == null || gameobj[i].mObject == null) continue;
 
-            // An entry whose mObject is unset will throw here; only null array entries are
-            // skipped.
             Debug.DrawLine(this.transform.position, gameobj[i].mObject.transform.position, Color.green);
 
         }

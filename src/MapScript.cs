@@ -231,10 +231,9 @@ public class MapScript : MonoBehaviour {
 			StEvdanorPoint p2 = null;
 			for (int j = 0; j< 2; j ++) {
 				string[] pos = linedata[j].Split(',');
-				// float.Parse uses the current culture, so a comma decimal separator would break
-				// the ',' split.
-				float x = float.Parse(pos[0]);
-				float y = float.Parse(pos[1]);
+				// '.' decimals whatever the culture, as the editor writes them.
+				float x = float.Parse(pos[0], System.Globalization.CultureInfo.InvariantCulture);
+				float y = float.Parse(pos[1], System.Globalization.CultureInfo.InvariantCulture);
 				// Coordinates already in the graph reuse that point, so shared segment ends join
 				// into one node; ids are given only to new points and stay consecutive from 0.
 				StEvdanorPoint p = mGraph.cheakRepeatPoint(x, y);

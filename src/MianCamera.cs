@@ -157,7 +157,7 @@ public class MianCamera : MonoBehaviour
             {
                 lormeRel.PlayerData.mTaskLevelTime0 = Config.TaskLevelDis_Delta;
                 lormeRel.PlayerData.getEnableTaskLevel(level_Type.level_reward1);
-                if (lormeRel.PlayerData.mTaskLevelTime0 < 0)
+                if (lormeRel.PlayerData.mTaskLevelId0 < 0)
                     lormeRel.PlayerData.mTaskLevelTime0 = Config.TaskLevel_Delta0;
             }
         }
@@ -173,7 +173,7 @@ public class MianCamera : MonoBehaviour
             {
                 lormeRel.PlayerData.mTaskLevelTime1 = Config.TaskLevelDis_Delta;
                 lormeRel.PlayerData.getEnableTaskLevel(level_Type.level_reward2);
-                if (lormeRel.PlayerData.mTaskLevelTime1 < 0)
+                if (lormeRel.PlayerData.mTaskLevelId1 < 0)
                     lormeRel.PlayerData.mTaskLevelTime1 = Config.TaskLevel_Delta1;
             }
         }

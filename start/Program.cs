@@ -28,7 +28,7 @@ namespace Start
         // Everything up to the first scene; tests call it too.
         public static void Launch(string dataDir, bool editor)
         {
-            // the data's numbers use '.' decimals, read with the current culture
+            // the phone's culture: the game shows its numbers with '.' decimals
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             string data = Path.GetFullPath(dataDir);
             Directory.CreateDirectory(data);

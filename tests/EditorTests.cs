@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using lormeRel;
@@ -41,7 +42,10 @@ public class EditorTests
             go.AddComponent<EdgeCollider2D>();
             MapScript ms = go.AddComponent<MapScript>();
             ms.mapfile = name + ".txt";
-            ms.ReadMapFile();
+            // on a phone set to a comma culture too
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { ms.ReadMapFile(); } finally { CultureInfo.CurrentCulture = culture; }
             StEvdanorGraph graph = ms.getGraph;
             Assert.Equal(4, graph.mPoints.Count);
             Assert.All(graph.mPoints.Values, p => Assert.Single(p.mLinesOut));

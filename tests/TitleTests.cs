@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using lormeRel;
@@ -49,6 +50,12 @@ public class TitleTests
         Assert.Equal(0, PlayerData.OpenedLevel);
         Assert.True(PlayerData.isGetWeapon(0));
         Assert.Equal(Config.mLevelData.Count, PlayerData.mLevelScore.Count);
+
+        // a phone set to a comma culture reads the tables' '.' decimals alike: the Glock reloads in 1.2 s
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { Profile.Load(dir); } finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(1.2f, Config.mWeapons[0].BulletTime);
     }
 
     [Fact]
@@ -91,9 +98,9 @@ public class TitleTests
         Assert.Matches(@"\[cloud\] wrote save\S+ [1-9]\d* bytes", save);
         Assert.Contains("googleatsave", File.ReadAllText(Path.Combine(dir, "playerprefs.txt")));
 
-        // the phone's progress is lost; the backup brings it back
+        // the phone's progress is lost; a save with nothing to send leaves the backup, which brings it back
         File.Delete(Path.Combine(dir, "pdata.assets"));
-        string load = GameRun.Launch(dir, "wait 7\ntap MianView.DataBackUp\nwait 1\nclick btnload\nwait 1\n");
+        string load = GameRun.Launch(dir, "wait 7\ntap MianView.DataBackUp\nwait 1\nclick btnsave\nwait 1\nclick btnload\nwait 1\n");
         Assert.Contains("SaveGameLoaded, success=Success", load);
         Assert.True(Profile.Load(dir));
         Assert.Equal(5, PlayerData.Diamond);

@@ -59,7 +59,7 @@ namespace lormeRel
             set
             {
                 mAtkKey = UnityEngine.Random.Range(0, 0xFFFF);
-                mAtk = mAtkKey ^ (int)(value * 100);
+                mAtk = mAtkKey ^ (int)Math.Round(value * 100);
             }
         }
         public float Penetration
@@ -71,7 +71,7 @@ namespace lormeRel
             set
             {
                 mPenetrationKey = UnityEngine.Random.Range(0, 0xFFFF);
-                mPenetration = mPenetrationKey ^ (int)(value * 100);
+                mPenetration = mPenetrationKey ^ (int)Math.Round(value * 100);
             }
         }
         public float FireRate
@@ -83,7 +83,7 @@ namespace lormeRel
             set
             {
                 mFireRateKey = UnityEngine.Random.Range(0, 0xFFFF);
-                mFireRate = mFireRateKey ^ (int)(value * 100);
+                mFireRate = mFireRateKey ^ (int)Math.Round(value * 100);
             }
         }
         public float BulletTime
@@ -95,7 +95,7 @@ namespace lormeRel
             set
             {
                 mBulletTimeKey = UnityEngine.Random.Range(0, 0xFFFF);
-                mBulletTime = mBulletTimeKey ^ (int)(value * 100);
+                mBulletTime = mBulletTimeKey ^ (int)Math.Round(value * 100);
             }
         }
         public float MoveMole
@@ -107,7 +107,7 @@ namespace lormeRel
             set
             {
                 mMoveMoleKey = UnityEngine.Random.Range(0, 0xFFFF);
-                mMoveMole = mMoveMoleKey ^ (int)(value * 100);
+                mMoveMole = mMoveMoleKey ^ (int)Math.Round(value * 100);
             }
         }
         public float DisDefense
@@ -119,7 +119,7 @@ namespace lormeRel
             set
             {
                 mDisDefenseKey = UnityEngine.Random.Range(0, 0xFFFF);
-                mDisDefense = mDisDefenseKey ^ (int)(value * 100);
+                mDisDefense = mDisDefenseKey ^ (int)Math.Round(value * 100);
             }
         }
         public float AtkCoe
@@ -131,7 +131,7 @@ namespace lormeRel
             set
             {
                 mAtkCoeKey = UnityEngine.Random.Range(0, 0xFFFF);
-                mAtkCoe = mAtkCoeKey ^ (int)(value * 100);
+                mAtkCoe = mAtkCoeKey ^ (int)Math.Round(value * 100);
             }
         }
         public float BulletTimeCoe
@@ -143,7 +143,7 @@ namespace lormeRel
             set
             {
                 mBulletTimeCoeKey = UnityEngine.Random.Range(0, 0xFFFF);
-                mBulletTimeCoe = mBulletTimeCoeKey ^ (int)(value * 100);
+                mBulletTimeCoe = mBulletTimeCoeKey ^ (int)Math.Round(value * 100);
             }
         }
         public float FireRateCoe
@@ -155,7 +155,7 @@ namespace lormeRel
             set
             {
                 mFireRateCoeKey = UnityEngine.Random.Range(0, 0xFFFF);
-                mFireRateCoe = mFireRateCoeKey ^ (int)(value * 100);
+                mFireRateCoe = mFireRateCoeKey ^ (int)Math.Round(value * 100);
             }
         }
         public int BulletNUm
@@ -326,10 +326,9 @@ namespace lormeRel
         {
             get
             {
-                // Stored as hundredths. Setting 1.239 stores (int)123.9, which is 123, and reading
-                // it back gives 1.23. The cast truncates toward zero, so anything finer than 0.01
-                // is dropped. A product like value * 100 can also land just under a whole number
-                // and lose one hundredth.
+                // Stored as hundredths. Setting 1.239 stores Math.Round(123.9), which is 124, and
+                // reading it back gives 1.24. Rounding keeps a product like value * 100 that lands
+                // just under a whole number from losing one hundredth.
                 return ((float)(mDefenseCoe ^ mDefenseCoeKey)) / 100;
             }
             set
@@ -337,7 +336,7 @@ namespace lormeRel
                 mDefenseCoeKey = UnityEngine.Random.Range(0, 0xFFFF);
                 // value * 100 must fit in an int, so keep the value within about ±21 million.
                 // Larger values do not survive the cast.
-                mDefenseCoe =  mDefenseCoeKey ^ (int)(value * 100);
+                mDefenseCoe =  mDefenseCoeKey ^ (int)Math.Round(value * 100);
             }
         }
         public float HpCoe
@@ -349,7 +348,7 @@ namespace lormeRel
             set
             {
                 mHpCoeKey = UnityEngine.Random.Range(0, 0xFFFF);
-                mHpCoe =  mHpCoeKey ^(int)(value * 100); ;
+                mHpCoe =  mHpCoeKey ^(int)Math.Round(value * 100); ;
             }
         }
 
@@ -362,7 +361,7 @@ namespace lormeRel
             set
             {
                 mDefenseKey = UnityEngine.Random.Range(0, 0xFFFF);
-                mDefense = mDefenseKey ^ (int)(value * 100);
+                mDefense = mDefenseKey ^ (int)Math.Round(value * 100);
             }
         }
         public float AddHp
@@ -374,7 +373,7 @@ namespace lormeRel
             set
             {
                 mAddHpKey = UnityEngine.Random.Range(0, 0xFFFF);
-                mAddHp = mAddHpKey ^ (int)(value * 100);
+                mAddHp = mAddHpKey ^ (int)Math.Round(value * 100);
             }
         }
         public float MoveMole
@@ -386,7 +385,7 @@ namespace lormeRel
             set
             {
                 mMoveMoleKey = UnityEngine.Random.Range(0, 0xFFFF);
-                mMoveMole = mMoveMoleKey ^ (int)(value * 100);
+                mMoveMole = mMoveMoleKey ^ (int)Math.Round(value * 100);
             }
         }
     };
@@ -454,7 +453,7 @@ namespace lormeRel
             set
             {
                 mValues1Key = UnityEngine.Random.Range(0, 0xFFFF);
-                mValues1 = mValues1Key ^ (int)(value * 100);
+                mValues1 = mValues1Key ^ (int)Math.Round(value * 100);
             }
 
         }
@@ -467,7 +466,7 @@ namespace lormeRel
             set
             {
                 mValues2Key = UnityEngine.Random.Range(0, 0xFFFF);
-                mValues2 = mValues2Key^ (int)(value * 100);
+                mValues2 = mValues2Key^ (int)Math.Round(value * 100);
             }
         }
         public float Values3
@@ -479,7 +478,7 @@ namespace lormeRel
             set
             {
                 mValues3Key = UnityEngine.Random.Range(0, 0xFFFF);
-                mValues3 = mValues3Key^ (int)(value * 100);
+                mValues3 = mValues3Key^ (int)Math.Round(value * 100);
             }
         }
         public float Values1coe
@@ -491,7 +490,7 @@ namespace lormeRel
             set
             {
                 mValues1coeKey = UnityEngine.Random.Range(0, 0xFFFF);
-                mValues1coe = mValues1coeKey ^ (int)(value * 100);
+                mValues1coe = mValues1coeKey ^ (int)Math.Round(value * 100);
             }
 
         }
@@ -504,7 +503,7 @@ namespace lormeRel
             set
             {
                 mValues2coeKey = UnityEngine.Random.Range(0, 0xFFFF);
-                mValues2coe = mValues2coeKey^ (int)(value * 100);
+                mValues2coe = mValues2coeKey^ (int)Math.Round(value * 100);
             }
         }
         public float Values3coe
@@ -516,7 +515,7 @@ namespace lormeRel
             set
             {
                 mValues3coeKey = UnityEngine.Random.Range(0, 0xFFFF);
-                mValues3coe = mValues3coeKey ^ (int)(value * 100);
+                mValues3coe = mValues3coeKey ^ (int)Math.Round(value * 100);
             }
         }
         public int mMaxLevel;
@@ -638,7 +637,7 @@ namespace lormeRel
             set
             {
                 mExpNumKeycoe = UnityEngine.Random.Range(0, 0xFFFF);
-                mExpNumcoe = ((int)(value * 100)) ^ mExpNumKeycoe;
+                mExpNumcoe = ((int)Math.Round(value * 100)) ^ mExpNumKeycoe;
             }
         }
         public int Gold

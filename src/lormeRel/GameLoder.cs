@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 namespace lormeRel
@@ -70,25 +71,25 @@ namespace lormeRel
                     // entry and .Value throws.
                     wp.mId = Convert.ToInt32(xn.Attributes["id"].Value);
                     wp.mName = xn.Attributes["name"].Value;
-                    wp.Atk = (float)Convert.ToDouble(xn.Attributes["atk"].Value);
-                    wp.Penetration = (float)Convert.ToDouble(xn.Attributes["penetration"].Value);
-                    wp.FireRate = (float)Convert.ToDouble(xn.Attributes["FireRate"].Value);
+                    wp.Atk = (float)Convert.ToDouble(xn.Attributes["atk"].Value, CultureInfo.InvariantCulture);
+                    wp.Penetration = (float)Convert.ToDouble(xn.Attributes["penetration"].Value, CultureInfo.InvariantCulture);
+                    wp.FireRate = (float)Convert.ToDouble(xn.Attributes["FireRate"].Value, CultureInfo.InvariantCulture);
                     wp.BulletNUm = Convert.ToInt32(xn.Attributes["bulletNumber"].Value);
-                    wp.BulletTime = (float)Convert.ToDouble(xn.Attributes["bulletTime"].Value);
-                    wp.MoveMole = (float)Convert.ToDouble(xn.Attributes["moveMole"].Value);
+                    wp.BulletTime = (float)Convert.ToDouble(xn.Attributes["bulletTime"].Value, CultureInfo.InvariantCulture);
+                    wp.MoveMole = (float)Convert.ToDouble(xn.Attributes["moveMole"].Value, CultureInfo.InvariantCulture);
                     // The int16 is cast to the enum without a range check, so an unknown number
                     // still becomes a GUN_TYPE value.
                     wp.mGunType = (GUN_TYPE)(Convert.ToInt16(xn.Attributes["gunType"].Value));
-                    wp.mCrit = (float)Convert.ToDouble(xn.Attributes["crit"].Value);
-                    wp.mContinueDamage = (float)Convert.ToDouble(xn.Attributes["damageForTime"].Value);
-                    wp.DisDefense = (float)Convert.ToDouble(xn.Attributes["disDefense"].Value);
-                    wp.mAtkDistance = (float)Convert.ToDouble(xn.Attributes["atkRange"].Value);
+                    wp.mCrit = (float)Convert.ToDouble(xn.Attributes["crit"].Value, CultureInfo.InvariantCulture);
+                    wp.mContinueDamage = (float)Convert.ToDouble(xn.Attributes["damageForTime"].Value, CultureInfo.InvariantCulture);
+                    wp.DisDefense = (float)Convert.ToDouble(xn.Attributes["disDefense"].Value, CultureInfo.InvariantCulture);
+                    wp.mAtkDistance = (float)Convert.ToDouble(xn.Attributes["atkRange"].Value, CultureInfo.InvariantCulture);
                     wp.mDescrib = xn.Attributes["describ"].Value;
                     wp.mSpineTexture = xn.Attributes["spinTexture"].Value;
                     wp.mIcon = xn.Attributes["icon"].Value;
-                    wp.AtkCoe = (float)Convert.ToDouble(xn.Attributes["atkmole"].Value);
-                    wp.BulletTimeCoe = (float)Convert.ToDouble(xn.Attributes["btmole"].Value);
-                    wp.FireRateCoe = (float)Convert.ToDouble(xn.Attributes["rpsmole"].Value);
+                    wp.AtkCoe = (float)Convert.ToDouble(xn.Attributes["atkmole"].Value, CultureInfo.InvariantCulture);
+                    wp.BulletTimeCoe = (float)Convert.ToDouble(xn.Attributes["btmole"].Value, CultureInfo.InvariantCulture);
+                    wp.FireRateCoe = (float)Convert.ToDouble(xn.Attributes["rpsmole"].Value, CultureInfo.InvariantCulture);
                     wp.BulletNUmCoe = Convert.ToInt32(xn.Attributes["btnmole"].Value);
                     wp.AtkGold = Convert.ToInt32(xn.Attributes["atkgold"].Value);
                     wp.BuyType = Convert.ToInt32(xn.Attributes["buyType"].Value);
@@ -125,13 +126,13 @@ namespace lormeRel
                     sk.mSkillType = (SKILL_TYPE)Convert.ToInt16(xn.Attributes["skillType"].Value);
                     sk.mReleaseType = (SKILL_RELEASETYPE)Convert.ToInt16(xn.Attributes["releaseType"].Value);
                     sk.Cost = Convert.ToInt32(xn.Attributes["cost"].Value);
-                    sk.mCD = (float)Convert.ToDouble(xn.Attributes["cd"].Value);
-                    sk.Values1 = (float)Convert.ToDouble(xn.Attributes["vaules1"].Value);
-                    sk.Values1coe = (float)Convert.ToDouble(xn.Attributes["vaules1coe"].Value);
-                    sk.Values2 = (float)Convert.ToDouble(xn.Attributes["vaules2"].Value);
-                    sk.Values2coe = (float)Convert.ToDouble(xn.Attributes["vaules2coe"].Value);
-                    sk.Values3 = (float)Convert.ToDouble(xn.Attributes["vaules3"].Value);
-                    sk.Values3coe = (float)Convert.ToDouble(xn.Attributes["vaules3coe"].Value);
+                    sk.mCD = (float)Convert.ToDouble(xn.Attributes["cd"].Value, CultureInfo.InvariantCulture);
+                    sk.Values1 = (float)Convert.ToDouble(xn.Attributes["vaules1"].Value, CultureInfo.InvariantCulture);
+                    sk.Values1coe = (float)Convert.ToDouble(xn.Attributes["vaules1coe"].Value, CultureInfo.InvariantCulture);
+                    sk.Values2 = (float)Convert.ToDouble(xn.Attributes["vaules2"].Value, CultureInfo.InvariantCulture);
+                    sk.Values2coe = (float)Convert.ToDouble(xn.Attributes["vaules2coe"].Value, CultureInfo.InvariantCulture);
+                    sk.Values3 = (float)Convert.ToDouble(xn.Attributes["vaules3"].Value, CultureInfo.InvariantCulture);
+                    sk.Values3coe = (float)Convert.ToDouble(xn.Attributes["vaules3coe"].Value, CultureInfo.InvariantCulture);
                     sk.mMaxLevel = Convert.ToInt32(xn.Attributes["maxlevel"].Value);
                     sk.mlockList = new List<int>();
                     // Split on an empty attribute yields one empty string, which Convert.ToInt32
@@ -175,15 +176,15 @@ namespace lormeRel
                     structEquip eq = new structEquip();
                     eq.mId = Convert.ToInt32(xn.Attributes["id"].Value);
                     eq.mName = xn.Attributes["name"].Value;
-                    eq.Defense = (float)Convert.ToDouble(xn.Attributes["defense"].Value);
-                    eq.MoveMole = (float)Convert.ToDouble(xn.Attributes["moveMole"].Value);
-                    eq.AddHp = (float)Convert.ToDouble(xn.Attributes["addHp"].Value);
+                    eq.Defense = (float)Convert.ToDouble(xn.Attributes["defense"].Value, CultureInfo.InvariantCulture);
+                    eq.MoveMole = (float)Convert.ToDouble(xn.Attributes["moveMole"].Value, CultureInfo.InvariantCulture);
+                    eq.AddHp = (float)Convert.ToDouble(xn.Attributes["addHp"].Value, CultureInfo.InvariantCulture);
                     eq.mEquipTpe = (EQUIP_TYPE)Convert.ToInt16(xn.Attributes["equipType"].Value);
                     eq.mDescrib = xn.Attributes["describ"].Value;
                     eq.mSpineTexture = xn.Attributes["spinetexture"].Value;
                     eq.mIcon = xn.Attributes["icon"].Value;
-                    eq.DefenseCoe = (float)Convert.ToDouble(xn.Attributes["defmole"].Value);
-                    eq.HpCoe = (float)Convert.ToDouble(xn.Attributes["hpmole"].Value);
+                    eq.DefenseCoe = (float)Convert.ToDouble(xn.Attributes["defmole"].Value, CultureInfo.InvariantCulture);
+                    eq.HpCoe = (float)Convert.ToDouble(xn.Attributes["hpmole"].Value, CultureInfo.InvariantCulture);
                     eq.HpGold = Convert.ToInt32(xn.Attributes["hpGold"].Value);
                     eq.Price = Convert.ToInt32(xn.Attributes["Price"].Value);
                     eq.SellGold = Convert.ToInt32(xn.Attributes["sellGold"].Value);

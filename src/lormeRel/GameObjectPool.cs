@@ -232,8 +232,8 @@ namespace lormeRel
             mPrefabPools.Remove(prefab);
 
             //unload prefab
-            Resources.UnloadAsset(mPrefabs[prefab]);
             mPrefabs.Remove(prefab);
+            Resources.UnloadUnusedAssets();
 
             mPoolSizePerPrafab.Remove(prefab);
         }
