@@ -68,6 +68,9 @@ public class ScrollList : TabviewView {
 		if (obj == null) {
 			obj=GameObject.Instantiate (mCellItem);
 		}
+		if (mUpdateCell != null) {
+			mUpdateCell (obj);
+		}
 		return obj;
 
 	}

@@ -184,8 +184,8 @@ public class TabviewView :MonoBehaviour,IPointerDownHandler,IPointerUpHandler
 	{
 		Vector2 xVec2 = mScrollRect.content.anchoredPosition;
 
-		// Only plain Horizontal moves x; Horizontal_Circle moves y here.
-		if(this.arrangement == Arrangement.Horizontal)
+		// Both horizontal arrangements move x, as updateCellMove reads them; the vertical ones move y.
+		if(this.arrangement == Arrangement.Horizontal || this.arrangement == Arrangement.Horizontal_Circle)
 		{
 			xVec2.x = oft;
 		}
@@ -318,7 +318,7 @@ public class TabviewView :MonoBehaviour,IPointerDownHandler,IPointerUpHandler
 							GameObject xObj = fcellAtIndex(this,i);
 							RectTransform xRect = xObj.GetComponent<RectTransform>();
 
-							xRect.parent = mScrollRect.content;
+							xRect.SetParent(mScrollRect.content, false);
 
 							xRect.localPosition = new Vector2(movevalue - xSize.x/2.0f,-mTabViewHeight/2.0f);
 
@@ -338,7 +338,7 @@ public class TabviewView :MonoBehaviour,IPointerDownHandler,IPointerUpHandler
 							GameObject xObj = fcellAtIndex(this,i);
 							RectTransform xRect = xObj.GetComponent<RectTransform>();
 
-							xRect.parent = mScrollRect.content;
+							xRect.SetParent(mScrollRect.content, false);
 							xRect.localPosition = new Vector2(xSize.x/2.0f,mRectTransform.rect.height - movevalue + xSize.y/2.0f - mRectTransform.rect.height);
 
 							mCellList.Add(i,xObj);
@@ -384,9 +384,9 @@ public class TabviewView :MonoBehaviour,IPointerDownHandler,IPointerUpHandler
                 }
             }
 
-            // With xCount 0 no offset is added, so filling starts at position 0 even if cell 0 was
-            // just recycled.
-            if (xCount > 0)
+            // With xCount 0 the offset is added only while cell 0 is still live, so an empty list, or
+            // one whose cell 0 was just recycled, fills from position 0.
+            if (xCount > 0 || mCellList.ContainsKey(0))
             {
                 // Sums sizes 0..xCount inclusive, so filling starts after the last live cell, e.g.
                 // sizes 100,100 with xCount 1 start at 200.
@@ -440,7 +440,7 @@ public class TabviewView :MonoBehaviour,IPointerDownHandler,IPointerUpHandler
                             GameObject xObj = fcellAtIndex(this, i);
                             RectTransform xRect = xObj.GetComponent<RectTransform>();
 
-                            xRect.parent = mScrollRect.content;
+                            xRect.SetParent(mScrollRect.content, false);
 
                             xRect.localPosition = new Vector2(xSize.x / 2.0f, mRectTransform.rect.height - positon - xSize.y / 2.0f - mRectTransform.rect.height);
 
@@ -533,9 +533,9 @@ public class TabviewView :MonoBehaviour,IPointerDownHandler,IPointerUpHandler
 
 				bool bBack;
 				Vector2 xOutValue;
-				// Uses pressPosition, not the release position, so a tap is reported only if the
-				// pressed cell is still live here and no scroll reset the index.
-				bBack = RectTransformUtility.ScreenPointToLocalPointInRectangle(xRect, eventData.pressPosition, eventData.pressEventCamera, out xOutValue);
+				// Uses the release position, so a tap is reported only if the finger is lifted over
+				// the pressed cell and no scroll reset the index.
+				bBack = RectTransformUtility.ScreenPointToLocalPointInRectangle(xRect, eventData.position, eventData.pressEventCamera, out xOutValue);
 
 				if(bBack && Mathf.Abs(xOutValue.x) <= xRect.rect.width*0.5f)
 				{

@@ -80,10 +80,10 @@ namespace ixbeNex
 			}
 		
 		
-			// Half the rect height divided by the radius; Asin returns NaN if this exceeds 1, so
-			// the radius must be at least half the list height. Example: height 400, radius 400
-			// gives t = 0.5, about 30 degrees.
-			float t = mSize.y/2 / mRadius;
+			// Half the rect height (the width when horizontal, where the arc runs left to right)
+			// divided by the radius; Asin returns NaN if this exceeds 1, so the radius must be at
+			// least half that size. Example: height 400, radius 400 gives t = 0.5, about 30 degrees.
+			float t = (arrangement == Circle_Arrangement.Vertical ? mSize.y : mSize.x)/2 / mRadius;
 		
 			float asin = Mathf.Asin(t);
 			float angle = 180 / Mathf.PI * asin;
@@ -278,7 +278,7 @@ namespace ixbeNex
 				RectTransform rectTransform = tempItem.GetComponent<RectTransform>();
 				Vector2 localPoint;
 			
-				if ( RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform,eventData.pressPosition,eventData.pressEventCamera,out localPoint))
+				if ( RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform,eventData.position,eventData.pressEventCamera,out localPoint))
 				{
 					if (Mathf.Abs(localPoint.x) <= rectTransform.rect.width/2 ) 
 					{
@@ -329,13 +329,14 @@ namespace ixbeNex
 					mRotateBackSpd = 0;
 				}
 			
-				// Clamps hard at the ends so an animation never overshoots the range.
-				if (curAngle < maxAngle) 
+				// Clamps hard at the ends so an animation never overshoots the range; one heading back
+				// into it (the bounce, the intro) is clamped only once it stops.
+				if (curAngle < maxAngle && mRotateBackSpd <= 0) 
 				{
 					mrotateTime = 0;
 					mRotateBackSpd = 0;
 					curAngle = maxAngle;
-				}else if (curAngle > 0)
+				}else if (curAngle > 0 && mRotateBackSpd >= 0)
 				{
 					curAngle = 0;
 					mrotateTime = 0;
@@ -404,7 +405,7 @@ namespace ixbeNex
 					// New cells come from the fcellAtIdx delegate; by default it reuses a queued
 					// cell or instantiates the prefab.
 					tempObj = fcellAtIdx(this,i);
-					tempObj.transform.parent = gameObject.transform;
+					tempObj.transform.SetParent(gameObject.transform, false);
 					rectTransform = tempObj.GetComponent<RectTransform>();
 					// The last cell's size is kept, which assumes all items share one size.
 					mCellSize = rectTransform.rect.size;
