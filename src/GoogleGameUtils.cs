@@ -108,7 +108,8 @@ public class GoogleGameUtils {
 		}
 
 		// A negative stored value unlocks outright. Otherwise progress is value over target,
-		// capped at 1, so 3 of 4 reports 75. The index must match both arrays.
+		// capped at 1, so 3 of 4 reports 75; for id 18 the value is the count of set bits of its
+		// mask, as the achievement screen shows it. The index must match both arrays.
 		for(int i = 0; i< lormeRel.PlayerData.mAchiveValues.Length; i++)
 		{
 			if(lormeRel.PlayerData.getAchiveValues(i) < 0)
@@ -116,7 +117,19 @@ public class GoogleGameUtils {
                 UnlockAchievement(GPGSIds.achivementList [i]);
 			}else
 			{
-				float progress = (float)lormeRel.PlayerData.getAchiveValues(i)/ (float)Config.mAchives[i].Values;
+				int val = lormeRel.PlayerData.getAchiveValues(i);
+				if(Config.mAchives[i].mId==18)
+				{
+					int num = val;
+					val = 0;
+					for(int n = 0;n<14;++n)
+					{
+						if((num&(1<<n))>0){
+							val++;
+						}
+					}
+				}
+				float progress = (float)val/ (float)Config.mAchives[i].Values;
 				if(progress > 1f)
 					progress = 1f;
 				UnlockAchievement(GPGSIds.achivementList[i],progress*100f);

@@ -115,6 +115,10 @@ public class BattleTests
         Assert.Equal(3, PlayerData.Bomb2);
         Assert.Equal(5, PlayerData.Diamond);
         Assert.True(PlayerData.getAchiveValues(7) > 0);   // grenade kills
+
+        // none left: a second tap while the buy dialog is up opens no second one
+        output = GameRun.Launch(Veteran(() => PlayerData.Bomb1 = 0, 10), ToBattle + "tap BattleUi.ThrowBomb\nwait 0.5\ntap BattleUi.ThrowBomb\nwait 0.5\nshow\nback\n");
+        Assert.Equal(1, Count(output, "ui_BuyDialog(Clone)"));
     }
 
     [Fact]

@@ -167,7 +167,9 @@ public class CityTests
     public void J12_ContactDialogSharesInvitesAndOpensTheFanPage_EachRewardOnce()
     {
         string dir = Player();
-        string output = City(dir, "click btn_fb\nwait 1\ntap FaceBookDialog.share\nwait 1\nshow UI_contact(Clone)\ntap FaceBookDialog.invite\nwait 1\n"
+        // share and invite tapped twice each before the SDK answers
+        string output = City(dir, "click btn_fb\nwait 1\ntap FaceBookDialog.share\ntap FaceBookDialog.share\nwait 1\nshow UI_contact(Clone)\n"
+            + "tap FaceBookDialog.invite\ntap FaceBookDialog.invite\nwait 1\n"
             + "tap FaceBookDialog.toFacebookWeb\nwait 1\nshow UI_contact(Clone)\ntap FaceBookDialog.share\nwait 1\ntap FaceBookDialog.toFacebookWeb\nwait 1\n"
             + "tap FaceBookDialog.exit\nwait 1\nshow txt_strength_1 (1)\n");
 
@@ -176,6 +178,7 @@ public class CityTests
         Assert.Contains("[android] toWeb: open https://www.facebook.com/", output);
         Assert.Contains("text=\"Reward 5 gold for the first time each day\"", output);
         Assert.Contains("text=\"Reward 2 gold for the first time each day\"", output);
+        Assert.DoesNotContain("text=\"Success\"", output.Substring(0, output.LastIndexOf("> tap FaceBookDialog.share")));   // each reward answered once
         Assert.Contains("txt_strength_1 (1) text=\"12\"", output);   // 5 + 5 + 2, the repeats pay nothing
         string prefs = Prefs(dir);
         Assert.Contains("s\tfbshre\tFalse", prefs);
@@ -246,22 +249,27 @@ public class CityTests
     [Fact]
     public void J17_AchievementsListClaimGooglePlayAndBack()
     {
-        string dir = Player(() => PlayerData.setAvhiveValue(10, 10));   // "Veteran": 10 levels cleared
+        // "Veteran": 10 levels cleared; "Bestiary": one kind of monster of three met (its bit 10)
+        string dir = Player(() => { PlayerData.setAvhiveValue(10, 10); PlayerData.setAvhiveValue(18, 1024); });
         string output = City(dir, "show btnachive\nclick btnachive\nwait 2\nshow mCellItem(Clone)[3]/cell_item_1\n"
             + "click mCellItem(Clone)[3]/cell_item_1\nwait 1\nshow\nclick mCellItem(Clone)[3]/cell_item_1\nwait 1\n"
+            + "press 480 270 ListView\ndrag 0 300 ListView\nrelease ListView\nwait 1\nshow ListView\nclick mCellItem(Clone)[4]/cell_item_0\nwait 1\n"   // "Bestiary"
             + "click btnGameplay\nwait 1\nclick UI_Achivement(Clone)/Canvas/img_gold_1/btn_gold_1\nwait 2\nshow btnachive\n");
 
         Assert.Contains("btnachive button\n  Image\n", output);   // a reward waits
         Assert.Contains("name text=\"Veteran\"", output);
         Assert.Contains("txt_progress text=\"10/10\"", output);
+        Assert.Contains("txt_progress text=\"1/3\"", output);
         Assert.Contains("txtNum text=\"x 20\"", output);
         Assert.Contains("txt_strength_1 (1) text=\"20\"", output);
         Assert.Contains("[social] achievement achievement_10 100% unlocked", output);
+        Assert.Contains("[social] achievement achievement_18 33.3", output);   // one kind of three
         Assert.Contains("[social] achievements UI", output);
         Assert.EndsWith("> show btnachive\nbtnachive button\n", output.Replace("\r", ""));
         Profile.Load(dir);
-        Assert.Equal(20, PlayerData.Diamond);   // claimed once
+        Assert.Equal(20, PlayerData.Diamond);   // claimed once, and "Bestiary" not yet
         Assert.True(PlayerData.getAchiveValues(10) < 0);
+        Assert.Equal(1024, PlayerData.getAchiveValues(18));
     }
 
     // ---- rules ----

@@ -209,19 +209,19 @@ namespace ixbeNex
 		}
 
 		/// <summary>
-		/// Rows hold two items each, so the row count is half the list length, rounded down. With 7
-		/// weapons this gives 3 rows, showing indices 0 to 5. The items page and any other page
+		/// Rows hold two items each, so the row count is half the list length, rounded up. With 7
+		/// weapons this gives 4 rows, showing indices 0 to 6. The items page and any other page
 		/// have 0 rows.
 		/// </summary>
 		int numberOfList()
 		{
 			if(mPageidx==arseal_page.upgrade_page_weapon)
 			{
-				return listWeapon.Count/2;
+				return (listWeapon.Count+1)/2;
 			}
 			else if(mPageidx==arseal_page.upgrade_page_equip)
 			{
-				return listEquip.Count/2;
+				return (listEquip.Count+1)/2;
 			}
 			return 0;
 		}
@@ -369,7 +369,7 @@ namespace ixbeNex
 
 		/// <summary>
 		/// Builds row idx. The two slots map to list indices idx*2 and idx*2+1, so row 3 shows
-		/// items 6 and 7.
+		/// items 6 and 7; a slot past the end of an odd-length list is hidden.
 		/// </summary>
 		public GameObject scrollListItem(TabviewView tbv,int idx)
 		{
@@ -381,6 +381,11 @@ namespace ixbeNex
 			for (int any = 0; any<2; any++) {
 				int cidx=idx*2+any;
 				Transform itemBg=cell.transform.FindChild("item"+(any+1));
+				itemBg.gameObject.SetActive(cidx<(mPageidx==arseal_page.upgrade_page_weapon?listWeapon.Count:listEquip.Count));
+				if(!itemBg.gameObject.activeSelf)
+				{
+					continue;
+				}
 				ArsealCellData celldata=itemBg.GetComponent<ArsealCellData>();
 				// The click listener is attached only when the slot has no ArsealCellData yet. A
 				// recycled cell therefore keeps a single listener rather than gaining one on each
@@ -634,9 +639,9 @@ namespace ixbeNex
 		}
 
 		/// <summary>
-		/// Fades every node under trs over 0.5s. A node without an Image is treated as having a
-		/// Text. Only the tween on img_arsenalbg_1 finishes the exit, so that object must keep an
-		/// Image.
+		/// Fades every node under trs over 0.5s: its Image, else its Text; a node with neither, such
+		/// as the canvas root, is passed over. Only the tween on img_arsenalbg_1 finishes the exit,
+		/// so that object must keep an Image.
 		/// </summary>
 		void childrenFadeOut(RectTransform trs)
 		{
@@ -652,7 +657,10 @@ namespace ixbeNex
 			else
 			{
 				Text txt=trs.GetComponent<Text>();
-				txt.DOFade(0,0.5f);
+				if(txt)
+				{
+					txt.DOFade(0,0.5f);
+				}
 			}
 
 			for (int i = 0; i < trs.childCount; i++) 

@@ -808,18 +808,16 @@ namespace ixbeNex
         public void ThrowBomb ()
         {
 
-            // With no grenades left a buy dialog is opened. Here the dialog is created before the
-            // game-state check, so a dialog appears even when another one is already open;
-            // ThrowBomb2 checks first.
+            // With no grenades left a buy dialog is opened. The game state is checked before the
+            // dialog is created, as in ThrowBomb2, so only one dialog can open.
             if (PlayerData.Bomb1 <= 0) {
                 Camera.main.SendMessage ("playSoundError");
-                GameObject buyDialog = Instantiate (Resources.Load<GameObject> ("Prefabs/" + Config.mResRoottPath + "ui_BuyDialog"));
-                buyDialog.GetComponent<BuyDialog> ().mBuyType = buyType.buyType_bomb;
-                buyDialog.GetComponent<BuyDialog> ().buyCallback += buyItemCallback;
-
                 if (Config.mGameState != Game_State.Game_State_Runing) {
                     return;
                 }
+                GameObject buyDialog = Instantiate (Resources.Load<GameObject> ("Prefabs/" + Config.mResRoottPath + "ui_BuyDialog"));
+                buyDialog.GetComponent<BuyDialog> ().mBuyType = buyType.buyType_bomb;
+                buyDialog.GetComponent<BuyDialog> ().buyCallback += buyItemCallback;
 
                 Config.mGameState = Game_State.Game_State_BuyDialog;
                 mPlayer.GetComponent<Rigidbody2D> ().velocity = Vector2.zero;

@@ -39,7 +39,9 @@ namespace ixbeNex
                 transform.FindChild("Canvas").FindChild("img_registerbg_1").FindChild("btn_register_" + (j + 1));
                 Transform img = txt.FindChild("register_" + (j + 1));
                 Transform img2 = txt.FindChild("gou");
-                if (j < lormeRel.PlayerData.mRewardDay)
+                // A finished week with a reward due starts over (actionInComplete resets the day),
+                // so none of its days shows as claimed.
+                if (j < lormeRel.PlayerData.mRewardDay && !(lormeRel.PlayerData.mCanGetDailyReward && lormeRel.PlayerData.mRewardDay >= 7))
                 {
                     Image image = img.GetComponent<Image>();
                     image.color = Color.gray;
@@ -264,6 +266,8 @@ namespace ixbeNex
         {
             Button button =
             transform.FindChild("Canvas").FindChild("img_registerbg_1").FindChild("btn_registerback").GetComponent<Button>();
+            // Both the tick's tween and, on Android, its animation end call this: one listener only.
+            button.onClick.RemoveAllListeners();
             button.onClick.AddListener(delegate()
             {
                 keyExit();

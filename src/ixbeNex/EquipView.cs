@@ -369,6 +369,7 @@ namespace ixbeNex
 				if (go != null) {
 					Image cellImg = go.GetComponent<Image> ();
 					cellImg.sprite = Resources.Load<Sprite> ("UITexture/equip/equip_bag_0");
+					go.transform.localScale = Vector3.one;
 				}
 				mcurSelectedIdx = -1;
 			}

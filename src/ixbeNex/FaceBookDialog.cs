@@ -35,8 +35,9 @@ namespace ixbeNex
         {
             androidMethd.onEvent("share", "param,1");
             Camera.main.SendMessage("playClickSound");
-            // A handler is added per tap and removed only inside shareCallBack, so repeated taps
-            // before the callback arrives run the reward code once per tap.
+            // One handler at most, however often it is tapped before the callback arrives; it is
+            // removed inside shareCallBack, or when the dialog is destroyed.
+            FaceBookInstance.mShareCallBack -= shareCallBack;
             FaceBookInstance.mShareCallBack += shareCallBack;
             FaceBookInstance.shareLink(@"https://play.google.com/store/apps/details?id=com.calletia.sas","title" , "come with me attack the zombies", "https://pbs.twimg.com/media/C_dzNAqVwAEgk5f.png"); 
         }
@@ -46,8 +47,9 @@ namespace ixbeNex
             androidMethd.onEvent("invite", "param,1");
             Camera.main.SendMessage("playClickSound");
             
-            // Removed again at the end of inviteSuccess; until the SDK calls back, each extra tap
-            // adds another handler.
+            // Removed again at the end of inviteSuccess, or when the dialog is destroyed; an extra
+            // tap before the SDK calls back adds no second handler.
+            FaceBookInstance.mInviteCallBack -= inviteSuccess;
             FaceBookInstance.mInviteCallBack += inviteSuccess;
             FaceBookInstance.InviteFriends("https://fb.me/YOUR_APP_LINK_ID","https://pbs.twimg.com/media/C_dzNAqVwAEgk5f.png");
         }
@@ -175,6 +177,13 @@ namespace ixbeNex
         void actionExitComplete()
         {
             Destroy(gameObject);
+        }
+
+        void OnDestroy()
+        {
+            // A callback that arrives after the dialog is gone finds no handler on it.
+            FaceBookInstance.mShareCallBack -= shareCallBack;
+            FaceBookInstance.mInviteCallBack -= inviteSuccess;
         }
 
         /// <summary>

@@ -16,6 +16,7 @@ namespace ixbeNex
 
         [TooltipAttribute("商品id")]
         public int Shpoidx= 8;
+        bool mIsExit;
 
         void Start()
         {
@@ -80,6 +81,10 @@ namespace ixbeNex
 
         void keyExit()
         {
+            // The dialog leaves once: a second close tap or a purchase during the slide-out adds nothing.
+            if (mIsExit)
+                return;
+            mIsExit = true;
             Camera.main.SendMessage("playClickSound");
             RectTransform mgift2 = (RectTransform)(mCanvas.FindChild("img_shopgift1").transform);
             Vector3 temppos = mgift2.localPosition;

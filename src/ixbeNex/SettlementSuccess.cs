@@ -348,8 +348,9 @@ namespace ixbeNex
             Image imgBtnBack = btn_back.GetComponent<Image>();
             Image imgBtnNext = btn_next.GetComponent<Image>();
             Color c= imgBtnBack.color;
-            Color c2 = imgBtnBack.color;
+            Color c2 = imgBtnNext.color;
             c.a = 0;c2.a = 0;
+            imgBtnBack.color = c;imgBtnNext.color = c2;
             imgBtnBack.DOFade(1, 1);
             Tweener t = imgBtnNext.DOFade(1, 1);
             // Box opening begins only once the Next button has fully faded in.

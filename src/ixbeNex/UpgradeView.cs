@@ -1117,8 +1117,8 @@ namespace ixbeNex
 			childrenFadeOut (mCanvas.GetComponent<RectTransform> ());
 		}
 		/// <summary>
-		/// Fades every Image or Text under trs to 0 over 0.5 s, recursively. Any node without an
-		/// Image is expected to have a Text.
+		/// Fades every Image or Text under trs to 0 over 0.5 s, recursively. A node with neither,
+		/// such as the canvas root, is passed over.
 		/// </summary>
 		private void childrenFadeOut(RectTransform trs){
 			Image img = trs.GetComponent<Image> ();
@@ -1131,7 +1131,9 @@ namespace ixbeNex
 				}
 			} else {
 				Text text = trs.GetComponent<Text> ();
-				text.DOFade (0, 0.5f);
+				if (text) {
+					text.DOFade (0, 0.5f);
+				}
 			}
 				
 				
