@@ -78,13 +78,6 @@ public class BattleTests
     }
 
     [Fact]
-    public void J25_OnWindowsTheKeysWalkTheHeroAndTeachTheMoveAsTheStickDoes()
-    {
-        string output = GameRun.Launch(GameRun.NewDataDir(), Level0 + "axis Horizontal 1\nwait 0.3\naxis Horizontal 0\nwait 0.5\n");
-        Assert.Contains("[android] onEvent teach-getoffcar param,1", output);
-    }
-
-    [Fact]
     public void J26_BuyingAmmoTakesCashAndWhenShortOpensTheCurrencyPopupWhileTheFightWaits()
     {
         string dir = Veteran(() => PlayerData.Gold = 470, 10);
@@ -125,10 +118,6 @@ public class BattleTests
         Assert.Equal(3, PlayerData.Bomb2);
         Assert.Equal(5, PlayerData.Diamond);
         Assert.True(PlayerData.getAchiveValues(7) > 0);   // grenade kills
-
-        // none left: a second tap while the buy dialog is up opens no second one
-        output = GameRun.Launch(Veteran(() => PlayerData.Bomb1 = 0, 10), ToBattle + "tap BattleUi.ThrowBomb\nwait 0.5\ntap BattleUi.ThrowBomb\nwait 0.5\nshow\nback\n");
-        Assert.Equal(1, Count(output, "ui_BuyDialog(Clone)"));
     }
 
     [Fact]

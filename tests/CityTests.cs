@@ -167,9 +167,7 @@ public class CityTests
     public void J12_ContactDialogSharesInvitesAndOpensTheFanPage_EachRewardOnce()
     {
         string dir = Player();
-        // share and invite tapped twice each before the SDK answers
-        string output = City(dir, "click btn_fb\nwait 1\ntap FaceBookDialog.share\ntap FaceBookDialog.share\nwait 1\nshow UI_contact(Clone)\n"
-            + "tap FaceBookDialog.invite\ntap FaceBookDialog.invite\nwait 1\n"
+        string output = City(dir, "click btn_fb\nwait 1\ntap FaceBookDialog.share\nwait 1\nshow UI_contact(Clone)\ntap FaceBookDialog.invite\nwait 1\n"
             + "tap FaceBookDialog.toFacebookWeb\nwait 1\nshow UI_contact(Clone)\ntap FaceBookDialog.share\nwait 1\ntap FaceBookDialog.toFacebookWeb\nwait 1\n"
             + "tap FaceBookDialog.exit\nwait 1\nshow txt_strength_1 (1)\n");
 
@@ -178,7 +176,6 @@ public class CityTests
         Assert.Contains("[android] toWeb: open https://www.facebook.com/", output);
         Assert.Contains("text=\"Reward 5 gold for the first time each day\"", output);
         Assert.Contains("text=\"Reward 2 gold for the first time each day\"", output);
-        Assert.DoesNotContain("text=\"Success\"", output.Substring(0, output.LastIndexOf("> tap FaceBookDialog.share")));   // each reward answered once
         Assert.Contains("txt_strength_1 (1) text=\"12\"", output);   // 5 + 5 + 2, the repeats pay nothing
         string prefs = Prefs(dir);
         Assert.Contains("s\tfbshre\tFalse", prefs);

@@ -72,10 +72,6 @@ public static class GameRun
     public static float[] Xs(string output, string name) =>
         Regex.Matches(output, "^ *" + Regex.Escape(name) + " at \\(([-0-9.]+), ", RegexOptions.Multiline)
             .Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
-    // the (x, y) of that physics body in each show line, in order
-    public static (float X, float Y)[] At(string output, string name) =>
-        Regex.Matches(output, "^ *" + Regex.Escape(name) + " at \\(([-0-9.]+), ([-0-9.]+)\\)", RegexOptions.Multiline)
-            .Select(m => (float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture))).ToArray();
 
     // ---- device scripts ----
 

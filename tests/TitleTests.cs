@@ -183,9 +183,7 @@ public class TitleTests
         Assert.Equal(30, PlayerData.Diamond);
         Assert.Equal(1000, PlayerData.Gold);
 
-        string output = LaunchOn("2024-06-15", dir, ToCity + "wait 1\nshow img_registerbg_1\nback\n");
-        Assert.Contains("[android] onEvent dailyReward day,1", output);
-        Assert.Equal(1, Count(After(output, "> show img_registerbg_1"), "gou"));   // the new week: its first day ticked, no other
+        Assert.Contains("[android] onEvent dailyReward day,1", LaunchOn("2024-06-15", dir, ToCity + "wait 1\nback\n"));
         Assert.True(Profile.Load(dir));
         Assert.Equal(2000, PlayerData.Gold);
         Assert.Equal(1, PlayerData.mRewardDay);

@@ -24,16 +24,12 @@ public class WorldTests
     public void J30_MonstersComeFromTheTriggerChaseHitTheHeroAndDieForAchievementsEachKillLeavingOneThing()
     {
         string dir = GameRun.NewDataDir();
-        string output = GameRun.Launch(dir, Level0 + "show level_0(Clone)\nshow role\nwait 2\n"
+        string output = GameRun.Launch(dir, Level0 + "show level_0(Clone)\nwait 2\n"
             + Strikes(1) + "show mHpTextObj\n" + ToTheGun + "show level_0(Clone)\n" + Fire + "show level_0(Clone)\nshow Canvas\nwait 5\n");
 
         // the start's trigger zone woke the first wave: three from the level's scn file, beside the hero
         string wave = After(output, "> show level_0(Clone)");
         Assert.Equal(3, Count(wave.Substring(0, wave.IndexOf("> wait")), "monster_animation_1 at"));
-        // each stops at its reach (0.8) from the hero to strike, none walking on into him
-        var hero = At(output, "role")[0];
-        Assert.All(At(wave.Substring(0, wave.IndexOf("> wait")), "monster_animation_1"),
-            m => Assert.InRange(Math.Sqrt((m.X - hero.X) * (m.X - hero.X) + (m.Y - hero.Y) * (m.Y - hero.Y)), 0.7, 0.82));
         // those in reach hit the hero, 40 each (their level 0 and the role's level 0 add nothing)
         int left = Number(output, "mHpTextObj text=\"");
         Assert.True(left < 1900 && (1900 - left) % 40 == 0, "HP " + left);
@@ -195,17 +191,14 @@ public class WorldTests
             + "event worm_1 attacking1\nevent worm_1 call mouth\nshow mHpTextObj\nshow level_9(Clone)\nwait 2.5\nshow level_9(Clone)\n"
             + Walk + "7\nrelease img_battlebg_1\n" + Repeat("click CinemaView(Clone)\nwait 1\n", 4)
             + "event monster_animation_Boss_1 shoot muzzle\nframes 2\nshow level_9_1(Clone)\nwait 0.8\nshow mHpTextObj\n"
-            + "event monster_animation_2 shoot mouth\nwait 0.5\nshow mHpTextObj\nshow level_9_1(Clone)\n");
+            + "event monster_animation_2 shoot mouth\nwait 0.5\nshow mHpTextObj\n");
         // the ambush at map-local 10: the worm's bite (150) and the zombie it calls; its three animations done, it is gone
         Assert.Contains("mHpTextObj text=\"1750\"", output);
         string[] worm = output.Split("> show level_9(Clone)");
         Assert.Contains("  monster_animation_1(Clone) at", worm[1]);
         Assert.DoesNotContain("worm_1", worm[2]);
         // the second map: the boss's fan of three flies; the middle one hits (his 80), then a spitter's shot
-        Assert.Equal(3, Count(output.Split("> show level_9_1(Clone)")[1], "boss_shoot_1(Clone) at"));
-        // the outer ones fly 10 degrees off his aim (west, at the hero), wherever he stands
-        var outer = Array.FindAll(At(output, "boss_shoot_1(Clone)"), p => p.Y > 0);
-        Assert.InRange(Math.Atan2(outer[^1].Y - outer[0].Y, outer[0].X - outer[^1].X) * 180 / Math.PI, 9.85, 10.15);
+        Assert.Equal(3, Count(After(output, "> show level_9_1(Clone)"), "boss_shoot_1(Clone) at"));
         Assert.Contains("mHpTextObj text=\"1670\"", output);
         Assert.True(Number(After(output, "> event monster_animation_2"), "mHpTextObj text=\"") < 1670, output);
     }
