@@ -117,19 +117,7 @@ public class GoogleGameUtils {
                 UnlockAchievement(GPGSIds.achivementList [i]);
 			}else
 			{
-				int val = lormeRel.PlayerData.getAchiveValues(i);
-				if(Config.mAchives[i].mId==18)
-				{
-					int num = val;
-					val = 0;
-					for(int n = 0;n<14;++n)
-					{
-						if((num&(1<<n))>0){
-							val++;
-						}
-					}
-				}
-				float progress = (float)val/ (float)Config.mAchives[i].Values;
+				float progress = (float)lormeRel.PlayerData.getAchiveProgress(i)/ (float)Config.mAchives[i].Values;
 				if(progress > 1f)
 					progress = 1f;
 				UnlockAchievement(GPGSIds.achivementList[i],progress*100f);

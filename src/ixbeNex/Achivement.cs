@@ -221,17 +221,8 @@ namespace ixbeNex {
 			Camera.main.SendMessage ("playClickSound");
 			AchiveCellData data = obj.GetComponent<AchiveCellData>();
 			int idx = data.mCllItemIdx;
-			int val = lormeRel.PlayerData.getAchiveValues (idx);
 			// For id 18 the progress is the count of set bits in the mask, as the cell shows it.
-			if (Config.mAchives [idx].mId == 18 && val >= 0) {
-				int num = val;
-				val = 0;
-				for (int n = 0; n < 14; ++n) {
-					if ((num & (1 << n)) > 0) {
-						val++;
-					}
-				}
-			}
+			int val = lormeRel.PlayerData.getAchiveProgress (idx);
 			// Claimed entries hold a large negative value, so this test fails for them and a
 			// reward cannot be paid twice.
 			if (val >= Config.mAchives [idx].Values) {

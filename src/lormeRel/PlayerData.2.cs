@@ -81,6 +81,27 @@ namespace lormeRel
 			return mAchiveValuesKey[idx]^mAchiveValues[idx];
 		}
 
+		/// <summary>
+		/// The progress the achievement screen counts: the stored value, except for id 18, whose
+		/// mask counts its set bits among the low 14 (0b1011 counts 3) until it is claimed.
+		/// </summary>
+		public static int getAchiveProgress(int idx)
+		{
+			int val = getAchiveValues(idx);
+			if(Config.mAchives[idx].mId==18 && val>=0)
+			{
+				int num = val;
+				val = 0;
+				for(int n = 0;n<14;++n)
+				{
+					if((num&(1<<n))>0){
+						val++;
+					}
+				}
+			}
+			return val;
+		}
+
 		public static int HpNum
 		{
 			get{
