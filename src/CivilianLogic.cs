@@ -247,7 +247,7 @@ public class CivilianLogic : MonoBehaviour {
 		// Links p to its five nearest original graph points, those with ids under mSrcPointNum,
 		// excluding p and already chosen ones; with fewer than five candidates curPoint stays null
 		// and this fails.
-		int[] fooint = new int[5]{ -1, -1, -1, -1, -1 };
+		int[] usedId = new int[5]{ -1, -1, -1, -1, -1 };
 		for ( int i = 0;i < 5; ++i){
 
 			float curDistance = 100000f;
@@ -259,7 +259,7 @@ public class CivilianLogic : MonoBehaviour {
 				}
 				if(e.Key >= this.mGraph.mSrcPointNum)
 					continue;
-				if(fooint[0] == e.Key || fooint[1] == e.Key || fooint[2] == e.Key || fooint[3] == e.Key || fooint[4] == e.Key)
+				if(usedId[0] == e.Key || usedId[1] == e.Key || usedId[2] == e.Key || usedId[3] == e.Key || usedId[4] == e.Key)
 					continue;
 
 				float distance = Vector2.Distance (e.Value.mVec2, p.mVec2);
@@ -268,7 +268,7 @@ public class CivilianLogic : MonoBehaviour {
 					curPoint = e.Value;
 				}
 			}
-			fooint [i] = curPoint.mId;
+			usedId [i] = curPoint.mId;
 			this.mGraph.cheackPointCanLink (p, curPoint, mMap);
 		}
 	}

@@ -246,10 +246,10 @@ public class DoorLogic : MonoBehaviour
 				tweener.OnComplete(DestoryBlack);
 				for (int i = 0; i <objetBlackLayer.transform.childCount; i++) 
 				{
-					SpriteRenderer spticeled = objetBlackLayer.transform.GetChild(i).GetComponent<SpriteRenderer>();
-					if(spticeled!=null)
+					SpriteRenderer childSprite = objetBlackLayer.transform.GetChild(i).GetComponent<SpriteRenderer>();
+					if(childSprite!=null)
 					{
-						spticeled.DOFade(0,1.0f);
+						childSprite.DOFade(0,1.0f);
 					}
 				}
 			}
@@ -369,10 +369,10 @@ public class DoorLogic : MonoBehaviour
 				tweener.OnComplete(DestoryBlack);
 				for (int i = 0; i <objetBlackLayer.transform.childCount; i++) 
 				{
-					SpriteRenderer spticeled = objetBlackLayer.transform.GetChild(i).GetComponent<SpriteRenderer>();
-					if(spticeled!=null)
+					SpriteRenderer childSprite = objetBlackLayer.transform.GetChild(i).GetComponent<SpriteRenderer>();
+					if(childSprite!=null)
 					{
-						spticeled.DOFade(0,1.0f);
+						childSprite.DOFade(0,1.0f);
 					}
 				}
 			}

@@ -57,14 +57,14 @@ public class DropItem : MonoBehaviour
 		{
 			SpriteRenderer tempSpri = GetComponent<SpriteRenderer>();
 			tempSpri.sprite = Resources.Load<Sprite>(Config.mWeapons[mIdx].mIcon);
-			Tweener scallti = transform.DOScale(Vector3.one*0.23f,0.7f);
-			scallti.SetEase(Ease.InQuad);
-		    Tweener scalltr = transform.DOScale(Vector3.one*0.2f,0.7f);
-			scalltr.SetEase(Ease.InQuad);
-		   Sequence texls= DOTween.Sequence();
-		   texls.Append(scallti);
-			texls.Append(scalltr);
-		   texls.SetLoops(-1);
+			Tweener scaleUp = transform.DOScale(Vector3.one*0.23f,0.7f);
+			scaleUp.SetEase(Ease.InQuad);
+		    Tweener scaleDown = transform.DOScale(Vector3.one*0.2f,0.7f);
+			scaleDown.SetEase(Ease.InQuad);
+		   Sequence seq= DOTween.Sequence();
+		   seq.Append(scaleUp);
+			seq.Append(scaleDown);
+		   seq.SetLoops(-1);
 		}
 		mBattleUi = GameObject.Find ("Canvas").GetComponent<ixbeNex.BattleUi>();
 	}

@@ -107,18 +107,18 @@ public class GameBufferItem : MonoBehaviour {
 				if (mRotateShootTiming >= mRotateShootDelta) {
 					mRotateShootTiming = 0;
 
-					GameObject gameObject = GameObject.Instantiate (Resources.Load<GameObject>("Prefabs/bfshoot"));
+					GameObject shootObj = GameObject.Instantiate (Resources.Load<GameObject>("Prefabs/bfshoot"));
 					Vector3 my_pos = transform.position;
 					my_pos.z = -2.1f;
-					gameObject.transform.position = my_pos;
+					shootObj.transform.position = my_pos;
 					Vector3 my_rotation = Vector3.zero;
 					my_rotation.z = mShootedNum * 15;
-					gameObject.transform.rotation = Quaternion.Euler(my_rotation);
-					Rigidbody2D tem_rigidbody = gameObject.GetComponent<Rigidbody2D>(); 
+					shootObj.transform.rotation = Quaternion.Euler(my_rotation);
+					Rigidbody2D tem_rigidbody = shootObj.GetComponent<Rigidbody2D>(); 
 					Vector2 force = Vector2.zero;
 					float forcey = Mathf.Sin(my_rotation.z * 0.017453292f);
 					float forcex = Mathf.Cos(my_rotation.z * 0.017453292f);
-					BufferShoot item = gameObject.GetComponent<BufferShoot> ();
+					BufferShoot item = shootObj.GetComponent<BufferShoot> ();
 					item.mDamage = mDamage;
 					force.x = item.Speed * forcex;
 					force.y = item.Speed * forcey;

@@ -601,12 +601,12 @@ public class LevelTarget : MonoBehaviour {
 			cview.setCinemaId (info.mEndCinemaId);
 			mRole.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
 			mRole.GetComponent<playerContral>().StandBy();
-			GameObject lefu = mBulletUi.findUiByName (mBulletUi.gameObject, "img_battlebg_1");
-			JoyStick jls = lefu.GetComponent<JoyStick> ();
-			jls.DisActive ();
-			GameObject cefu = mBulletUi.findUiByName (mBulletUi.gameObject, "img_battlebg_2");
-			JoyStick jcs = cefu.GetComponent<JoyStick> ();
-			jcs.DisActive ();
+			GameObject moveStickObj = mBulletUi.findUiByName (mBulletUi.gameObject, "img_battlebg_1");
+			JoyStick moveStick = moveStickObj.GetComponent<JoyStick> ();
+			moveStick.DisActive ();
+			GameObject shootStickObj = mBulletUi.findUiByName (mBulletUi.gameObject, "img_battlebg_2");
+			JoyStick shootStick = shootStickObj.GetComponent<JoyStick> ();
+			shootStick.DisActive ();
 			cview.mEndCallBack = mBulletUi.cinemaCallback;
 		}
 		if(tasks!=null)

@@ -234,8 +234,8 @@ public class MonsterAi : BaseScript {
 			for(int i=0;i<mData.objActivedAfterActive.Length;i++){
 				GameObject obj = mData.objActivedAfterActive[i];
 				if(obj!=null){
-					MonsterData hpmD = obj.GetComponent<MonsterData>();
-					hpmD.mActiveDistance = 10000;
+					MonsterData objData = obj.GetComponent<MonsterData>();
+					objData.mActiveDistance = 10000;
 				}
 			}
 		}
@@ -786,18 +786,18 @@ public class MonsterAi : BaseScript {
 		mGraph.addPoint(mLastPoint);
 		
 		float tempDis =  2.7f;
-		CivilianLogic temp = null;
+		CivilianLogic targetCivilian = null;
 		if(mCivilianFirs ){
 			for(int i=0;i<mMapLogic.mCivilians.Count;i++){
 				GameObject obj = mMapLogic.mCivilians[i].gameObject;
 				float dis = Vector2.Distance(transform.position,obj.transform.position);
 				if(dis<tempDis){
 					tempDis = dis;
-					temp = mMapLogic.mCivilians[i] as CivilianLogic;
+					targetCivilian = mMapLogic.mCivilians[i] as CivilianLogic;
 					
 				}
 			}
-			if(temp==null){
+			if(targetCivilian==null){
 				mCivilianFirs = false;
 			}
 		}
@@ -806,16 +806,16 @@ public class MonsterAi : BaseScript {
 			// mflushRolePoint is static and cleared in LateUpdate. Only the first monster that
 			// paths toward the player in a frame links the player's graph node; later monsters
 			// take that node back into the static mLastTarget, which a civilian may have taken.
-			if(mflushRolePoint == false && temp == null){
+			if(mflushRolePoint == false && targetCivilian == null){
 				mTargetEnemy = mRole;
 				mflushRolePoint = true;
 				mLastTarget = mPlayer.flushPoint(mMapObject,mGraph);
 				if(mLastTarget.mLinesOut.Count<=0){
 					addPointToGraph(mLastTarget);
 				}
-			}else if(temp!=null){
-				mTargetEnemy = temp.gameObject;
-				mLastTarget = temp.flushPoint(false);
+			}else if(targetCivilian!=null){
+				mTargetEnemy = targetCivilian.gameObject;
+				mLastTarget = targetCivilian.flushPoint(false);
 				if(mLastTarget.mLinesOut.Count<=0){
 					addPointToGraph(mLastTarget);
 				}
@@ -845,8 +845,8 @@ public class MonsterAi : BaseScript {
 			// up on it and retry against the player. repeatadd stops the second pass from
 			// relinking the five nearest points.
 			if(mMovePath.Count == 1){
-				if(temp!=null && mLastTarget.mpParent == null){
-					temp = null;
+				if(targetCivilian!=null && mLastTarget.mpParent == null){
+					targetCivilian = null;
 					repeatadd = true;
 					continue;
 				}

@@ -257,42 +257,42 @@ public class Turret : MonoBehaviour {
 						Vector2 endPos = vp1 + vd;
 						for(int i= 0;i< count;i++)
 						{
-							RaycastHit2D hit2 = hit11[i];
-							if(hit2.collider.CompareTag("map"))
+							RaycastHit2D hit = hit11[i];
+							if(hit.collider.CompareTag("map"))
 							{
-								dis = hit2.distance;
-								endPos = hit2.point;
-								bll1.mHitEft.transform.position = hit2.point;
+								dis = hit.distance;
+								endPos = hit.point;
+								bll1.mHitEft.transform.position = hit.point;
 								break;
 							}
-							else if(hit2.collider.CompareTag("door"))
+							else if(hit.collider.CompareTag("door"))
 							{
-								dis = hit2.distance;
-								endPos = hit2.point;
+								dis = hit.distance;
+								endPos = hit.point;
 								// Doors, explosives and the hero get 0.1 extra distance, adding a
 								// little to flight time.
 								dis+= 0.1f;
-								bll1.mHitEft.transform.position = hit2.point;
+								bll1.mHitEft.transform.position = hit.point;
 								break;
 							}
-							else if(hit2.collider.CompareTag("explosive"))
+							else if(hit.collider.CompareTag("explosive"))
 							{
-								dis = hit2.distance;
+								dis = hit.distance;
 								dis+= 0.1f;
-								endPos = hit2.point;
-								bll1.mHitEft.transform.position = hit2.point;
+								endPos = hit.point;
+								bll1.mHitEft.transform.position = hit.point;
 								break;
 							}
-							else if(hit2.collider.gameObject == mRole)
+							else if(hit.collider.gameObject == mRole)
 							{
 								playerContral player = mRole.GetComponent<playerContral>();
 								// The hero is damaged immediately from the raycast, before the
 								// bullet visually arrives.
 								player.excuteDamage(mDamage);
-								dis = hit2.distance;
+								dis = hit.distance;
 								dis+= 0.1f;
-								endPos = hit2.point;
-								bll1.mHitEft.transform.position = hit2.point;
+								endPos = hit.point;
+								bll1.mHitEft.transform.position = hit.point;
 								
 								if(player.HpPecent() <= 0)
 								{
@@ -321,42 +321,42 @@ public class Turret : MonoBehaviour {
 						endPos = vp2 + vd;
 						for(int i= 0;i< count2;i++)
 						{
-							RaycastHit2D hit2 = hit12[i];
-							if(hit2.collider.CompareTag("map"))
+							RaycastHit2D hit = hit12[i];
+							if(hit.collider.CompareTag("map"))
 							{
-								dis2 = hit2.distance;
+								dis2 = hit.distance;
 								
-								bll2.mHitEft.transform.position = hit2.point;
-								endPos = hit2.point;
+								bll2.mHitEft.transform.position = hit.point;
+								endPos = hit.point;
 								break;
 							}
-							else if(hit2.collider.CompareTag("door"))
+							else if(hit.collider.CompareTag("door"))
 							{
-								dis2 = hit2.distance;
+								dis2 = hit.distance;
 								dis2+= 0.1f;
 								
-								bll2.mHitEft.transform.position = hit2.point;
-								endPos = hit2.point;
+								bll2.mHitEft.transform.position = hit.point;
+								endPos = hit.point;
 								break;
 							}
-							else if(hit2.collider.CompareTag("explosive"))
+							else if(hit.collider.CompareTag("explosive"))
 							{
-								dis2 = hit2.distance;
+								dis2 = hit.distance;
 								dis2+= 0.1f;
 								
-								bll2.mHitEft.transform.position = hit2.point;
-								endPos = hit2.point;
+								bll2.mHitEft.transform.position = hit.point;
+								endPos = hit.point;
 								break;
 							}
-							else if(hit2.collider.gameObject == mRole)
+							else if(hit.collider.gameObject == mRole)
 							{
 								playerContral player = mRole.GetComponent<playerContral>();
 								player.excuteDamage(mDamage);
 								
-								dis2 = hit2.distance;
+								dis2 = hit.distance;
 								dis2+= 0.1f;
-								bll2.mHitEft.transform.position = hit2.point;
-								endPos = hit2.point;
+								bll2.mHitEft.transform.position = hit.point;
+								endPos = hit.point;
 								if(player.HpPecent() <= 0)
 								{
 									Config.faildType = "killed by turret";
