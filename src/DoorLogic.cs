@@ -271,7 +271,7 @@ public class DoorLogic : MonoBehaviour
 				if(fireParticle==null)
 				{
 					// Only one "fire" child at a time; it removes itself after 5 seconds.
-					GameObject fires = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/fire"));
+					GameObject fires = Instantiate(Resources.Load<GameObject>("Prefabs/fire"));
 					fires.name = "fire";
 					fires.transform.parent = transform;
 					Vector3 tempPos = Vector3.zero;

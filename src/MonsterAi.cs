@@ -291,7 +291,7 @@ public class MonsterAi : BaseScript {
 					// its transform animation, stays frozen for 2.233 s, and then becomes active.
 					if(logic==null || logic.mFAttacker==null){
 						mCivilianFirs = false;
-						GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/monster_animation_1"))as GameObject;
+						GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/monster_animation_1"));
 						mMapLogic.mCurActiveMonster++;
 						obj.transform.parent = mMapObject.transform;
 						Vector3 pos = script.mAtkCivilian.transform.position;
@@ -488,7 +488,7 @@ public class MonsterAi : BaseScript {
 		mRigidbody.velocity = Vector2.zero;
 		monsterState = MONSTER_STATE.MONSTER_STATE_Pause;
 		CallBackDelay(time,new TimeCounter.OnCounterFinish(resumePause));
-		GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/iceeft"))as GameObject;
+		GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/iceeft"));
 		Vector3 pos = transform.position;
 		pos.z -= 0.1f;
 		obj.transform.position = pos;
@@ -550,7 +550,7 @@ public class MonsterAi : BaseScript {
 					mWanderTime+= Time.deltaTime;
 					if(mWanderToSrc==false){
 						if(mRigidbody.velocity == Vector2.zero){
-							MoveTo((float)Random.Range(0,360));
+							MoveTo(Random.Range(0,360));
 							mSpeedMole = 0.3f;
 							mWanderTime = 0f;
 							mAnimaIdx = MONSTER_ANIMA_STATE.MONSTER_ANIMA_STATE_MOVE;
@@ -568,7 +568,7 @@ public class MonsterAi : BaseScript {
 							mWanderToSrc = false;
 							mWanderTime = 0f;
 							mSpeedMole = 0.3f;
-							MoveTo((float)Random.Range(0,360));
+							MoveTo(Random.Range(0,360));
 						}else if(disx >=1f || mWanderTime>=3f){
 							mWanderToSrc = true;
 							mSpeedMole = 0.3f;
@@ -793,7 +793,7 @@ public class MonsterAi : BaseScript {
 				float dis = Vector2.Distance(transform.position,obj.transform.position);
 				if(dis<tempDis){
 					tempDis = dis;
-					targetCivilian = mMapLogic.mCivilians[i] as CivilianLogic;
+					targetCivilian = mMapLogic.mCivilians[i];
 					
 				}
 			}
@@ -970,7 +970,7 @@ public class MonsterAi : BaseScript {
 			return;
 		}
 		if(mHitEft==null){
-			mHitEft = GameObject.Instantiate(Resources.Load<GameObject>(hitEft))as GameObject;
+			mHitEft = GameObject.Instantiate(Resources.Load<GameObject>(hitEft));
 			SkeletonAnimation animation = mHitEft.GetComponent<SkeletonAnimation>();
 			string [] eftAnimals = new string[]{"default","default2","default3"};
 			if(mHitEftActionName!=null&&mHitEftActionName.Length>0){
@@ -1173,7 +1173,7 @@ public class MonsterAi : BaseScript {
 		}
 		
 		if(mHitEft==null){
-			mHitEft = GameObject.Instantiate(Resources.Load<GameObject>(hitEft))as GameObject;
+			mHitEft = GameObject.Instantiate(Resources.Load<GameObject>(hitEft));
 			SkeletonAnimation animation = mHitEft.GetComponent<SkeletonAnimation>();
 			string [] eftAnimals = new string[]{"default","default2","default3"};
 			if(mHitEftActionName!=null&&mHitEftActionName.Length>0){
@@ -1212,7 +1212,7 @@ public class MonsterAi : BaseScript {
 				Transform trans = transform.FindChild("fire");
 				if(trans==null){
 					// Only one fire effect at a time; it is destroyed after 5 seconds.
-					GameObject fire= GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/fire"))as GameObject;
+					GameObject fire= GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/fire"));
 					fire.transform.parent = transform;
 					fire.name = "fire";
 					Vector3 pos = Vector3.zero;
@@ -1330,32 +1330,32 @@ public class MonsterAi : BaseScript {
 			DropItem dp;
 			if(roundValue<=temp){
 				structBox box = Config.mBox[mMonsterData.mDrop.mBoxId];
-				objDp = GameObject.Instantiate(Resources.Load<GameObject>(box.mPrefab))as GameObject;
+				objDp = GameObject.Instantiate(Resources.Load<GameObject>(box.mPrefab));
 				dp = objDp.GetComponent<DropItem>();
 				dp.mNum = box.mId;
 				dp.mPropType = PROP_ITEM.PROP_ITEM_BOX;
 			}else if(roundValue <= (temp+mMonsterData.mDrop.mBulletRdm)){
-				objDp = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/prop_box2"))as GameObject;
+				objDp = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/prop_box2"));
 				dp = objDp.GetComponent<DropItem>();
 				dp.mPropType = PROP_ITEM.PROP_ITEM_BULLET;
 			}else if(roundValue <= (temp+mMonsterData.mDrop.mBulletRdm+mMonsterData.mDrop.mMoneyRdm)){
-				objDp = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/prop_money"))as GameObject;
+				objDp = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/prop_money"));
 				dp = objDp.GetComponent<DropItem>();
 				dp.mPropType = PROP_ITEM.PROP_ITEM_MONEY;
 				dp.mNum = mMonsterData.mDrop.mMoneyNum;
 			}else if(roundValue <= (temp+mMonsterData.mDrop.mBulletRdm+mMonsterData.mDrop.mMoneyRdm
 				+mMonsterData.mDrop.mBomb1Rdm)){
-				objDp = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/prop_box2"))as GameObject;
+				objDp = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/prop_box2"));
 				dp = objDp.GetComponent<DropItem>();
 				dp.mPropType = PROP_ITEM.PROP_ITEM_BOMB1;
 			}else if(roundValue <= (temp+mMonsterData.mDrop.mBulletRdm+mMonsterData.mDrop.mMoneyRdm
 				+mMonsterData.mDrop.mBomb1Rdm+mMonsterData.mDrop.mBomb2Rdm)){
-				objDp = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/prop_box2"))as GameObject;
+				objDp = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/prop_box2"));
 				dp = objDp.GetComponent<DropItem>();
 				dp.mPropType = PROP_ITEM.PROP_ITEM_BOMB2;
 			}else if(roundValue <= (temp+mMonsterData.mDrop.mBulletRdm+mMonsterData.mDrop.mMoneyRdm
 				+mMonsterData.mDrop.mBomb1Rdm+mMonsterData.mDrop.mBomb2Rdm+mMonsterData.mDrop.mHpRdm)){
-				objDp = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/prop_bloodbox"))as GameObject;
+				objDp = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/prop_bloodbox"));
 				dp = objDp.GetComponent<DropItem>();
 				dp.mPropType = PROP_ITEM.PROP_ITEM_HP;
 			}
@@ -1373,24 +1373,24 @@ public class MonsterAi : BaseScript {
 			// Buffer bombs reuse the same roll with their own bands starting at 1, so they can
 			// drop together with the item above.
 			if(roundValue <= mMonsterData.mDrop.mNuclearRdm){
-				GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/bufferBomb1"))as GameObject;
+				GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/bufferBomb1"));
 				Vector3 pos = transform.position;
 				pos.z = -0.2f;
 				obj.transform.position = pos;
 			}else if(roundValue <= (mMonsterData.mDrop.mNuclearRdm + mMonsterData.mDrop.mIceBombRdm)){
-				GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/bufferBomb2"))as GameObject;
+				GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/bufferBomb2"));
 				Vector3 pos = transform.position;
 				pos.z = -0.2f;
 				obj.transform.position = pos;
 			}else if(roundValue <= (mMonsterData.mDrop.mNuclearRdm + mMonsterData.mDrop.mIceBombRdm + mMonsterData.mDrop.mRotateShootRdm)){
-				GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/bufferBomb3"))as GameObject;
+				GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/bufferBomb3"));
 				Vector3 pos = transform.position;
 				pos.z = -0.2f;
 				obj.transform.position = pos;
 			}
 			// The gun drop also reads the same roll. A negative gun index turns it off.
 			if(roundValue <= mMonsterData.mDrop.mGunRdm && mMonsterData.mDrop.mDropGunIdx>=0){
-				GameObject gunObj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/prop_gun"))as GameObject;
+				GameObject gunObj = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/prop_gun"));
 				DropItem di = gunObj.GetComponent<DropItem>();
 				di.mPropType = PROP_ITEM.PROP_ITEM_GUN;
 				di.mIdx = mMonsterData.mDrop.mDropGunIdx;

@@ -126,7 +126,7 @@ public class MonsterEggs : BaseScript
                 monsterTime = 0;
                 // Resource names come from mmonsterList. An empty list would index out of range
                 // here, since the count check runs only after spawning.
-                GameObject monster = GameObject.Instantiate(Resources.Load<GameObject>(mmonsterList[callMonsterIdx])) as GameObject;
+                GameObject monster = GameObject.Instantiate(Resources.Load<GameObject>(mmonsterList[callMonsterIdx]));
                 monster.transform.parent = transform.parent;
                 monster.transform.position = transform.position;
                 MonsterData md = monster.GetComponent<MonsterData>();
