@@ -164,7 +164,6 @@ public class CivilianLogic : MonoBehaviour {
 			if (Application.platform == RuntimePlatform.WindowsEditor) {
 				Vector2 mapV2 = this.mMap.transform.position;
 				if (this.mMovePath.Count > 0) {
-					lormeRel.StEvdanorPoint temp = this.mMovePath [0];
 					for (int i = 1; i < this.mMovePath.Count; i++) {
 						Debug.DrawLine (this.mMovePath [i-1].mVec2 + mapV2, this.mMovePath [i].mVec2 + mapV2, Color.red);
 					}

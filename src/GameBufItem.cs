@@ -116,8 +116,8 @@ public class GameBufferItem : MonoBehaviour {
 					shootObj.transform.rotation = Quaternion.Euler(my_rotation);
 					Rigidbody2D tem_rigidbody = shootObj.GetComponent<Rigidbody2D>(); 
 					Vector2 force = Vector2.zero;
-					float forcey = Mathf.Sin(my_rotation.z * 0.017453292f);
-					float forcex = Mathf.Cos(my_rotation.z * 0.017453292f);
+					float forcey = Mathf.Sin(my_rotation.z * Mathf.Deg2Rad);
+					float forcex = Mathf.Cos(my_rotation.z * Mathf.Deg2Rad);
 					BufferShoot item = shootObj.GetComponent<BufferShoot> ();
 					item.mDamage = mDamage;
 					force.x = item.Speed * forcex;

@@ -1061,8 +1061,7 @@ public class MonsterAi : BaseScript {
 		Vector3 pos = transform.position;
 		pos.z = -0.1f;
 		transform.position = pos;
-		Rigidbody2D ridi = mRigidbody;
-		ridi.velocity = Vector2.zero;
+		mRigidbody.velocity = Vector2.zero;
 		CircleCollider2D cc = GetComponent<CircleCollider2D>();
 		cc.enabled = false;
 		BoxCollider2D bc = GetComponent<BoxCollider2D>();

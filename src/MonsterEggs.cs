@@ -162,8 +162,7 @@ public class MonsterEggs : BaseScript
             || Config.mCameraState != Camera_state.Camera_state_normal)
             return;
         mCurHp -= damge;
-        TimeCounter.OnCounterFinish cb = showDamageEft;
-        CallBackDelay(delay, cb);
+        CallBackDelay(delay, showDamageEft);
     }
 
     public void excuteDamage(float damge)
