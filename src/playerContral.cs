@@ -422,10 +422,10 @@ public class playerContral : MonoBehaviour {
         mBulletUi.mPlayer = this;
         // The move stick is the child named img_battlebg_1 and the shoot stick is img_battlebg_2.
         mBulletUi.updateHpPectet(1f, mCurHp);
-        GameObject mouseShootObj = mBulletUi.transform.FindChild("img_battlebg_1").gameObject;
-        mMoveStick = mouseShootObj.GetComponent<JoyStick>();
-        GameObject mouseMoveObj = mBulletUi.transform.FindChild("img_battlebg_2").gameObject;
-        mShootStick = mouseMoveObj.GetComponent<JoyStick>();
+        GameObject moveStickObj = mBulletUi.transform.FindChild("img_battlebg_1").gameObject;
+        mMoveStick = moveStickObj.GetComponent<JoyStick>();
+        GameObject shootStickObj = mBulletUi.transform.FindChild("img_battlebg_2").gameObject;
+        mShootStick = shootStickObj.GetComponent<JoyStick>();
         mShootStick.onActive += shootStickActive;
         mShootStick.onMove += ShootStickDrag;
         mShootStick.onDisActive += shootStickDisActive;
@@ -1181,9 +1181,9 @@ public class playerContral : MonoBehaviour {
                         subrandem = 0f;
                     }
                     
-                    Vector3 bulletSDA = Vector3.zero;
-                    bulletSDA.z = curEA.z + 90 + subrandem;
-                    bulletObj.transform.rotation = Quaternion.Euler(bulletSDA);
+                    Vector3 bulletEA = Vector3.zero;
+                    bulletEA.z = curEA.z + 90 + subrandem;
+                    bulletObj.transform.rotation = Quaternion.Euler(bulletEA);
 
                     float sinrate = Mathf.Sin((curEA.z + 90 + subrandem) * Mathf.Deg2Rad);
                     float cosrate = Mathf.Cos((curEA.z + 90 + subrandem) * Mathf.Deg2Rad);
@@ -1208,10 +1208,10 @@ public class playerContral : MonoBehaviour {
                     }
                     else
                     {
-                        float disa = 0f;
+                        float delay = 0f;
 
                         BulletLogic bulletrig = bulletObj.GetComponent<BulletLogic>();
-                        bulletrig.reset(disa);
+                        bulletrig.reset(delay);
                         
                         // RaycastAll returns hits sorted by distance, so the loop below sees the
                         // nearest collider first. A wall or door ends the shot at the first
@@ -1234,9 +1234,9 @@ public class playerContral : MonoBehaviour {
                             {
                                 finDis = hit.distance;
                                 bulletrig.mHitEft.transform.position = hit.point;
-                                Vector3 dir = bulletrig.mHitEft.transform.position;
-                                dir.z = -2.1f;
-                                bulletrig.mHitEft.transform.position = dir;
+                                Vector3 eftPos = bulletrig.mHitEft.transform.position;
+                                eftPos.z = -2.1f;
+                                bulletrig.mHitEft.transform.position = eftPos;
 
 
 
@@ -1249,9 +1249,9 @@ public class playerContral : MonoBehaviour {
                                 finDis = hit.distance;
                                 finDis += 0.1f;
                                 bulletrig.mHitEft.transform.position = hit.point;
-                                Vector3 dir = bulletrig.mHitEft.transform.position;
-                                dir.z = -2.1f;
-                                bulletrig.mHitEft.transform.position = dir;
+                                Vector3 eftPos = bulletrig.mHitEft.transform.position;
+                                eftPos.z = -2.1f;
+                                bulletrig.mHitEft.transform.position = eftPos;
 
                                 
                                 finPoint = hit.point;
@@ -1273,9 +1273,9 @@ public class playerContral : MonoBehaviour {
                                 finDis = hit.distance;
                                 finDis += 0.1f;
                                 bulletrig.mHitEft.transform.position = hit.point;
-                                Vector3 dir = bulletrig.mHitEft.transform.position;
-                                dir.z = -2.1f;
-                                bulletrig.mHitEft.transform.position = dir;
+                                Vector3 eftPos = bulletrig.mHitEft.transform.position;
+                                eftPos.z = -2.1f;
+                                bulletrig.mHitEft.transform.position = eftPos;
 
                                 
                                 finPoint = hit.point;
@@ -1293,9 +1293,9 @@ public class playerContral : MonoBehaviour {
                                 finDis = hit.distance;
                                 finDis += 0.1f;
                                 bulletrig.mHitEft.transform.position = hit.point;
-                                Vector3 dir = bulletrig.mHitEft.transform.position;
-                                dir.z = -2.1f;
-                                bulletrig.mHitEft.transform.position = dir;
+                                Vector3 eftPos = bulletrig.mHitEft.transform.position;
+                                eftPos.z = -2.1f;
+                                bulletrig.mHitEft.transform.position = eftPos;
 
                                 
                                 finPoint = hit.point;
@@ -1311,9 +1311,9 @@ public class playerContral : MonoBehaviour {
                                 finDis = hit.distance;
                                 finDis += 0.1f;
                                 bulletrig.mHitEft.transform.position = hit.point;
-                                Vector3 dir = bulletrig.mHitEft.transform.position;
-                                dir.z = -2.1f;
-                                bulletrig.mHitEft.transform.position = dir;
+                                Vector3 eftPos = bulletrig.mHitEft.transform.position;
+                                eftPos.z = -2.1f;
+                                bulletrig.mHitEft.transform.position = eftPos;
 
 
                                 finPoint = hit.point;
@@ -1392,8 +1392,8 @@ public class playerContral : MonoBehaviour {
 
                         bulletrig.MovetTo(finPoint, time);
 
-                        Vector3 randembulletSDA = bulletObj.transform.eulerAngles;
-                        bulletrig.mHitEft.transform.rotation = Quaternion.Euler(randembulletSDA);
+                        Vector3 firedBulletEA = bulletObj.transform.eulerAngles;
+                        bulletrig.mHitEft.transform.rotation = Quaternion.Euler(firedBulletEA);
                     }
                 }
                 
@@ -1548,9 +1548,9 @@ public class playerContral : MonoBehaviour {
                     // Aim assist checks up to 7 ray pairs at 4, 8 ... 28 degrees either side of
                     // the stick direction (28/4 = 7). It snaps to the first monster found that is
                     // not a non-wandering idle one.
-                    float d = 28;
-                    float t = 4;
-                    int num = (int)(d / t);
+                    float maxAngle = 28;
+                    float stepAngle = 4;
+                    int num = (int)(maxAngle / stepAngle);
                     string[] layers = { "maplayer", "monsterlayer" };
                     var mLayerMask = LayerMask.GetMask(layers);
 
@@ -1569,7 +1569,7 @@ public class playerContral : MonoBehaviour {
                     {
                         for (int i = 1; i <= num; i++)
                         {
-                            float angle = i * t;
+                            float angle = i * stepAngle;
                             bool isok = false;
                             float newAngle = angle;
                             for (int j = 0; j < 2; j++)
@@ -1643,17 +1643,17 @@ public class playerContral : MonoBehaviour {
 
                 }
 
-                float fff = transform.rotation.eulerAngles.z - ea.z;
-                fff = fff < 0 ? -fff : fff;
-                if (fff > 180)
+                float turnAngle = transform.rotation.eulerAngles.z - ea.z;
+                turnAngle = turnAngle < 0 ? -turnAngle : turnAngle;
+                if (turnAngle > 180)
                 {
-                    fff = 360 - fff;
+                    turnAngle = 360 - turnAngle;
                 }
                 // Rotation speed is fixed at 1800 degrees per second along the shorter arc.
                 // Example: turning from 350 to 10 is 20 degrees, taking about 0.011 s.
-                float ttimee = fff / 1800f;
+                float turnTime = turnAngle / 1800f;
 
-                Tweener tween = this.transform.DORotate(ea, ttimee);
+                Tweener tween = this.transform.DORotate(ea, turnTime);
 
                 // Automatic weapons hold their first shot until the turn finishes, and mIsrotate
                 // lets Update fire once even if the stick is released. Shotgun and bazooka keep
@@ -1661,13 +1661,13 @@ public class playerContral : MonoBehaviour {
                 if (mCurUsedWeapon.getWpData().mGunType != GUN_TYPE.GUN_TYPE_SANDANG && mCurUsedWeapon.getWpData().mGunType != GUN_TYPE.GUN_TYPE_BAZOOKA)
                 {
                     mIsrotate = true;
-                    mShootTime = ttimee;
+                    mShootTime = turnTime;
                 }
                 else
                 {
-                    if (mShootTime < ttimee)
+                    if (mShootTime < turnTime)
                     {
-                        mShootTime = ttimee;
+                        mShootTime = turnTime;
                     }
                 }
             }
@@ -1805,8 +1805,8 @@ public class playerContral : MonoBehaviour {
 		foreach (KeyValuePair<int, structEquip> entry in Config.mEquips)
         {  
 			if(attachmentPath == entry.Value.mSpineTexture){
-                playerEquip tempwp = PlayerData.getEquipByGetIdx(mCurRole.mCurUsedCap);
-                if (tempwp == null || tempwp.mEquipId != entry.Value.mId)
+                playerEquip cap = PlayerData.getEquipByGetIdx(mCurRole.mCurUsedCap);
+                if (cap == null || cap.mEquipId != entry.Value.mId)
                 {
 					isshow = false;
 				}else{
@@ -1823,8 +1823,8 @@ public class playerContral : MonoBehaviour {
 		foreach (KeyValuePair<int, structEquip> entry in Config.mEquips)
         {  
 			if(attachmentPath == entry.Value.mSpineTexture){
-                playerEquip tempwp = PlayerData.getEquipByGetIdx(mCurRole.mCurUsedVest);
-                if (tempwp == null || tempwp.mEquipId != entry.Value.mId)
+                playerEquip vest = PlayerData.getEquipByGetIdx(mCurRole.mCurUsedVest);
+                if (vest == null || vest.mEquipId != entry.Value.mId)
                 {
 					isshow = false;
 				}else{
@@ -1956,9 +1956,9 @@ public class playerContral : MonoBehaviour {
                 // The flame object is parented to the player so it turns and moves with the aim,
                 // offset toward the barrel.
                 fireobj.transform.parent = this.gameObject.transform;
-                Vector3 trs = Vector3.zero;
-                trs.x = -90;
-                fireobj.transform.localRotation = Quaternion.Euler(trs);
+                Vector3 rotation = Vector3.zero;
+                rotation.x = -90;
+                fireobj.transform.localRotation = Quaternion.Euler(rotation);
                 Vector3 trslate = Vector3.zero;
                 trslate.x = 0.09f;
                 trslate.y = 0.5f;
@@ -2320,9 +2320,9 @@ public class playerContral : MonoBehaviour {
 
         AudioManager.playAudio(mFireSound, "player_hit2");
         
-        float firtPecnet = mCurHp / mHp;
-        Config.mHpPecnet = firtPecnet;
-        mBulletUi.updateHpPectet(firtPecnet, mCurHp);
+        float hpPecent = mCurHp / mHp;
+        Config.mHpPecnet = hpPecent;
+        mBulletUi.updateHpPectet(hpPecent, mCurHp);
 
         mBulletUi.showHurtEft();
 
@@ -2350,9 +2350,9 @@ public class playerContral : MonoBehaviour {
     {
         GetComponent<MeshRenderer>().enabled = true;
         mCurHp = mHp;
-        float firtPecnet = mCurHp / mHp;
-        Config.mHpPecnet = firtPecnet;
-        mBulletUi.updateHpPectet(firtPecnet, mCurHp);
+        float hpPecent = mCurHp / mHp;
+        Config.mHpPecnet = hpPecent;
+        mBulletUi.updateHpPectet(hpPecent, mCurHp);
 
         Config.mGameState = Game_State.Game_State_Runing;
         // Revival grants 5 seconds of invulnerability. Total ammo on the current gun is topped up
@@ -2371,30 +2371,30 @@ public class playerContral : MonoBehaviour {
     public void addHp(float pecent)
     {
         // pecent is a fraction of max HP, for example 0.4 heals 40% of mHp, capped at mHp.
-        float oldhp = mHp * pecent;
-        mCurHp += oldhp;
+        float addedHp = mHp * pecent;
+        mCurHp += addedHp;
         if (mCurHp > mHp)
         {
             mCurHp = mHp;
         }
 
         mBulletUi.updateHpPectet(mCurHp / mHp, mCurHp);
-        GameObject gun = Instantiate<GameObject>(Resources.Load<GameObject>("Prefabs/prop_bloodbox"));
+        GameObject bloodbox = Instantiate<GameObject>(Resources.Load<GameObject>("Prefabs/prop_bloodbox"));
 
-        gun.transform.parent = this.gameObject.transform;
-        Vector3 tsl = Vector3.zero;
-        tsl.z = -0.1f;
-        gun.transform.localPosition = tsl;
+        bloodbox.transform.parent = this.gameObject.transform;
+        Vector3 localPos = Vector3.zero;
+        localPos.z = -0.1f;
+        bloodbox.transform.localPosition = localPos;
 
-        gun.GetComponent<BoxCollider2D>().enabled = false;
-        Destroy(gun.GetComponent<Rigidbody2D>());
+        bloodbox.GetComponent<BoxCollider2D>().enabled = false;
+        Destroy(bloodbox.GetComponent<Rigidbody2D>());
 
-        DropItem drop = gun.GetComponent<DropItem>();
+        DropItem drop = bloodbox.GetComponent<DropItem>();
         drop.enabled = false;
-        SkeletonAnimation boneAnimation = gun.GetComponent<SkeletonAnimation>();
+        SkeletonAnimation boneAnimation = bloodbox.GetComponent<SkeletonAnimation>();
         boneAnimation.state.SetAnimation(0, "effect", false);
 
-        Destroy(gun,0.9f);
+        Destroy(bloodbox,0.9f);
     }
 
     public void addHpByNum(float nums)
@@ -2406,20 +2406,20 @@ public class playerContral : MonoBehaviour {
         }
 
         mBulletUi.updateHpPectet(mCurHp / mHp, mCurHp);
-        GameObject gun = Instantiate<GameObject>(Resources.Load<GameObject>("Prefabs/prop_bloodbox"));
+        GameObject bloodbox = Instantiate<GameObject>(Resources.Load<GameObject>("Prefabs/prop_bloodbox"));
 
-        gun.transform.parent = this.gameObject.transform;
-        gun.transform.localPosition = Vector3.zero;
+        bloodbox.transform.parent = this.gameObject.transform;
+        bloodbox.transform.localPosition = Vector3.zero;
 
-        gun.GetComponent<BoxCollider2D>().enabled = false;
-        Destroy(gun.GetComponent<Rigidbody2D>());
+        bloodbox.GetComponent<BoxCollider2D>().enabled = false;
+        Destroy(bloodbox.GetComponent<Rigidbody2D>());
 
-        DropItem drop = gun.GetComponent<DropItem>();
+        DropItem drop = bloodbox.GetComponent<DropItem>();
         drop.enabled = false;
-        SkeletonAnimation boneAnimation = gun.GetComponent<SkeletonAnimation>();
+        SkeletonAnimation boneAnimation = bloodbox.GetComponent<SkeletonAnimation>();
         boneAnimation.state.SetAnimation(0, "effect", false);
 
-        Destroy(gun, 0.9f);
+        Destroy(bloodbox, 0.9f);
     }
 
     public void UpdateBulletNum()
@@ -2439,10 +2439,10 @@ public class playerContral : MonoBehaviour {
         {
             mFrogLight = Instantiate<GameObject>(Resources.Load<GameObject>("Prefabs/light"));
             mFrogLight.transform.parent = this.transform;
-            Vector3 tfr = mFrogLight.transform.localPosition;
-            tfr.x = 0.15f;
-            tfr.y = -0.53f;
-            mFrogLight.transform.localPosition = tfr;
+            Vector3 lightPos = mFrogLight.transform.localPosition;
+            lightPos.x = 0.15f;
+            lightPos.y = -0.53f;
+            mFrogLight.transform.localPosition = lightPos;
             mFrogLight.transform.localRotation = Quaternion.Euler(Vector3.zero);
         }
         mFrogLight.SetActive(true);
