@@ -36,9 +36,9 @@ public class FireAttackLogic : MonoBehaviour
 		}
 		else if(mFireIsActive && other.CompareTag("door"))
 		{
-			DoorLogic mi = other.gameObject.GetComponent<DoorLogic>();
+			DoorLogic door = other.gameObject.GetComponent<DoorLogic>();
 		  	// Doors only attackable by monsters never enter the list, so fire can't damage them.
-		  	if(mi.mType==DOOR_TYPE.DOOR_TYPE_NEEDATTACKBYALL || mi.mType == DOOR_TYPE.DOOR_TYPE_NEEDATTACKBYROLE)
+		  	if(door.mType==DOOR_TYPE.DOOR_TYPE_NEEDATTACKBYALL || door.mType == DOOR_TYPE.DOOR_TYPE_NEEDATTACKBYROLE)
 			{
 				mCollidDoor.Add(other.gameObject);
 			}
@@ -116,16 +116,16 @@ public class FireAttackLogic : MonoBehaviour
 			{
 				continue;
 			}
-			Vector2 monsterPos = mCollidDoor[i].transform.position;
+			Vector2 doorPos = mCollidDoor[i].transform.position;
 			Vector2 rolePos = transform.position;
-			float dis = Vector2.Distance(monsterPos,rolePos);
+			float dis = Vector2.Distance(doorPos,rolePos);
 			if(dis>Config.mFireParticLen)
 			{
 				continue;
 			}
-			DoorLogic mi = mCollidDoor[i].GetComponent<DoorLogic>();
-			mi.excuteDamage(damage,true);
-			if(mi.doorState==DOOR_STATE.DOOR_STATE_DESTORY)
+			DoorLogic door = mCollidDoor[i].GetComponent<DoorLogic>();
+			door.excuteDamage(damage,true);
+			if(door.doorState==DOOR_STATE.DOOR_STATE_DESTORY)
 			{
 				remoevd.Add ( mCollidDoor[i]);
 			}
@@ -136,9 +136,9 @@ public class FireAttackLogic : MonoBehaviour
 			{
 				continue;
 			}
-			Vector2 monsterPos = mCollidExplosive[i].transform.position;
+			Vector2 explosivePos = mCollidExplosive[i].transform.position;
 			Vector2 rolePos = transform.position;
-			float dis = Vector2.Distance(monsterPos,rolePos);
+			float dis = Vector2.Distance(explosivePos,rolePos);
 			if(dis>Config.mFireParticLen)
 			{
 				continue;
@@ -158,9 +158,9 @@ public class FireAttackLogic : MonoBehaviour
 			{
 				continue;
 			}
-			Turret me = mCollidTurret[i].GetComponent<Turret>();
-			me.excuteDamage(damage);
-			if(me.mHp<=0)
+			Turret turret = mCollidTurret[i].GetComponent<Turret>();
+			turret.excuteDamage(damage);
+			if(turret.mHp<=0)
 			{
 				remoevd.Add(mCollidTurret[i]);
 			}

@@ -231,8 +231,8 @@ public class FollowedAttacter : MonoBehaviour
 
                 if (mNearestMonster != null)
                 { //有怪物朝向怪物
-                    Vector2 tdir = mNearestMonster.transform.position;
-                    Vector2 tp_dir = tdir - (Vector2)pos;
+                    Vector2 monsterPos = mNearestMonster.transform.position;
+                    Vector2 tp_dir = monsterPos - (Vector2)pos;
 
                     float angle = Vector2.Angle(Vector2.right, tp_dir);
                     //大于 x 轴 y > 0 是 逆时针 否则为 顺时针
@@ -281,8 +281,8 @@ public class FollowedAttacter : MonoBehaviour
 
                 if (mNearestMonster != null)
                 { //有怪物朝向怪物
-                    Vector2 tdir = mNearestMonster.transform.position;
-                    Vector2 tp_dir = tdir - (Vector2)pos;
+                    Vector2 monsterPos = mNearestMonster.transform.position;
+                    Vector2 tp_dir = monsterPos - (Vector2)pos;
 
                     float angle = Vector2.Angle(Vector2.right, tp_dir);
                     //大于 x 轴 y > 0 是 逆时针 否则为 顺时针
@@ -321,8 +321,8 @@ public class FollowedAttacter : MonoBehaviour
                     mSpineAnimation.state.SetAnimation(0, "standby2", true);
                     if (mNearestMonster != null)
                     { //有怪物朝向怪物
-                        Vector2 tdir = mNearestMonster.transform.position;
-                        Vector2 tp_dir = tdir - (Vector2)pos;
+                        Vector2 monsterPos = mNearestMonster.transform.position;
+                        Vector2 tp_dir = monsterPos - (Vector2)pos;
 
                         float angle = Vector2.Angle(Vector2.right, tp_dir);
                         //大于 x 轴 y > 0 是 逆时针 否则为 顺时针
@@ -346,8 +346,8 @@ public class FollowedAttacter : MonoBehaviour
 
                         if (mNearestMonster != null)
                         { //有怪物朝向怪物
-                            Vector2 tdir = mNearestMonster.transform.position;
-                            Vector2 tp_dir = tdir - (Vector2)pos;
+                            Vector2 monsterPos = mNearestMonster.transform.position;
+                            Vector2 tp_dir = monsterPos - (Vector2)pos;
 
                             float angle = Vector2.Angle(Vector2.right, tp_dir);
                             //大于 x 轴 y > 0 是 逆时针 否则为 顺时针
@@ -396,7 +396,7 @@ public class FollowedAttacter : MonoBehaviour
         Vector3 rotation = base.transform.rotation.eulerAngles;
         pos.z = -1.0f;
 
-        float width = 0.0f;
+        float delay = 0.0f;
         float angleWidth = 20.0f;
         int num = 6;
         for (int i = 0; i < num; i++)
@@ -415,9 +415,9 @@ public class FollowedAttacter : MonoBehaviour
             bullet.transform.rotation = Quaternion.Euler(temp_z);
 
 
-            Vector2 dir = Vector2.zero;
-            dir.x = pos.x;
-            dir.y = pos.y;
+            Vector2 shootStartPoint = Vector2.zero;
+            shootStartPoint.x = pos.x;
+            shootStartPoint.y = pos.y;
 
             float forcey = Mathf.Sin((rotation.z + 90 + angle) * 0.017453292f);
             float forcex = Mathf.Cos((rotation.z + 90 + angle) * 0.017453292f);
@@ -428,20 +428,20 @@ public class FollowedAttacter : MonoBehaviour
 
             // The ray starts 0.3 units behind the muzzle so a collider right at the gun is still
             // hit.
-            dir.x -= 0.3f * forcex;
-            dir.y -= 0.3f * forcey;
+            shootStartPoint.x -= 0.3f * forcex;
+            shootStartPoint.y -= 0.3f * forcey;
 
             // 创建子弹
             BulletLogic bullobj = bullet.GetComponent<BulletLogic>();
-            bullobj.reset(width);
+            bullobj.reset(delay);
             // Hits are tested in order up to 30 units; a wall or door stops the bullet, a door
             // that accepts role damage takes mDamage, and the first trigger collider on a monster
             // takes the damage and stops it.
-            RaycastHit2D[] hits = Physics2D.RaycastAll(dir, force, 30, mBulletRayMask);
+            RaycastHit2D[] hits = Physics2D.RaycastAll(shootStartPoint, force, 30, mBulletRayMask);
             int len = hits.Length;
             int hitSum = 0;
             float distance = 30;
-            Vector2 fpos = dir + force.normalized * 30;
+            Vector2 fpos = shootStartPoint + force.normalized * 30;
             for (int j = 0; j < len; j++)
             {
                 RaycastHit2D hit = hits[j];
