@@ -419,8 +419,8 @@ public class FollowedAttacter : MonoBehaviour
             shootStartPoint.x = pos.x;
             shootStartPoint.y = pos.y;
 
-            float forcey = Mathf.Sin((rotation.z + 90 + angle) * 0.017453292f);
-            float forcex = Mathf.Cos((rotation.z + 90 + angle) * 0.017453292f);
+            float forcey = Mathf.Sin((rotation.z + 90 + angle) * Mathf.Deg2Rad);
+            float forcex = Mathf.Cos((rotation.z + 90 + angle) * Mathf.Deg2Rad);
 
             Vector2 force = Vector2.zero;
             force.x = 100 * forcex;

@@ -1691,8 +1691,7 @@ public class playerContral : MonoBehaviour {
 
         // This ray is limited to 3.5 units. shootEndPoint is used only as a direction, since
         // Physics2D.Raycast takes a direction and not an end point.
-        RaycastHit2D hit = Physics2D.Raycast((Vector2)transform.position, shootEndPoint, 3.5f, layermask);
-        return hit;
+        return Physics2D.Raycast((Vector2)transform.position, shootEndPoint, 3.5f, layermask);
     }
 
     void shootStickDisActive()

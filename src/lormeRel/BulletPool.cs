@@ -80,8 +80,7 @@ namespace lormeRel
 
             if (bInstance)
            {
-                GameObject obj = GameObject.Instantiate<GameObject>(Resources.Load<GameObject>(prefab));
-                return obj;
+                return GameObject.Instantiate<GameObject>(Resources.Load<GameObject>(prefab));
             }
 
             GameObject returnObj = mBullets[prefab][0];
