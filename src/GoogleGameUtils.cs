@@ -135,7 +135,7 @@ public class GoogleGameUtils {
 		ISavedGameClient client = ((PlayGamesPlatform)Social.Active).SavedGame;
 		// Shows up to 4 saves, with no create or delete option.
 		client.ShowSelectSavedGameUI("Select saved game to load",
-			(uint) 4, false, false, SavedGameSelected);
+			4, false, false, SavedGameSelected);
 	}
 
 	public static void SaveToCloud(string filename)
@@ -153,7 +153,7 @@ public class GoogleGameUtils {
 			if(filename == "autoSaveFile")
 			{
 				ISavedGameClient client = ((PlayGamesPlatform)Social.Active).SavedGame;
-				client.ShowSelectSavedGameUI("Save game data", (uint) 4, true, true, SavedGameSelected);
+				client.ShowSelectSavedGameUI("Save game data", 4, true, true, SavedGameSelected);
 			}
 			else
 			{

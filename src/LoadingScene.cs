@@ -116,7 +116,7 @@ public class LoadingScene : MonoBehaviour {
         yield return new WaitForSeconds(2);
         if (!lormeRel.PlayerData.mIsTeachGame0)
         {
-            GameObject obj = Instantiate(Resources.Load<GameObject>("Prefabs/beginCinema_lv0")) as GameObject;
+            GameObject obj = Instantiate(Resources.Load<GameObject>("Prefabs/beginCinema_lv0"));
             Transform cans = GameObject.Find("Canvas").transform;
             obj.transform.parent = cans;
             ((RectTransform)(obj.transform)).localPosition = Vector2.zero;

@@ -194,7 +194,7 @@ public class MianCamera : MonoBehaviour
                 }else
                 {
                     frameTime += Time.deltaTime;
-                    if (frameTime > ((float)1 / (float)fps))
+                    if (frameTime > (1 / fps))
                     {
                         frameTime = 0;
                         selfCamera.rect = new Rect(

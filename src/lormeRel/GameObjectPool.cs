@@ -161,7 +161,7 @@ namespace lormeRel
             //add new pool;
             if (isDirty)
             {
-                obj = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>(prefabName));
+                obj = GameObject.Instantiate(Resources.Load<GameObject>(prefabName));
                 obj.transform.parent = trs;                
                 return obj;
             }
