@@ -82,8 +82,7 @@ public class FileUtils{
 	{
         // FileMode.Create truncates an existing file.
         FileStream fileStream = new FileStream(path, FileMode.Create);
-        BinaryWriter streamWrite = new BinaryWriter(fileStream);
-		return streamWrite;
+		return new BinaryWriter(fileStream);
 	}
 	
 	
@@ -94,8 +93,7 @@ public class FileUtils{
 		{
 			return null;
 		}
-		FileStream fileStream = File.OpenRead(path);
-		return fileStream;
+		return File.OpenRead(path);
 	}
 	
 	

@@ -57,8 +57,7 @@ public class GuidView : MonoBehaviour
             // Starts five times the target size and shrinks in over 0.5s, like a spotlight closing
             // in.
             t1.localScale = tar_scale * 5f;
-            Tweener tweener = t1.DOScale(tar_scale, .5f);
-            tweener.OnComplete(clipScaleEnd);
+            t1.DOScale(tar_scale, .5f).OnComplete(clipScaleEnd);
             // While this is true, Update makes the mask rebuild every frame so its hole follows
             // the shrinking clip.
             mUpdateclip = true;
@@ -120,8 +119,7 @@ public class GuidView : MonoBehaviour
 
         RectTransform t1 = (RectTransform)mClip.transform;
         t1.localScale = tar_scale * 5f;
-        Tweener tweener = t1.DOScale(tar_scale, .5f);
-        tweener.OnComplete(clipScaleEnd);
+        t1.DOScale(tar_scale, .5f).OnComplete(clipScaleEnd);
         mUpdateclip = true;
         mMaskPanel.SetAllDirty();
         Vector2 pos;

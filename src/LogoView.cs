@@ -14,8 +14,7 @@ public class LogoView : MonoBehaviour {
         imgLogo.color = alpha;
 
         // Fades alpha from 0 to 1 over 3 seconds, then loads UIScene from the completion callback.
-        var t = imgLogo.DOFade(1.0f, 3.0f);
-        t.OnComplete(changeView);
+        imgLogo.DOFade(1.0f, 3.0f).OnComplete(changeView);
     }
 
     void changeView() {

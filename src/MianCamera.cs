@@ -39,7 +39,6 @@ public class MianCamera : MonoBehaviour
         selfCamera = GetComponent<Camera>();
         if (Config.mNeedLoad)
         {
-            SystemLanguage sl = Application.systemLanguage;
             lormeRel.GameLoder.initData();
 			
 			Config.mNeedLoad = false;
@@ -447,7 +446,6 @@ public class MianCamera : MonoBehaviour
     public void strechFar()
     {
         float target = 3f;
-        float dis = mDynamicSize;
         mSizeSpd = 0.2f;
         float dDis = Mathf.Abs(target - mDynamicSize);
         if (dDis <= 0)
@@ -466,7 +464,6 @@ public class MianCamera : MonoBehaviour
     public void strechNear()
     {
         float target = 2.7f;
-        float dis = mDynamicSize;
         mSizeSpd = 0.2f;
         float dDis = Mathf.Abs(target - mDynamicSize);
         if (dDis <= 0)

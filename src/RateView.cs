@@ -15,8 +15,7 @@ public class RateView : MonoBehaviour {
 		Vector3 targetrect = mBg.localPosition;
 		targetrect.y += 500;
 		mBg.localPosition = targetrect;
-		var t1=mBg.DOLocalMoveY(targetrect.y-500,0.5f);
-		t1.SetEase (Ease.OutBack);
+		mBg.DOLocalMoveY(targetrect.y-500,0.5f).SetEase (Ease.OutBack);
 		androidMethd.onEvent ("showRateView", "param,1");
 	}
 

@@ -138,9 +138,9 @@ public class SetingView : MonoBehaviour {
 
 		// Y runs over 0 to 0.3s and X over 0.2 to 0.5s, so the buttons appear about 0.5s after
 		// Start.
-		Tweener tween2 = instalbg_rect.DOScaleY (1, 0.3f);
+		instalbg_rect.DOScaleY (1, 0.3f);
 
-		Tweener tween1 = instalbg_rect.DOScaleX (1, 0.3f).SetEase(Ease.InOutQuint).SetDelay(0.2f).OnComplete(actionInCallback);
+		instalbg_rect.DOScaleX (1, 0.3f).SetEase(Ease.InOutQuint).SetDelay(0.2f).OnComplete(actionInCallback);
 
 	}
 
@@ -301,9 +301,9 @@ public class SetingView : MonoBehaviour {
 
 		
 
-		Tweener tween2 = instalbg.DOScaleY (0, 0.3f).SetDelay(0.2f).OnComplete(actionExitCallback);
+		instalbg.DOScaleY (0, 0.3f).SetDelay(0.2f).OnComplete(actionExitCallback);
 
-		Tweener tween1 = instalbg.DOScaleX (0.02f, 0.3f).SetEase(Ease.InOutQuint);
+		instalbg.DOScaleX (0.02f, 0.3f).SetEase(Ease.InOutQuint);
 
 
 

@@ -67,8 +67,7 @@ namespace lormeRel
             }
             else
             {
-                List<GameObject> mObejcts = new List<GameObject>();
-                mPrefabPools.Add(prefab, mObejcts);
+                mPrefabPools.Add(prefab, new List<GameObject>());
                 mPoolSizePerPrafab.Add(prefab, poolSize);
             }
 
