@@ -37,7 +37,7 @@ public class GuidView : MonoBehaviour
         m_Canvas = c;
         this.mTarget = obj;
 
-        RectTransform t1 = (RectTransform)mClip.transform;
+        RectTransform clipTransform = (RectTransform)mClip.transform;
         bool is_tweener = DOTween.IsTweening(obj.transform);
         // While the target is still tweening, or hastweener is true, its position is not final;
         // the clip is only handed to the mask, and updateClip is left to set the real size later.
@@ -56,18 +56,18 @@ public class GuidView : MonoBehaviour
 
             // Starts five times the target size and shrinks in over 0.5s, like a spotlight closing
             // in.
-            t1.localScale = tar_scale * 5f;
-            t1.DOScale(tar_scale, .5f).OnComplete(clipScaleEnd);
+            clipTransform.localScale = tar_scale * 5f;
+            clipTransform.DOScale(tar_scale, .5f).OnComplete(clipScaleEnd);
             // While this is true, Update makes the mask rebuild every frame so its hole follows
             // the shrinking clip.
             mUpdateclip = true;
 
-            mask.setClip(t1);
+            mask.setClip(clipTransform);
 
             Vector2 pos;
             // The clip's world position is used as the screen point, which lines up only if the
             // canvas camera maps the two the same way.
-            if (RectTransformUtility.ScreenPointToLocalPointInRectangle(c.transform as RectTransform, t1.position, c.worldCamera, out pos))
+            if (RectTransformUtility.ScreenPointToLocalPointInRectangle(c.transform as RectTransform, clipTransform.position, c.worldCamera, out pos))
             {
                 Vector3 temppos = new Vector3(pos.x, pos.y, 0);
 
@@ -77,7 +77,7 @@ public class GuidView : MonoBehaviour
         }
         else
         {
-            mask.setClip(t1,false);
+            mask.setClip(clipTransform,false);
         }
 
 
@@ -117,13 +117,13 @@ public class GuidView : MonoBehaviour
 
         Vector3 tar_scale = new Vector3(widthscale, heigthscale, 1);
 
-        RectTransform t1 = (RectTransform)mClip.transform;
-        t1.localScale = tar_scale * 5f;
-        t1.DOScale(tar_scale, .5f).OnComplete(clipScaleEnd);
+        RectTransform clipTransform = (RectTransform)mClip.transform;
+        clipTransform.localScale = tar_scale * 5f;
+        clipTransform.DOScale(tar_scale, .5f).OnComplete(clipScaleEnd);
         mUpdateclip = true;
         mMaskPanel.SetAllDirty();
         Vector2 pos;
-        if (RectTransformUtility.ScreenPointToLocalPointInRectangle(m_Canvas.transform as RectTransform, t1.position, m_Canvas.worldCamera, out pos))
+        if (RectTransformUtility.ScreenPointToLocalPointInRectangle(m_Canvas.transform as RectTransform, clipTransform.position, m_Canvas.worldCamera, out pos))
         {
             Vector3 temppos = new Vector3(pos.x, pos.y, 0);
 

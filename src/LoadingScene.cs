@@ -117,8 +117,8 @@ public class LoadingScene : MonoBehaviour {
         if (!lormeRel.PlayerData.mIsTeachGame0)
         {
             GameObject obj = Instantiate(Resources.Load<GameObject>("Prefabs/beginCinema_lv0"));
-            Transform cans = GameObject.Find("Canvas").transform;
-            obj.transform.parent = cans;
+            Transform canvas = GameObject.Find("Canvas").transform;
+            obj.transform.parent = canvas;
             ((RectTransform)(obj.transform)).localPosition = Vector2.zero;
             yield return new WaitForSeconds(7.4f);
         }

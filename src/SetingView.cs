@@ -215,7 +215,7 @@ public class SetingView : MonoBehaviour {
 
 		Config.mMusicEnable = !Config.mMusicEnable;
 
-		AudioSource mp3 = Camera.main.GetComponent<AudioSource> ();
+		AudioSource musicSource = Camera.main.GetComponent<AudioSource> ();
 
 
 
@@ -229,7 +229,7 @@ public class SetingView : MonoBehaviour {
 
 			// Music is stopped or started right away on the main camera's AudioSource as well as
 			// being saved in the flag.
-			AudioManager.stopMusic(mp3);
+			AudioManager.stopMusic(musicSource);
 
 			sp.sprite = Resources.Load<Sprite> ("UITexture/paused/paused_unmusic");
 
@@ -239,7 +239,7 @@ public class SetingView : MonoBehaviour {
 
 		{
 
-			AudioManager.playMusic(mp3);
+			AudioManager.playMusic(musicSource);
 
 			sp.sprite = Resources.Load<Sprite> ("UITexture/paused/paused_muisc");
 

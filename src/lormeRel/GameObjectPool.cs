@@ -281,12 +281,12 @@ namespace lormeRel
             mtimeCount = 0.0f;
 
             mPoolsForAyssnc.Clear();
-            foreach (var key in mPrefabPools)
+            foreach (var perPool in mPrefabPools)
             {
-                int num = mPoolSizePerPrafab[key.Key];
-                if (key.Value.Count < num)
+                int num = mPoolSizePerPrafab[perPool.Key];
+                if (perPool.Value.Count < num)
                 {
-                    mPoolsForAyssnc.Add(key.Key, num - key.Value.Count);
+                    mPoolsForAyssnc.Add(perPool.Key, num - perPool.Value.Count);
                 }
             }
 

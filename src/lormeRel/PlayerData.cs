@@ -758,34 +758,34 @@ androidMethd.EventLevel(Level);
         public float getMoveSpeed(int wpidx)
         {
             float speed = MoveSpd / 100f;
-            float makeMore = 0;
+            float addMoveMole = 0;
             if (mCurUsedCap != -1)
             {
                 playerEquip equip = PlayerData.getEquipByGetIdx(mCurUsedCap);
-                makeMore += equip.getEquipData().MoveMole;
+                addMoveMole += equip.getEquipData().MoveMole;
             }
             if (mCurUsedVest != -1)
             {
                 playerEquip equip = PlayerData.getEquipByGetIdx(mCurUsedVest);
-                makeMore += equip.getEquipData().MoveMole;
+                addMoveMole += equip.getEquipData().MoveMole;
             }
             if (mCurUsedGloves != -1)
             {
                 playerEquip equip = PlayerData.getEquipByGetIdx(mCurUsedGloves);
-                makeMore += equip.getEquipData().MoveMole;
+                addMoveMole += equip.getEquipData().MoveMole;
             }
             if (mCurUsedTrousers != -1)
             {
                 playerEquip equip = PlayerData.getEquipByGetIdx(mCurUsedTrousers);
-                makeMore += equip.getEquipData().MoveMole;
+                addMoveMole += equip.getEquipData().MoveMole;
             }
             if (mCurUsedBoots != -1)
             {
                 playerEquip equip = PlayerData.getEquipByGetIdx(mCurUsedBoots);
-                makeMore += equip.getEquipData().MoveMole;
+                addMoveMole += equip.getEquipData().MoveMole;
             }
 
-            speed += speed * makeMore;
+            speed += speed * addMoveMole;
 
             if (wpidx == -1) { return speed; }
             int wpidxKey = mCurUsedWeapon[wpidx];
