@@ -525,21 +525,21 @@ namespace lormeRel
             Resources.UnloadAsset(achive);
 
             //子弹价格
-            Config.setBulletPrice(0, 150);//手枪
-            Config.setBulletPrice(1, 200);//霰弹枪
-            Config.setBulletPrice(2, 350);//机关枪
-            Config.setBulletPrice(3, 350);//所光枪
-            Config.setBulletPrice(4, 600);//火箭枪
-            Config.setBulletPrice(5, 400);//子母弹
-            Config.setBulletPrice(6, 400);//火焰枪
+            Config.setBulletPrice((int)GUN_TYPE.GUN_TYPE_HG, 150);//手枪
+            Config.setBulletPrice((int)GUN_TYPE.GUN_TYPE_SANDANG, 200);//霰弹枪
+            Config.setBulletPrice((int)GUN_TYPE.GUN_TYPE_LMG, 350);//机关枪
+            Config.setBulletPrice((int)GUN_TYPE.GUN_TYPE_RIFLE, 350);//所光枪
+            Config.setBulletPrice((int)GUN_TYPE.GUN_TYPE_BAZOOKA, 600);//火箭枪
+            Config.setBulletPrice((int)GUN_TYPE.GUN_TYPE_SUBMACHINE, 400);//子母弹
+            Config.setBulletPrice((int)GUN_TYPE.GUN_TYPE_FIREGUN, 400);//火焰枪
             //子弹回收价
-            Config.setBulletSellNum(0, 200);//手枪
-            Config.setBulletSellNum(1, 300);//霰弹枪
-            Config.setBulletSellNum(2, 150);//机关枪
-            Config.setBulletSellNum(3, 100);//所光枪
-            Config.setBulletSellNum(4, 50);//火箭枪
-            Config.setBulletSellNum(5, 300);//子母弹
-            Config.setBulletSellNum(6, 300);//火焰枪
+            Config.setBulletSellNum((int)GUN_TYPE.GUN_TYPE_HG, 200);//手枪
+            Config.setBulletSellNum((int)GUN_TYPE.GUN_TYPE_SANDANG, 300);//霰弹枪
+            Config.setBulletSellNum((int)GUN_TYPE.GUN_TYPE_LMG, 150);//机关枪
+            Config.setBulletSellNum((int)GUN_TYPE.GUN_TYPE_RIFLE, 100);//所光枪
+            Config.setBulletSellNum((int)GUN_TYPE.GUN_TYPE_BAZOOKA, 50);//火箭枪
+            Config.setBulletSellNum((int)GUN_TYPE.GUN_TYPE_SUBMACHINE, 300);//子母弹
+            Config.setBulletSellNum((int)GUN_TYPE.GUN_TYPE_FIREGUN, 300);//火焰枪
 
             // Sized from the achievement count before the save is read, so the save loader and
             // setAvhiveValue index these arrays by position 0..Count-1, not by achievement id.
