@@ -46,8 +46,8 @@ public class FileUtils{
 		{
 			return null;
 		}
-		DirectoryInfo direction = new DirectoryInfo(path);
-		FileInfo[] files = direction.GetFiles();
+		DirectoryInfo directory = new DirectoryInfo(path);
+		FileInfo[] files = directory.GetFiles();
 		if(files.Length <=0)
 		{
 			return null;

@@ -26,8 +26,8 @@ public class StartCinema : MonoBehaviour {
 
 		// The "teachCinema" flag makes the "teach" event fire only on the first run; the two
 		// events below fire on every run.
-		string xValue=PlayerPrefs.GetString("teachCinema", "0");
-		if (xValue == "0")
+		string teachCinema=PlayerPrefs.GetString("teachCinema", "0");
+		if (teachCinema == "0")
         {
 			//新手引导进入开场动画
 			androidMethd.onEvent("teach", "tid,1");
