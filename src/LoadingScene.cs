@@ -116,9 +116,9 @@ public class LoadingScene : MonoBehaviour {
         yield return new WaitForSeconds(2);
         if (!lormeRel.PlayerData.mIsTeachGame0)
         {
-            GameObject obj = Instantiate(Resources.Load<GameObject>("Prefabs/beginCinema_lv0")) as GameObject;
-            Transform cans = GameObject.Find("Canvas").transform;
-            obj.transform.parent = cans;
+            GameObject obj = Instantiate(Resources.Load<GameObject>("Prefabs/beginCinema_lv0"));
+            Transform canvas = GameObject.Find("Canvas").transform;
+            obj.transform.parent = canvas;
             ((RectTransform)(obj.transform)).localPosition = Vector2.zero;
             yield return new WaitForSeconds(7.4f);
         }

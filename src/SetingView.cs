@@ -138,9 +138,9 @@ public class SetingView : MonoBehaviour {
 
 		// Y runs over 0 to 0.3s and X over 0.2 to 0.5s, so the buttons appear about 0.5s after
 		// Start.
-		Tweener tween2 = instalbg_rect.DOScaleY (1, 0.3f);
+		instalbg_rect.DOScaleY (1, 0.3f);
 
-		Tweener tween1 = instalbg_rect.DOScaleX (1, 0.3f).SetEase(Ease.InOutQuint).SetDelay(0.2f).OnComplete(actionInCallback);
+		instalbg_rect.DOScaleX (1, 0.3f).SetEase(Ease.InOutQuint).SetDelay(0.2f).OnComplete(actionInCallback);
 
 	}
 
@@ -215,7 +215,7 @@ public class SetingView : MonoBehaviour {
 
 		Config.mMusicEnable = !Config.mMusicEnable;
 
-		AudioSource mp3 = Camera.main.GetComponent<AudioSource> ();
+		AudioSource musicSource = Camera.main.GetComponent<AudioSource> ();
 
 
 
@@ -229,7 +229,7 @@ public class SetingView : MonoBehaviour {
 
 			// Music is stopped or started right away on the main camera's AudioSource as well as
 			// being saved in the flag.
-			AudioManager.stopMusic(mp3);
+			AudioManager.stopMusic(musicSource);
 
 			sp.sprite = Resources.Load<Sprite> ("UITexture/paused/paused_unmusic");
 
@@ -239,7 +239,7 @@ public class SetingView : MonoBehaviour {
 
 		{
 
-			AudioManager.playMusic(mp3);
+			AudioManager.playMusic(musicSource);
 
 			sp.sprite = Resources.Load<Sprite> ("UITexture/paused/paused_muisc");
 
@@ -301,9 +301,9 @@ public class SetingView : MonoBehaviour {
 
 		
 
-		Tweener tween2 = instalbg.DOScaleY (0, 0.3f).SetDelay(0.2f).OnComplete(actionExitCallback);
+		instalbg.DOScaleY (0, 0.3f).SetDelay(0.2f).OnComplete(actionExitCallback);
 
-		Tweener tween1 = instalbg.DOScaleX (0.02f, 0.3f).SetEase(Ease.InOutQuint);
+		instalbg.DOScaleX (0.02f, 0.3f).SetEase(Ease.InOutQuint);
 
 
 

@@ -67,8 +67,7 @@ namespace lormeRel
             }
             else
             {
-                List<GameObject> mObejcts = new List<GameObject>();
-                mPrefabPools.Add(prefab, mObejcts);
+                mPrefabPools.Add(prefab, new List<GameObject>());
                 mPoolSizePerPrafab.Add(prefab, poolSize);
             }
 
@@ -161,7 +160,7 @@ namespace lormeRel
             //add new pool;
             if (isDirty)
             {
-                obj = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>(prefabName));
+                obj = GameObject.Instantiate(Resources.Load<GameObject>(prefabName));
                 obj.transform.parent = trs;                
                 return obj;
             }
@@ -282,12 +281,12 @@ namespace lormeRel
             mtimeCount = 0.0f;
 
             mPoolsForAyssnc.Clear();
-            foreach (var key in mPrefabPools)
+            foreach (var perPool in mPrefabPools)
             {
-                int num = mPoolSizePerPrafab[key.Key];
-                if (key.Value.Count < num)
+                int num = mPoolSizePerPrafab[perPool.Key];
+                if (perPool.Value.Count < num)
                 {
-                    mPoolsForAyssnc.Add(key.Key, num - key.Value.Count);
+                    mPoolsForAyssnc.Add(perPool.Key, num - perPool.Value.Count);
                 }
             }
 
