@@ -58,13 +58,13 @@ public class ScrollList : TabviewView {
 	/// Tabs the cell at index.
 	/// </summary>
 	/// <returns>The cell at index.</returns>
-	/// <param name="tvb">Tvb.</param>
+	/// <param name="tabview">Tabview.</param>
 	/// <param name="idx">Index.</param>
-	public GameObject tabCellAtIndex(TabviewView tvb,int idx)
+	public GameObject tabCellAtIndex(TabviewView tabview,int idx)
 	{
 		// A recycled cell is reused when one is available, and a new copy of mCellItem is made
 		// only when the queue is empty. Filling the cell's content is left to mUpdateCell.
-		GameObject obj = tvb.dequeueCell ();
+		GameObject obj = tabview.dequeueCell ();
 		if (obj == null) {
 			obj=GameObject.Instantiate (mCellItem);
 		}

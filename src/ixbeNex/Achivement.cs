@@ -44,8 +44,8 @@ namespace ixbeNex {
 			Button button = backBtn.GetComponent<Button> ();
 			button.onClick.AddListener(keyBack);
 
-			updateGold ();
 			updateCrystal ();
+			updateGold ();
 			updateHeroPre ();
 		}
 
@@ -71,13 +71,13 @@ namespace ixbeNex {
 			return 1 + lormeRel.PlayerData.mAchiveValues.Length / 3;
 		}
 
-		private GameObject scrollListItem(TabviewView tbv,int idx)
+		private GameObject scrollListItem(TabviewView tabview,int idx)
 		{
 			// Recycled cells keep their AchiveCellData and click listener, so the listener is
 			// added only on first use and a reused cell just gets its index rewritten.
-			GameObject result = tbv.dequeueCell ();
+			GameObject result = tabview.dequeueCell ();
 			if (result == null) {
-				result = (GameObject)GameObject.Instantiate (mList.mCellItem);
+				result = GameObject.Instantiate (mList.mCellItem);
 			}
 
 			for (int i = 0; i < 3; ++i) {
@@ -91,7 +91,7 @@ namespace ixbeNex {
 					AchiveCellData cellData = trs.GetComponent<AchiveCellData>();
 					if(cellData==null)
 					{
-						cellData = (AchiveCellData)trs.gameObject.AddComponent<AchiveCellData>();
+						cellData = trs.gameObject.AddComponent<AchiveCellData>();
 						GameObject fObj = trs.gameObject;
 						Button btn = trs.GetComponent<Button>();
 						btn.onClick.AddListener(delegate{IconTouched(fObj);});
@@ -261,8 +261,8 @@ namespace ixbeNex {
 				dialogGet.num=Config.mAchives[idx].RewadrNum;
 				dialogGet.mRewardicom = rewardIcon;
 
-				updateGold();
 				updateCrystal();
+				updateGold();
 			}
 		}
 
@@ -300,13 +300,12 @@ namespace ixbeNex {
 			Camera.main.SendMessage ("playClickSound");
 		}
 
-		private void updateGold(){
-			Text goldTxt = mCancas.transform.FindChild ("img_gold_1").FindChild ("txt_strength_1 (1)").GetComponent<Text> ();
-			// The field is named for gold but shows diamonds; updateCrystal shows gold.
-			goldTxt.text = string.Empty + lormeRel.PlayerData.Diamond;
+		private void updateCrystal(){
+			Text crystalTxt = mCancas.transform.FindChild ("img_gold_1").FindChild ("txt_strength_1 (1)").GetComponent<Text> ();
+			crystalTxt.text = string.Empty + lormeRel.PlayerData.Diamond;
 		}
 	
-		private void updateCrystal(){
+		private void updateGold(){
 			Text goldTxt = mCancas.transform.FindChild ("img_gold_1").FindChild ("img_gold_1 (1)").FindChild ("txt_strength_3").GetComponent<Text> ();
 			goldTxt.text = string.Empty + lormeRel.PlayerData.Gold;
 		}

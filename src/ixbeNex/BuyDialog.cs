@@ -37,17 +37,17 @@ namespace ixbeNex
             escBtn.onClick.AddListener(keyExit);
 
             Button buyBnt = mCanvas.transform.FindChild("btn_sell2").GetComponent<Button>();
-            Transform mTexit = mCanvas.transform.FindChild("txt_equipgun_1");
+            Transform nameTrans = mCanvas.transform.FindChild("txt_equipgun_1");
             buyBnt.onClick.AddListener(keyBuy);
             // The buy button and the label stay hidden until the width tween finishes and actionIn
             // reveals them, so they never show over a half-open box.
             buyBnt.gameObject.SetActive(false);
-            mTexit.gameObject.SetActive(false);
+            nameTrans.gameObject.SetActive(false);
             scaleX.OnComplete(actionIn);
 
             Image item_icon = mCanvas.transform.FindChild("img_equipbox_1").FindChild("imgtite").GetComponent<Image>();
             Image bg = mCanvas.transform.FindChild("img_equipbox_1").FindChild("img_mission_bg").GetComponent<Image>();
-            Text mNameText = mTexit.GetComponent<Text>();
+            Text mNameText = nameTrans.GetComponent<Text>();
             Text bntText = buyBnt.transform.FindChild("txt_sell").GetComponent<Text>();
             if (mBuyType == buyType.buyType_bomb)
             {

@@ -33,7 +33,7 @@ namespace ixbeNex
             // Level is stored zero-based, so a stored 0 displays as "LV. 1".
             lvText.text ="LV. "+ (PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].Level + 1).ToString();
 
-            Text damageText = mRoot.FindChild("txt_equipmentdata").FindChild("img_number2").FindChild("txt_number22").GetComponent<Text>();
+            Text defText = mRoot.FindChild("txt_equipmentdata").FindChild("img_number2").FindChild("txt_number22").GetComponent<Text>();
             Text roleHpText = mRoot.FindChild("txt_equipmentdata").FindChild("img_replace2").FindChild("txt_replace22").GetComponent<Text>();
             Text roleSpeedText = mRoot.FindChild("txt_equipmentdata").FindChild("img_speed2").FindChild("txt_speed22").GetComponent<Text>();
             Text roleHitDamText = mRoot.FindChild("txt_equipmentdata").FindChild("img_hit2").FindChild("txt_hit22").GetComponent<Text>();
@@ -51,18 +51,18 @@ namespace ixbeNex
                    maxD = damage;
                }
             }
-            // The label named damageText actually shows defence, while maxD goes into the hit
+            // The label named defText shows defence, while maxD goes into the hit
             // field.
-            damageText.text = string.Empty + PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].getDef();
+            defText.text = string.Empty + PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].getDef();
             roleHpText.text = string.Empty + PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].getRoleHp();
             roleSpeedText.text = string.Empty + PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].getMoveSpeed(-1);
             roleHitDamText.text = string.Empty + maxD;
 
-            Image bw = mRoot.FindChild("role_blood_2").GetComponent<Image>();
+            Image expBar = mRoot.FindChild("role_blood_2").GetComponent<Image>();
             // Experience bar fill equals experience divided by the next-level threshold. For
             // example, 50 / 200 gives 0.25. Float division by zero would give Infinity or NaN, not
             // an exception.
-            bw.fillAmount = (float)PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].Experience/(float)PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].nextLevelExp();
+            expBar.fillAmount = (float)PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].Experience/(float)PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].nextLevelExp();
         }
         void Update()
         {

@@ -67,7 +67,7 @@ namespace ixbeNex
 		[Tooltip("滑动方向")]
 		public Circle_Arrangement arrangement = Circle_Arrangement.Vertical;
 	
-		private float maxAngle = 0;
+		private float minAngle = 0;
 	
 		protected void Awake(){
 			mRectTransform = gameObject.GetComponent<RectTransform>();
@@ -126,7 +126,7 @@ namespace ixbeNex
 			GameObject obj = listview.dequeueCell();
 			if (obj == null) 
 			{
-				obj = Object.Instantiate(mObjectItem) as GameObject;
+				obj = Object.Instantiate(mObjectItem);
 			}
 			return obj;
 		}
@@ -166,9 +166,9 @@ namespace ixbeNex
 			unUseItem.Clear();
 			mlistObj.Clear();
 			curAngle = 0;
-			// Lowest allowed angle: with 10 items of 20 degrees and a show angle of 50, maxAngle =
+			// Lowest allowed angle: with 10 items of 20 degrees and a show angle of 50, minAngle =
 			// -200 + 25 = -175. curAngle is kept between this and 0.
-			maxAngle = -num *mDeltaAngle + mMaxShowAngle/2;
+			minAngle = -num *mDeltaAngle + mMaxShowAngle/2;
 			updatePos();
 			if(withAnima)
 			{
@@ -222,10 +222,10 @@ namespace ixbeNex
 			mrotateTime = 0;
 			// Outside the range, the list bounces back at 90 degrees per second for as long as the
 			// distance needs.
-			if (curAngle < maxAngle) 
+			if (curAngle < minAngle) 
 			{
 				mRotateBackSpd = 90;
-				mrotateTime = Mathf.Abs((maxAngle-curAngle) / mRotateBackSpd);
+				mrotateTime = Mathf.Abs((minAngle-curAngle) / mRotateBackSpd);
 			}
 			else if (curAngle > 0)
 			{
@@ -331,11 +331,11 @@ namespace ixbeNex
 			
 				// Clamps hard at the ends so an animation never overshoots the range; one heading back
 				// into it (the bounce, the intro) is clamped only once it stops.
-				if (curAngle < maxAngle && mRotateBackSpd <= 0) 
+				if (curAngle < minAngle && mRotateBackSpd <= 0) 
 				{
 					mrotateTime = 0;
 					mRotateBackSpd = 0;
-					curAngle = maxAngle;
+					curAngle = minAngle;
 				}else if (curAngle > 0 && mRotateBackSpd >= 0)
 				{
 					curAngle = 0;

@@ -35,10 +35,10 @@ namespace ixbeNex
 
             for (int j = 0; j < 7; j++)
             {
-                Transform txt =
+                Transform btnDay =
                 transform.FindChild("Canvas").FindChild("img_registerbg_1").FindChild("btn_register_" + (j + 1));
-                Transform img = txt.FindChild("register_" + (j + 1));
-                Transform img2 = txt.FindChild("gou");
+                Transform img = btnDay.FindChild("register_" + (j + 1));
+                Transform img2 = btnDay.FindChild("gou");
                 // A finished week with a reward due starts over (actionInComplete resets the day),
                 // so none of its days shows as claimed.
                 if (j < lormeRel.PlayerData.mRewardDay && !(lormeRel.PlayerData.mCanGetDailyReward && lormeRel.PlayerData.mRewardDay >= 7))
@@ -79,10 +79,10 @@ namespace ixbeNex
                 lormeRel.PlayerData.mRewardDay = 0;
             }
             lormeRel.PlayerData.mCanGetDailyReward = false;
-            Transform txt =
+            Transform btnDay =
                 transform.FindChild("Canvas").FindChild("img_registerbg_1").FindChild("btn_register_" + (lormeRel.PlayerData.mRewardDay + 1));
-            Transform img = txt.FindChild("register_" + (lormeRel.PlayerData.mRewardDay + 1));
-            Transform img2 = txt.FindChild("gou");
+            Transform img = btnDay.FindChild("register_" + (lormeRel.PlayerData.mRewardDay + 1));
+            Transform img2 = btnDay.FindChild("gou");
             Image image = img.GetComponent<Image>();
 
             Tweener t = image.DOColor(Color.gray, 1.0f);
@@ -199,12 +199,12 @@ namespace ixbeNex
             mopenBoxAnima = null;
             lormeRel.structBox box = Config.mBox[mCurOpenedBoxIdx];
             int rd = UnityEngine.Random.Range(1, 100);
-            int adv = 0;
+            int weightSum = 0;
             int dropIdx = -1;
             for (int j = 0; j < box.mWpsRdm.Length; j++)
             {
-                adv += box.mWpsRdm[j];
-                if (adv >= rd)
+                weightSum += box.mWpsRdm[j];
+                if (weightSum >= rd)
                 {
                     dropIdx = j;
                     break;
@@ -212,31 +212,31 @@ namespace ixbeNex
             }
 
             GameObject gobox = Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_equipbox 1");
-            gobox = GameObject.Instantiate(gobox) as GameObject;
+            gobox = GameObject.Instantiate(gobox);
             SellDialog ret = gobox.GetComponent<SellDialog>();
 
             if (dropIdx >= 0)
             {
-                lormeRel.playerWeapon p = (lormeRel.playerWeapon)lormeRel.PlayerData.addWeapon(box.mDropWps[dropIdx]);
+                lormeRel.playerWeapon p = lormeRel.PlayerData.addWeapon(box.mDropWps[dropIdx]);
                 ret.wpData = p;
                 lormeRel.androidMethd.onEvent("getWeapon", "name," + p.getWpData().mName + ";des,每日奖励开宝箱");
             }
             else
             {
                 rd = UnityEngine.Random.Range(1, 100);
-                adv = 0;
+                weightSum = 0;
                 dropIdx = -1;
                 for (int j = 0; j < box.mEpsRdm.Length; j++)
                 {
-                    adv += box.mEpsRdm[j];
-                    if (adv >= rd)
+                    weightSum += box.mEpsRdm[j];
+                    if (weightSum >= rd)
                     {
                         dropIdx = j;
                         break;
                     }
 
                 }
-                lormeRel.playerEquip p = (lormeRel.playerEquip)lormeRel.PlayerData.addEquip(box.mDropEps[dropIdx]);
+                lormeRel.playerEquip p = lormeRel.PlayerData.addEquip(box.mDropEps[dropIdx]);
                 mCurOpenedBoxIdx = -1;
                 ret.eqpData = p;
                 lormeRel.androidMethd.onEvent("getEquip", "name," + p.getEquipData().mName + ";des,每日奖励开宝箱");

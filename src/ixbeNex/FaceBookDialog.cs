@@ -20,14 +20,14 @@ namespace ixbeNex
             // every toast depend on this child name.
             mCanvas = transform.FindChild("Canvas").gameObject;
 
-            RectTransform btn_exit = (RectTransform)mCanvas.transform.FindChild("img_contact_1");
-            Vector3 newpos = btn_exit.localPosition;
+            RectTransform contactPanel = (RectTransform)mCanvas.transform.FindChild("img_contact_1");
+            Vector3 newpos = contactPanel.localPosition;
 
             // Raised 500 units and tweened back down, so the panel drops into its laid-out
             // position over half a second.
             newpos.y += 500f;
-            btn_exit.localPosition = newpos;
-            var tween = btn_exit.DOLocalMoveY(btn_exit.localPosition.y - 500f, 0.5f);
+            contactPanel.localPosition = newpos;
+            var tween = contactPanel.DOLocalMoveY(contactPanel.localPosition.y - 500f, 0.5f);
             tween.SetEase(Ease.InOutQuart);
         }
 
@@ -92,11 +92,11 @@ namespace ixbeNex
                     // The crystal display has to refresh after Diamond changes; cityView must be
                     // assigned by whoever opens this dialog, or this throws.
                     cityView.updateCrystal();
-                    GameObject cllg = Instantiate(Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_watchad")) as GameObject;
-                    DialogGet dglg = cllg.GetComponent<DialogGet>();
+                    GameObject dialog = Instantiate(Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_watchad"));
+                    DialogGet dialogGet = dialog.GetComponent<DialogGet>();
                     // The spawned "UI_watchad" prefab shows the amount granted, so this number
                     // must stay in step with the increment above.
-                    dglg.num = 5;
+                    dialogGet.num = 5;
                 }else
                 {
                     ShowToast(mCanvas.transform as RectTransform, "Success", Color.white, "UITexture/img_toastbg", 20);
@@ -144,9 +144,9 @@ namespace ixbeNex
 
                     }
                     cityView.updateCrystal();
-                    GameObject cllg = Instantiate(Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_watchad")) as GameObject;
-                    DialogGet dglg = cllg.GetComponent<DialogGet>();
-                    dglg.num = 5;
+                    GameObject dialog = Instantiate(Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_watchad"));
+                    DialogGet dialogGet = dialog.GetComponent<DialogGet>();
+                    dialogGet.num = 5;
                 }
                 else
                 {
@@ -165,10 +165,10 @@ namespace ixbeNex
         public void exit()
         {
             Camera.main.SendMessage("playClickSound");
-            RectTransform btn_exit = (RectTransform)mCanvas.transform.FindChild("img_contact_1");
+            RectTransform contactPanel = (RectTransform)mCanvas.transform.FindChild("img_contact_1");
             // Slides the panel back up 500 units; the object is destroyed only when the tween
             // completes, so the exit animation can play out.
-            var tween = btn_exit.DOLocalMoveY(btn_exit.localPosition.y + 500f, 0.5f);
+            var tween = contactPanel.DOLocalMoveY(contactPanel.localPosition.y + 500f, 0.5f);
 
             tween.OnComplete(actionExitComplete);
             tween.SetEase(Ease.InOutBack);
@@ -219,9 +219,9 @@ namespace ixbeNex
 
                 }
                 cityView.updateCrystal();
-                GameObject cllg = Instantiate(Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_watchad")) as GameObject;
-                DialogGet dglg = cllg.GetComponent<DialogGet>();
-                dglg.num = 2;
+                GameObject dialog = Instantiate(Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_watchad"));
+                DialogGet dialogGet = dialog.GetComponent<DialogGet>();
+                dialogGet.num = 2;
             }
                 // The page opens on every tap whether or not a reward was paid.
                 androidMethd.onEvent("reportBug", "param,1");

@@ -91,9 +91,9 @@ namespace ixbeNex {
                     else {
                         ShowToast((RectTransform)mCanves.transform, "First Login Gold +5", Color.white, "UITexture/img_toastbg", 20);
                     }
-                    GameObject dialog = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_watchad")) as GameObject;
+                    GameObject dialog = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_watchad"));
                     DialogGet dg = dialog.GetComponent<DialogGet>();
-                    dg.num = (int)5;
+                    dg.num = 5;
 
                 }
 

@@ -32,16 +32,16 @@ namespace ixbeNex
 				AdsScript.RequestInterstitial ();
 			}
 
-			Transform trsPanel = transform.FindChild ("Canvas");
+			Transform trsCanvas = transform.FindChild ("Canvas");
 
-			Image imgBg = trsPanel.FindChild ("img_pausedbg_1").GetComponent<Image> ();
+			Image imgBg = trsCanvas.FindChild ("img_pausedbg_1").GetComponent<Image> ();
 			Image imgBg2=imgBg.transform.FindChild ("img_pausedbg_2").GetComponent<Image>();
-			Image btn_paused_music=trsPanel.FindChild("btn_paused_music").GetComponent<Image>();
-			Image btn_paused_sfx=trsPanel.FindChild("btn_paused_sfx").GetComponent<Image>();
+			Image btn_paused_music=trsCanvas.FindChild("btn_paused_music").GetComponent<Image>();
+			Image btn_paused_sfx=trsCanvas.FindChild("btn_paused_sfx").GetComponent<Image>();
 
-			Image btn_paused_gore=trsPanel.FindChild("btn_paused_gore").GetComponent<Image>();
+			Image btn_paused_gore=trsCanvas.FindChild("btn_paused_gore").GetComponent<Image>();
 
-			Text txt_target=trsPanel.FindChild("txt_target_1").GetComponent<Text>();
+			Text txt_target=trsCanvas.FindChild("txt_target_1").GetComponent<Text>();
 
 
 			// Indexes the level table with the current fight level, so a bad index throws before
@@ -107,15 +107,15 @@ namespace ixbeNex
 				Config.isteachingChangeContral = false;
 				// The control-mode hint shows once: the flag is cleared above, and the panel pops
 				// in from double scale.
-				trsPanel.FindChild ("Panel").localScale = Vector3.one*2;
-				trsPanel.FindChild ("Panel").DOScale (Vector3.one, 0.5f);
-				Text text = trsPanel.FindChild ("Panel").FindChild ("Text").GetComponent<Text> ();
+				trsCanvas.FindChild ("Panel").localScale = Vector3.one*2;
+				trsCanvas.FindChild ("Panel").DOScale (Vector3.one, 0.5f);
+				Text text = trsCanvas.FindChild ("Panel").FindChild ("Text").GetComponent<Text> ();
 				var t5 = text.DOFade (1, 0.3f).SetDelay (0.5f);
 
 			} else {
 				// When no hint is due the panel is destroyed, so touchPanel is only valid while
 				// the hint exists.
-				Destroy (trsPanel.FindChild ("Panel").gameObject);
+				Destroy (trsCanvas.FindChild ("Panel").gameObject);
 			}
 
 
@@ -124,8 +124,8 @@ namespace ixbeNex
 		private static TweenCallback tc;
 		public void touchPanel()
 		{
-			Transform trsPanel = transform.FindChild ("Canvas");
-			Destroy (trsPanel.FindChild ("Panel").gameObject);
+			Transform trsCanvas = transform.FindChild ("Canvas");
+			Destroy (trsCanvas.FindChild ("Panel").gameObject);
 
 		}
 		// Update is called once per frame
@@ -339,13 +339,13 @@ namespace ixbeNex
 		private void flushContralState()
 		{
 			
-			Transform trsPanel = transform.FindChild ("Canvas");
+			Transform trsCanvas = transform.FindChild ("Canvas");
 			if (Config.mAutoContral) {
-				trsPanel.FindChild("contral_flag2").FindChild("Image").gameObject.SetActive (false);
-				trsPanel.FindChild("contral_flag1").FindChild("Image").gameObject.SetActive (true);
+				trsCanvas.FindChild("contral_flag2").FindChild("Image").gameObject.SetActive (false);
+				trsCanvas.FindChild("contral_flag1").FindChild("Image").gameObject.SetActive (true);
 			} else {
-				trsPanel.FindChild("contral_flag2").FindChild("Image").gameObject.SetActive (true);
-				trsPanel.FindChild("contral_flag1").FindChild("Image").gameObject.SetActive (false);
+				trsCanvas.FindChild("contral_flag2").FindChild("Image").gameObject.SetActive (true);
+				trsCanvas.FindChild("contral_flag1").FindChild("Image").gameObject.SetActive (false);
 			}
 
 			mBulletUi.reflshShoot ();

@@ -86,10 +86,10 @@ namespace ixbeNex{
             mNormalItems[3].onClick.AddListener (() => { keyNorItemSelected (3);});
             mNormalItems[4].onClick.AddListener (() => { keyNorItemSelected (4);});
             mSelectedIcon = mCanvas.transform.FindChild ("img_skillbg_1").FindChild ("img_skillbg_4").FindChild ("img_skillicon_0").GetComponent<Image> ();
-            var la = mCanvas.transform.FindChild ("img_skillbg_1").FindChild ("img_skillbg_4").FindChild("img_points").FindChild("btn_points").GetComponent<Button>();
-            la.onClick.AddListener (keyAddPoint);
-            var ddd = mCanvas.transform.FindChild ("img_skillbg_1").FindChild ("img_gold_1").FindChild ("btn_gold_1").GetComponent<Button> ();
-            ddd.onClick.AddListener (keyBack);
+            var btnAddPoint = mCanvas.transform.FindChild ("img_skillbg_1").FindChild ("img_skillbg_4").FindChild("img_points").FindChild("btn_points").GetComponent<Button>();
+            btnAddPoint.onClick.AddListener (keyAddPoint);
+            var btnBack = mCanvas.transform.FindChild ("img_skillbg_1").FindChild ("img_gold_1").FindChild ("btn_gold_1").GetComponent<Button> ();
+            btnBack.onClick.AddListener (keyBack);
             var item6 = specialPanel.FindChild ("btn_skillicon_1").GetComponent<Button> ();
             var item7 = specialPanel.FindChild ("btn_skillicon_2").GetComponent<Button> ();
             var item8 = specialPanel.FindChild ("btn_skillicon_3").GetComponent<Button> ();
@@ -405,7 +405,7 @@ namespace ixbeNex{
             // The effect is built once and reused. Later clicks only move it and restart it
             // through Initialize(true).
             if (mAddpointEft == null) {
-                GameObject go = Object.Instantiate (Resources.Load<GameObject> ("Prefabs/ui_skillOpen")) as GameObject;
+                GameObject go = Object.Instantiate (Resources.Load<GameObject> ("Prefabs/ui_skillOpen"));
                 mAddpointEft = go.GetComponent<Spine.Unity.SkeletonGraphic> ();
                 mAddpointEft.rectTransform.parent = mCanvas.GetComponent<RectTransform> ();
             }
