@@ -181,12 +181,12 @@ namespace ixbeNex
 			{
 				if(Config.mcurBuyidx>=8)
 				{
-					GameObject gg = Resources.Load<GameObject> ("Prefabs/buy_inShopSuccess");
+					GameObject successPrefab = Resources.Load<GameObject> ("Prefabs/buy_inShopSuccess");
 					
-					GameObject ff = Instantiate (gg)as GameObject;
-					Spine.Unity.SkeletonGraphic shopSuccess = ff.GetComponent<Spine.Unity.SkeletonGraphic> ();
-					ff.transform.parent = mCanvas.transform;
-					ff.transform.localPosition = Vector3.zero;
+					GameObject successObj = Instantiate (successPrefab);
+					Spine.Unity.SkeletonGraphic shopSuccess = successObj.GetComponent<Spine.Unity.SkeletonGraphic> ();
+					successObj.transform.parent = mCanvas.transform;
+					successObj.transform.localPosition = Vector3.zero;
 
 					if(Config.mcurBuyidx>=8)
 					{
@@ -198,7 +198,7 @@ namespace ixbeNex
 					}
 
 					shopSuccess.Initialize (true);
-					Destroy (ff, 2.4f);
+					Destroy (successObj, 2.4f);
 				}
 			}
 		}
@@ -232,8 +232,8 @@ namespace ixbeNex
 		/// </summary>
 		void keyToEquip()
 		{
-			UIManager uimg=Camera.main.GetComponent<UIManager>();
-			uimg.setNextView(ui_view.ui_view_equip);
+			UIManager manager=Camera.main.GetComponent<UIManager>();
+			manager.setNextView(ui_view.ui_view_equip);
 			actionExit ();
 			mNextView = ui_view.ui_view_arsenal;
 			Camera.main.SendMessage ("playClickSound");
@@ -359,28 +359,28 @@ namespace ixbeNex
 			// This point is reached only after a completed purchase, since every shortfall branch
 			// returns earlier. The effect is destroyed after 1.7s.
 			Camera.main.SendMessage ("playClickSound");
-			GameObject gg1 = Resources.Load<GameObject> ("Prefabs/buy_ItemSuccess");
+			GameObject successPrefab = Resources.Load<GameObject> ("Prefabs/buy_ItemSuccess");
 			
-			GameObject ff1 = Instantiate (gg1)as GameObject;
-			ff1.transform.parent = mCanvas.transform;
-			ff1.transform.localPosition = Vector3.zero;
-			Destroy (ff1, 1.7f);
+			GameObject successObj = Instantiate (successPrefab);
+			successObj.transform.parent = mCanvas.transform;
+			successObj.transform.localPosition = Vector3.zero;
+			Destroy (successObj, 1.7f);
 		}
 
 		/// <summary>
 		/// Builds row idx. The two slots map to list indices idx*2 and idx*2+1, so row 3 shows
 		/// items 6 and 7; a slot past the end of an odd-length list is hidden.
 		/// </summary>
-		public GameObject scrollListItem(TabviewView tbv,int idx)
+		public GameObject scrollListItem(TabviewView tabview,int idx)
 		{
 			// Cells are recycled, so every field and sprite below is overwritten on each reuse.
-			GameObject cell = tbv.dequeueCell ();
+			GameObject cell = tabview.dequeueCell ();
 			if (cell == null) {
-				cell = GameObject.Instantiate (mList.mCellItem)as GameObject;
+				cell = GameObject.Instantiate (mList.mCellItem);
 			}
-			for (int any = 0; any<2; any++) {
-				int cidx=idx*2+any;
-				Transform itemBg=cell.transform.FindChild("item"+(any+1));
+			for (int slot = 0; slot<2; slot++) {
+				int cidx=idx*2+slot;
+				Transform itemBg=cell.transform.FindChild("item"+(slot+1));
 				itemBg.gameObject.SetActive(cidx<(mPageidx==arseal_page.upgrade_page_weapon?listWeapon.Count:listEquip.Count));
 				if(!itemBg.gameObject.activeSelf)
 				{
@@ -402,13 +402,13 @@ namespace ixbeNex
 
 				if(mPageidx==arseal_page.upgrade_page_weapon)
 				{
-					structWeapon wpito=listWeapon[cidx];
+					structWeapon wp=listWeapon[cidx];
 					// mUserData holds the list index. IconTouched reads it back to know which item
 					// was picked.
 					celldata.mCllItemIdx=idx;
 					celldata.mUserData=cidx;
 					Image icon=itemBg.FindChild("icon").GetComponent<Image>();
-					icon.sprite=Resources.Load<Sprite>(wpito.mIcon);
+					icon.sprite=Resources.Load<Sprite>(wp.mIcon);
 					// Weapon icons are tilted by -20 degrees. Armor icons are reset to no
 					// rotation, because a recycled cell may still carry the weapon tilt.
 					icon.rectTransform.localRotation=Quaternion.Euler(new Vector3(0,0,-20));
@@ -615,8 +615,8 @@ namespace ixbeNex
 
 		public void keyBack()
 		{
-			UIManager uimg=Camera.main.GetComponent<UIManager>();
-			uimg.setNextView(ui_view.ui_view_city);
+			UIManager manager=Camera.main.GetComponent<UIManager>();
+			manager.setNextView(ui_view.ui_view_city);
 			// Going back clears mNextView before the fade starts, so actionExitCallBack passes
 			// ui_view_none on to the manager.
 			mNextView = ui_view.ui_view_none;
@@ -676,9 +676,9 @@ namespace ixbeNex
 		/// </summary>
 		void actionExitCallBack()
 		{
-			UIManager uimg=Camera.main.GetComponent<UIManager>();
-			uimg.loadView();
-			uimg.setNextView(mNextView);
+			UIManager manager=Camera.main.GetComponent<UIManager>();
+			manager.loadView();
+			manager.setNextView(mNextView);
 
 		}
 

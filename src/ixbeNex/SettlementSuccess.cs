@@ -199,16 +199,16 @@ namespace ixbeNex
                 }
             }
             #region 结算游戏
-            float goldRdm = 1.0f;
-            float expRdm = 1.0f;
+            float goldRate = 1.0f;
+            float expRate = 1.0f;
             // Gold bonus: 3 stars gives x1.4, 2 stars gives x1.2, fewer gives x1.0.
             if (starNumOffset >= 3)
             {
-                goldRdm = 1 + 0.4f;
+                goldRate = 1 + 0.4f;
             }
             else if (starNumOffset >= 2)
             {
-                goldRdm = 1 + 0.2f;
+                goldRate = 1 + 0.2f;
             }
             // scoreType indexes textArray below. This method only ever sets 1 to 5, so the first
             // entry is never chosen here.
@@ -218,22 +218,22 @@ namespace ixbeNex
             if (starNumOffset >= 3 && Config.mGamePassTime <= curLevelData.mTimeLimit * 0.8f)
             {
                 scoreType = 5;
-                expRdm = 1 + 0.4f;
+                expRate = 1 + 0.4f;
             }
             else if (starNumOffset >= 3)
             {
                 scoreType = 4;
-                expRdm = 1 + 0.2f;
+                expRate = 1 + 0.2f;
             }
             else if (starNumOffset >= 2)
             {
                 scoreType = 3;
-                expRdm = 1 + 0.1f;
+                expRate = 1 + 0.1f;
             }
             else if (starNumOffset >= 1)
             {
                 scoreType = 2;
-                expRdm = 1 + 0.05f;
+                expRate = 1 + 0.05f;
             }
             else
             {
@@ -246,10 +246,10 @@ namespace ixbeNex
                 androidMethd.onEvent(Config.mLevelData[PlayerData.mCurFightLevel].mName + ":score", "score," + scoreType);
             }
             // Example: Gold 100, GoldCoe 10, role level 5, 3 stars gives (int)(1.4 * 150) = 210.
-            int resultAddGold = (int)(goldRdm * (curLevelData.Gold + curLevelData.GoldCoe * curUserRoleLv));
+            int resultAddGold = (int)(goldRate * (curLevelData.Gold + curLevelData.GoldCoe * curUserRoleLv));
             // Exp grows with the cube of the role level. At level 2 the level term is 8 *
             // ExpNumCoe, added to ExpNum before the grade multiplier.
-            int resultAddExp = (int)(expRdm * (curLevelData.ExpNum + (curUserRoleLv * curUserRoleLv * curUserRoleLv) * curLevelData.ExpNumCoe));
+            int resultAddExp = (int)(expRate * (curLevelData.ExpNum + (curUserRoleLv * curUserRoleLv * curUserRoleLv) * curLevelData.ExpNumCoe));
             PlayerData.Gold += resultAddGold;
             PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].addExp(resultAddExp);
 
@@ -413,7 +413,7 @@ namespace ixbeNex
             // curOffset was reset above because the weapon roll reuses it as its running sum.
             GameObject go = Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_equipbox 1");
             go = GameObject.Instantiate(go);
-            SellDialog c = go.GetComponent<SellDialog>();
+            SellDialog dialog = go.GetComponent<SellDialog>();
 
             PROP_ITEM dropType = (PROP_ITEM)sBox.mDropType[dropTypeIdx];
             // The first, tutorial box always gives a gun.
@@ -426,21 +426,21 @@ namespace ixbeNex
             {
                 // The max bound is exclusive here as well, so maxBulletNum itself is never rolled.
                 addNum = UnityEngine.Random.Range(sBox.minBulletNum, sBox.maxBulletNum);
-                c.setIcon(Resources.Load<Sprite>("UITexture/ammo_1"));
+                dialog.setIcon(Resources.Load<Sprite>("UITexture/ammo_1"));
                 if (Config.resType == res_Location.res_Location_cht)
                 {
-                    c.setName("子彈數 +" + addNum);
+                    dialog.setName("子彈數 +" + addNum);
                 }
                 else if (Config.resType == res_Location.res_Location_ch)
                 {
-                    c.setName("子彈数 +" + addNum);
+                    dialog.setName("子彈数 +" + addNum);
                 }
                 else
                 {
-                    c.setName("BuletNum +" + addNum);
+                    dialog.setName("BuletNum +" + addNum);
                 }
                 
-                c.DisSell();
+                dialog.DisSell();
                 PlayerRole curUsed = PlayerData.mListRole[PlayerData.mCurUsedPlayIdx];
                 // Every equipped weapon slot that is not -1 gets the same bullet amount.
                 for (int i = 0; i < 3; i++)
@@ -457,20 +457,20 @@ namespace ixbeNex
             else if (dropType == PROP_ITEM.PROP_ITEM_MONEY)
             {
                 addNum = UnityEngine.Random.Range(sBox.minGoldNum, sBox.maxGoldNum);
-                c.setIcon(Resources.Load<Sprite>("UITexture/gold_1"));
+                dialog.setIcon(Resources.Load<Sprite>("UITexture/gold_1"));
                 if (Config.resType == res_Location.res_Location_cht)
                 {
-                    c.setName("現金 +" + addNum);
+                    dialog.setName("現金 +" + addNum);
                 }
                 else if (Config.resType == res_Location.res_Location_ch)
                 {
-                    c.setName("现金 +" + addNum);
+                    dialog.setName("现金 +" + addNum);
                 }
                 else
                 {
-                    c.setName("Cash +" + addNum);
+                    dialog.setName("Cash +" + addNum);
                 }
-                c.DisSell();
+                dialog.DisSell();
                 PlayerData.Gold += addNum;
             }
             else if (dropType == PROP_ITEM.PROP_ITEM_GUN)
@@ -498,7 +498,7 @@ namespace ixbeNex
                     {
                         // The tutorial box always gives weapon id 4 and cannot be sold.
                         addWeapon = PlayerData.addWeapon(4);
-                        c.disSell = true;   //首次不给卖出功能
+                        dialog.disSell = true;   //首次不给卖出功能
                     }
                     else
                     {
@@ -508,7 +508,7 @@ namespace ixbeNex
                     androidMethd.onPurchase(addWeapon.getWpData().mName, 1, 0);
                     androidMethd.onEvent("getWeapon", "name,"+addWeapon.getWpData().mName + ";des,openbox;level," + PlayerData.mCurFightLevel);
                     mCurOpenedBoxIdx = -1;
-                    c.wpData = addWeapon;
+                    dialog.wpData = addWeapon;
                 }
 
             }
@@ -529,7 +529,7 @@ namespace ixbeNex
 
                 playerEquip addEquip = PlayerData.addEquip(sBox.mDropEps[dropEpsIdx]);
                 mCurOpenedBoxIdx = -1;
-                c.eqpData = addEquip;
+                dialog.eqpData = addEquip;
 
 
                 androidMethd.onPurchase(addEquip.getEquipData().mName, 1, 0);
@@ -543,58 +543,58 @@ namespace ixbeNex
                 addNum = UnityEngine.Random.Range(sBox.minNormalNum, sBox.maxNormalNum);
                 if (dropType == PROP_ITEM.PROP_ITEM_HP)
                 {
-                    c.setIcon(Resources.Load<Sprite>("UITexture/blood_1"));
+                    dialog.setIcon(Resources.Load<Sprite>("UITexture/blood_1"));
                     if (Config.resType == res_Location.res_Location_cht)
                     {
-                        c.setName("血包 +" + addNum);
+                        dialog.setName("血包 +" + addNum);
                     }
                     else if (Config.resType == res_Location.res_Location_ch)
                     {
-                        c.setName("血包 +" + addNum);
+                        dialog.setName("血包 +" + addNum);
                     }
                     else
                     {
-                        c.setName("HP +" + addNum);
+                        dialog.setName("HP +" + addNum);
                     }
                     PlayerData.HpNum += addNum;
                 }
                 else if (dropType == PROP_ITEM.PROP_ITEM_BOMB1)
                 {
-                    c.setIcon(Resources.Load<Sprite>("UITexture/bom_1"));
+                    dialog.setIcon(Resources.Load<Sprite>("UITexture/bom_1"));
                     if (Config.resType == res_Location.res_Location_cht)
                     {
-                        c.setName("手榴彈 +" + addNum);
+                        dialog.setName("手榴彈 +" + addNum);
                     }
                     else if (Config.resType == res_Location.res_Location_ch)
                     {
-                        c.setName("手榴弹 +" + addNum);
+                        dialog.setName("手榴弹 +" + addNum);
                     }
                     else
                     {
-                        c.setName("Grenade +" + addNum);
+                        dialog.setName("Grenade +" + addNum);
                     }
                     
                     PlayerData.Bomb1 += addNum;
                 }
                 else if (dropType == PROP_ITEM.PROP_ITEM_BOMB2)
                 {
-                    c.setIcon(Resources.Load<Sprite>("UITexture/bom_2"));
+                    dialog.setIcon(Resources.Load<Sprite>("UITexture/bom_2"));
                     if (Config.resType == res_Location.res_Location_cht)
                     {
-                        c.setName("減速彈 +" + addNum);
+                        dialog.setName("減速彈 +" + addNum);
                     }
                     else if (Config.resType == res_Location.res_Location_ch)
                     {
-                        c.setName("减速弹 +" + addNum);
+                        dialog.setName("减速弹 +" + addNum);
                     }
                     else
                     {
-                        c.setName("Cryo Grenade +" + addNum);
+                        dialog.setName("Cryo Grenade +" + addNum);
                     }
                     
                     PlayerData.Bomb2 += addNum;
                 }
-                c.DisSell();
+                dialog.DisSell();
             }
 
             //通过第一关给出装备
@@ -605,7 +605,7 @@ namespace ixbeNex
                 androidMethd.onEvent("teach-compelteLevel", "param,1");
             }
             
-            c.mExitCallback = sellDialogExit;
+            dialog.mExitCallback = sellDialogExit;
 
             // Each reward is saved right away, so rewards already shown are kept if the sequence
             // is interrupted.

@@ -312,18 +312,18 @@ namespace ixbeNex
 			Vector3 localScale = Vector3.one;
 			retcell.transform.localScale = localScale;
 			retcell.transform.localScale = localScale;
-			Image imgbm = retcell.transform.FindChild("img_baggun_1").GetComponent<Image> ();
+			Image imgIcon = retcell.transform.FindChild("img_baggun_1").GetComponent<Image> ();
 			Text txtname = retcell.transform.FindChild("txt_baggun_1").GetComponent<Text> ();
 			GameObject usedobj = retcell.transform.FindChild ("used").gameObject;
 			if (mPageidx == upgrade_page.upgrade_page_weapon) {
 				playerWeapon one = listWeapon [idx];
 				txtname.text = one.getWpData ().mName;
-				imgbm.sprite = Resources.Load<Sprite> (one.getWpData ().mIcon);
+				imgIcon.sprite = Resources.Load<Sprite> (one.getWpData ().mIcon);
 				usedobj.SetActive (one.mIsUsed);
 			} else if (mPageidx == upgrade_page.upgrade_page_equip) {
 				playerEquip one = listEquip [idx];
 				txtname.text = one.getEquipData ().mName;
-				imgbm.sprite = Resources.Load<Sprite> (one.getEquipData ().mIcon);
+				imgIcon.sprite = Resources.Load<Sprite> (one.getEquipData ().mIcon);
 				usedobj.SetActive (one.mIsUsed);
 			} else {
 				if (idx == 0) {
@@ -336,7 +336,7 @@ namespace ixbeNex
 						txtname.text = "Grenade X"+PlayerData.Bomb1;
 					}
 				
-					imgbm.sprite = Resources.Load<Sprite>("UITexture/bom_1");
+					imgIcon.sprite = Resources.Load<Sprite>("UITexture/bom_1");
 				} else {
 					if (Config.resType == res_Location.res_Location_cht) {
 						txtname.text = "減速彈 X"+PlayerData.Bomb2;
@@ -346,7 +346,7 @@ namespace ixbeNex
 					} else {
 						txtname.text = "Cryo Grenade X" + PlayerData.Bomb2;
 					}
-					imgbm.sprite = Resources.Load<Sprite>("UITexture/bom_2");
+					imgIcon.sprite = Resources.Load<Sprite>("UITexture/bom_2");
 				}
 				// Grenades are never equipped, so the "used" marker stays hidden.
 				usedobj.SetActive (false);
@@ -393,25 +393,25 @@ namespace ixbeNex
 		public void updateSelected(bool pectenAction = false){
 			mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").gameObject.SetActive (true);
 			Image imgequipment = mCanvas.transform.FindChild("img_upgradebg_1").FindChild("img_upgradebg_4").FindChild("img_upgradegun_1").GetComponent<Image>();
-			Text txtntequip = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("img_upgradebg_4").FindChild ("txt_equipgun_1").GetComponent<Text> ();
-			Text txtname = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("txt_bag_2").GetComponent<Text> ();
-			Image imgDifficulty = mCanvas.transform.FindChild("img_upgradebg_1").FindChild("txt_equipmentdata").FindChild("img_upgradebar_4").FindChild("pecent").GetComponent<Image>();
+			Text txtName = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("img_upgradebg_4").FindChild ("txt_equipgun_1").GetComponent<Text> ();
+			Text txtDescrib = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("txt_bag_2").GetComponent<Text> ();
+			Image imgLevel = mCanvas.transform.FindChild("img_upgradebg_1").FindChild("txt_equipmentdata").FindChild("img_upgradebar_4").FindChild("pecent").GetComponent<Image>();
 			// With no selection the whole stats panel and the preview are hidden. This happens
 			// when the page's list is empty.
 			if (mcurSelectedIdx == -1) {
 				mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").gameObject.SetActive (false);
 				imgequipment.gameObject.SetActive (false);
-				txtntequip.gameObject.SetActive (false);
+				txtName.gameObject.SetActive (false);
 			} else {
 				imgequipment.gameObject.SetActive (true);
-				txtntequip.gameObject.SetActive (true);
+				txtName.gameObject.SetActive (true);
 				mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_upgradebar_4").gameObject.SetActive(true);
 				mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").gameObject.SetActive (true);
 				if (mPageidx == upgrade_page.upgrade_page_weapon) {
 					playerWeapon Selectedweapon = listWeapon [mcurSelectedIdx];
 					imgequipment.sprite = Resources.Load<Sprite> (Selectedweapon.getWpData ().mIcon);
-					txtntequip.text = Selectedweapon.getWpData ().mName;
-					txtname.text = 	Selectedweapon.getWpData ().mDescrib;
+					txtName.text = Selectedweapon.getWpData ().mName;
+					txtDescrib.text = 	Selectedweapon.getWpData ().mDescrib;
 
 					mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_defense").gameObject.SetActive(false);
 					mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_movement").gameObject.SetActive (false);
@@ -421,15 +421,15 @@ namespace ixbeNex
 					mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("bnt_bagupgrade_1").gameObject.SetActive (true);
 					mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("bnt_bagsell_1").gameObject.SetActive (true);
 
-					GameObject imgLearn = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_number").gameObject;
+					GameObject imgBulletNum = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_number").gameObject;
 					GameObject imgReload = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_replace").gameObject;
 					GameObject imgAtkInterval = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_speed2").gameObject;
 					GameObject imgDamage = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_hit2").gameObject;
-					imgLearn.SetActive (true);
+					imgBulletNum.SetActive (true);
 					imgReload.SetActive (true);
 					imgAtkInterval.SetActive (true);
 					imgDamage.SetActive (true);
-					Text numberLearn = imgLearn.transform.FindChild ("txt_hit22").GetComponent<Text> ();
+					Text numberBulletNum = imgBulletNum.transform.FindChild ("txt_hit22").GetComponent<Text> ();
 					Text numberReload = imgReload.transform.FindChild ("txt_hit22").GetComponent<Text> ();
 					Text numberAtkInterval = imgAtkInterval.transform.FindChild ("txt_hit22").GetComponent<Text> ();
 					Text numberDamage = imgDamage.transform.FindChild ("txt_hit22").GetComponent<Text> ();
@@ -437,9 +437,9 @@ namespace ixbeNex
 					numberDamage.text = "" + Selectedweapon.getAtk();
 					numberAtkInterval.text = "" + Selectedweapon.getFireRate();
 					numberReload.text = "" + Selectedweapon.getBulletTime();
-					numberLearn.text = "" + Selectedweapon.getMaxBulletNumInCharge();
+					numberBulletNum.text = "" + Selectedweapon.getMaxBulletNumInCharge();
 
-					Text numberLearn2 = imgLearn.transform.FindChild ("txt_hit2").GetComponent<Text> ();
+					Text numberBulletNum2 = imgBulletNum.transform.FindChild ("txt_hit2").GetComponent<Text> ();
 					Text numberReload2 = imgReload.transform.FindChild ("txt_hit2").GetComponent<Text> ();
 					Text numberAtkInterval2 = imgAtkInterval.transform.FindChild ("txt_hit2").GetComponent<Text> ();
 					Text numberDamage2 = imgDamage.transform.FindChild ("txt_hit2").GetComponent<Text> ();
@@ -447,9 +447,9 @@ namespace ixbeNex
 					// Levels run from 0 to 10, and the bar fill is level/10. For example, level 4
 					// gives 0.4.
 					if (pectenAction) {
-						imgDifficulty.DOFillAmount (Selectedweapon.getLevel(0)/10.0f,0.2f);
+						imgLevel.DOFillAmount (Selectedweapon.getLevel(0)/10.0f,0.2f);
 					} else {
-						imgDifficulty.fillAmount = Selectedweapon.getLevel(0)/10.0f;
+						imgLevel.fillAmount = Selectedweapon.getLevel(0)/10.0f;
 					}
 					// Weapon level slot 0 decides the cap for the whole weapon. At 10 the
 					// next-level values, arrows and upgrade button are hidden.
@@ -457,9 +457,9 @@ namespace ixbeNex
 						numberDamage2.gameObject.SetActive (false);
 						numberAtkInterval2.gameObject.SetActive (false);
 						numberReload2.gameObject.SetActive (false);
-						numberLearn2.gameObject.SetActive (false);
+						numberBulletNum2.gameObject.SetActive (false);
 
-						imgLearn.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive (false);
+						imgBulletNum.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive (false);
 						imgReload.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive (false);
 						imgAtkInterval.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive (false);
 						imgDamage.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive (false);
@@ -470,9 +470,9 @@ namespace ixbeNex
 						numberDamage2.gameObject.SetActive (true);
 						numberAtkInterval2.gameObject.SetActive (true);
 						numberReload2.gameObject.SetActive (true);
-						numberLearn2.gameObject.SetActive (true);
+						numberBulletNum2.gameObject.SetActive (true);
 
-						imgLearn.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive (true);
+						imgBulletNum.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive (true);
 						imgReload.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive (true);
 						imgAtkInterval.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive (true);
 						imgDamage.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive (true);
@@ -480,7 +480,7 @@ namespace ixbeNex
 						// The next-level preview reads each stat from its own level slot: 0 for
 						// attack, 3 for bullets per charge, 1 for bullet time and 2 for fire rate.
 						numberDamage2.text = "" + Selectedweapon.getAtkByLevel(Selectedweapon.getLevel(0)+1);
-						numberLearn2.text = "" + Selectedweapon.getMaxBulletNumInChargeByLevel(Selectedweapon.getLevel(3)+1);
+						numberBulletNum2.text = "" + Selectedweapon.getMaxBulletNumInChargeByLevel(Selectedweapon.getLevel(3)+1);
 						numberReload2.text = "" + Selectedweapon.getBulletTimeByLevel(Selectedweapon.getLevel(1)+1);
 						numberAtkInterval2.text = "" + Selectedweapon.getFireRateByLecel(Selectedweapon.getLevel(2)+1);
 
@@ -493,18 +493,18 @@ namespace ixbeNex
 				} else if (mPageidx == upgrade_page.upgrade_page_equip) {
 					playerEquip Selectedequip = listEquip [mcurSelectedIdx];
 					imgequipment.sprite = Resources.Load<Sprite> (Selectedequip.getEquipData ().mIcon);
-					txtntequip.text = Selectedequip.getEquipData ().mName;
-					txtname.text = 	Selectedequip.getEquipData ().mDescrib;
+					txtName.text = Selectedequip.getEquipData ().mName;
+					txtDescrib.text = 	Selectedequip.getEquipData ().mDescrib;
 
 					mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("btn_buyBomb").gameObject.SetActive (false);
 					mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("bnt_bagupgrade_1").gameObject.SetActive (true);
 					mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("bnt_bagsell_1").gameObject.SetActive (true);
 
-					GameObject imgLearn = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_number").gameObject;
+					GameObject imgBulletNum = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_number").gameObject;
 					GameObject imgReload = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_replace").gameObject;
 					GameObject imgAtkInterval = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_speed2").gameObject;
 					GameObject imgDamage = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_hit2").gameObject;
-					imgLearn.SetActive (false);
+					imgBulletNum.SetActive (false);
 					imgReload.SetActive (false);
 					imgAtkInterval.SetActive (false);
 					imgDamage.SetActive (false);
@@ -517,38 +517,38 @@ namespace ixbeNex
 					imgmove.SetActive (true);
 					imghp.SetActive (true);
 
-					Text numberLearn = imgdefens.transform.FindChild ("txt_hit22").GetComponent<Text> ();
-					Text numberReload = imgmove.transform.FindChild ("txt_hit22").GetComponent<Text> ();
-					Text numberAtkInterval = imghp.transform.FindChild ("txt_hit22").GetComponent<Text> ();
-					numberLearn.text = "" + Selectedequip.getDef();
-					numberReload.text = "" + Selectedequip.getEquipData().MoveMole;
-					numberAtkInterval.text = "" + Selectedequip.getHp();
+					Text numberDef = imgdefens.transform.FindChild ("txt_hit22").GetComponent<Text> ();
+					Text numberMove = imgmove.transform.FindChild ("txt_hit22").GetComponent<Text> ();
+					Text numberHp = imghp.transform.FindChild ("txt_hit22").GetComponent<Text> ();
+					numberDef.text = "" + Selectedequip.getDef();
+					numberMove.text = "" + Selectedequip.getEquipData().MoveMole;
+					numberHp.text = "" + Selectedequip.getHp();
 
-					Text numberLearn2 = imgdefens.transform.FindChild ("txt_hit2").GetComponent<Text> ();
-					Text numberReload2 = imgmove.transform.FindChild ("txt_hit2").GetComponent<Text> ();
-					Text numberAtkInterval2 = imghp.transform.FindChild ("txt_hit2").GetComponent<Text> ();
+					Text numberDef2 = imgdefens.transform.FindChild ("txt_hit2").GetComponent<Text> ();
+					Text numberMove2 = imgmove.transform.FindChild ("txt_hit2").GetComponent<Text> ();
+					Text numberHp2 = imghp.transform.FindChild ("txt_hit2").GetComponent<Text> ();
 					// For equipment the bar and the cap use level slot 1, and the defence preview
 					// uses slot 0.
 					if (pectenAction) {
-						imgDifficulty.DOFillAmount (Selectedequip.Level(1)/10.0f,0.2f);
+						imgLevel.DOFillAmount (Selectedequip.Level(1)/10.0f,0.2f);
 					} else {
-						imgDifficulty.fillAmount = Selectedequip.Level(1)/10.0f;
+						imgLevel.fillAmount = Selectedequip.Level(1)/10.0f;
 					}
 
 					if (Selectedequip.Level (1) >= 10) {//max level
-						numberLearn2.gameObject.SetActive (false);
-						numberAtkInterval2.gameObject.SetActive (false);
+						numberDef2.gameObject.SetActive (false);
+						numberHp2.gameObject.SetActive (false);
 						imghp.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive (false);
 						imgdefens.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive (false);
 						mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("bnt_bagupgrade_1").gameObject.SetActive (false);
 					} else {
 						mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("bnt_bagupgrade_1").gameObject.SetActive (true);
-						numberAtkInterval2.text = "" + Selectedequip.getHpByLevel(Selectedequip.Level(1)+1);
-						numberLearn2.text = "" + Selectedequip.getDefByLevel(Selectedequip.Level(0)+1);
+						numberHp2.text = "" + Selectedequip.getHpByLevel(Selectedequip.Level(1)+1);
+						numberDef2.text = "" + Selectedequip.getDefByLevel(Selectedequip.Level(0)+1);
 						imghp.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive (true);
 						imgdefens.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive (true);
-						numberLearn2.gameObject.SetActive (true);
-						numberAtkInterval2.gameObject.SetActive (true);
+						numberDef2.gameObject.SetActive (true);
+						numberHp2.gameObject.SetActive (true);
 
 						Text upgradPrice = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("bnt_bagupgrade_1").FindChild("txt_bar_1").GetComponent<Text>();
 						// The price shown is the HP upgrade price, which is also what keyUpGrade
@@ -565,29 +565,29 @@ namespace ixbeNex
 					mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("bnt_bagupgrade_1").gameObject.SetActive (false);
 					mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("bnt_bagsell_1").gameObject.SetActive (false);
 
-					GameObject imgLearn = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_number").gameObject;
+					GameObject imgBulletNum = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_number").gameObject;
 					GameObject imgReload = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_replace").gameObject;
 					GameObject imgAtkInterval = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_speed2").gameObject;
 					GameObject imgDamage = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("img_hit2").gameObject;
-					imgLearn.SetActive (true);
+					imgBulletNum.SetActive (true);
 					imgReload.SetActive (true);
 					imgAtkInterval.SetActive (true);
 					imgDamage.SetActive (true);
-					Text numberLearn = imgLearn.transform.FindChild ("txt_hit22").GetComponent<Text> ();
+					Text numberBulletNum = imgBulletNum.transform.FindChild ("txt_hit22").GetComponent<Text> ();
 					Text numberReload = imgReload.transform.FindChild ("txt_hit22").GetComponent<Text> ();
 					Text numberAtkInterval = imgAtkInterval.transform.FindChild ("txt_hit22").GetComponent<Text> ();
 					Text numberDamage = imgDamage.transform.FindChild ("txt_hit22").GetComponent<Text> ();
 
 					numberAtkInterval.text = " -";
 					numberReload.text = " -";
-					numberLearn.text = " -";
+					numberBulletNum.text = " -";
 
-					imgLearn.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive(false);
+					imgBulletNum.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive(false);
 					imgReload.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive(false);
 					imgAtkInterval.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive(false);
 					imgDamage.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive(false);
 
-					imgLearn.transform.FindChild ("txt_hit2").gameObject.SetActive(false);
+					imgBulletNum.transform.FindChild ("txt_hit2").gameObject.SetActive(false);
 					imgReload.transform.FindChild ("txt_hit2").gameObject.SetActive(false);
 					imgAtkInterval.transform.FindChild ("txt_hit2").gameObject.SetActive(false);
 					imgDamage.transform.FindChild ("txt_hit2").gameObject.SetActive(false);
@@ -599,16 +599,16 @@ namespace ixbeNex
 					// values that keyBuyBomb uses.
 					if (mcurSelectedIdx == 0) {
 						if (Config.resType == res_Location.res_Location_cht) {
-							txtntequip.text = "手榴彈 X3";
-							txtname.text = "對範圍內敵人最大造成1500點傷害";
+							txtName.text = "手榴彈 X3";
+							txtDescrib.text = "對範圍內敵人最大造成1500點傷害";
 						}
 						else if (Config.resType == res_Location.res_Location_ch) {
-							txtntequip.text = "手榴弹 X3";
-							txtname.text = "对范围内敌人最大造成1500点伤害";
+							txtName.text = "手榴弹 X3";
+							txtDescrib.text = "对范围内敌人最大造成1500点伤害";
 						}
 						else {
-							txtntequip.text = "Grenade X3";
-							txtname.text = "high explosive weapon max Damaged 1500";
+							txtName.text = "Grenade X3";
+							txtDescrib.text = "high explosive weapon max Damaged 1500";
 						}
 						imgequipment.sprite = Resources.Load<Sprite>("UITexture/bom_1");
 						numberDamage.text = "1500";
@@ -619,16 +619,16 @@ namespace ixbeNex
 						numberDamage.text = "400";
 						priceDesc.text = "10";
 						if (Config.resType == res_Location.res_Location_cht) {
-							txtntequip.text = "減速彈 X3";
-							txtname.text = "對範圍內敵人造成400點傷害,並減速";
+							txtName.text = "減速彈 X3";
+							txtDescrib.text = "對範圍內敵人造成400點傷害,並減速";
 						}
 						else if (Config.resType == res_Location.res_Location_ch) {
-							txtntequip.text = "减速弹 X3";
-							txtname.text = "對範圍內敵人造成400點傷害,并减速";
+							txtName.text = "减速弹 X3";
+							txtDescrib.text = "對範圍內敵人造成400點傷害,并减速";
 						}
 						else {
-							txtntequip.text = "Cryo Grenade X3";
-							txtname.text = "high explosive weapon Damaged 400 and slowing enemies";
+							txtName.text = "Cryo Grenade X3";
+							txtDescrib.text = "high explosive weapon Damaged 400 and slowing enemies";
 						}
 					}
 				}
@@ -868,14 +868,14 @@ namespace ixbeNex
 			speedValue.text = "" + Selectedweapon.getFireRate();
 			speedValue2.text = "" + Selectedweapon.getFireRateByLecel(Selectedweapon.getLevel(2)+1);
 
-			Image imgDifficulty = mCanvas.transform.FindChild("img_upgradebar_1").FindChild("pecent").GetComponent<Image>();
-			Image imgDifficulty1 = mCanvas.transform.FindChild("img_upgradebar_2").FindChild("pecent").GetComponent<Image>();
-			Image imgDifficulty2 = mCanvas.transform.FindChild("img_upgradebar_3").FindChild("pecent").GetComponent<Image>();
-			Image imgDifficulty3 = mCanvas.transform.FindChild("img_upgradebar_4").FindChild("pecent").GetComponent<Image>();
-			imgDifficulty.DOFillAmount (Selectedweapon.getLevel(0)/10.0f,0.2f);
-			imgDifficulty1.DOFillAmount (Selectedweapon.getLevel(1)/10.0f,0.2f);
-			imgDifficulty2.DOFillAmount (Selectedweapon.getLevel(3)/10.0f,0.2f);
-			imgDifficulty3.DOFillAmount (Selectedweapon.getLevel(2)/10.0f,0.2f);
+			Image imgLevel = mCanvas.transform.FindChild("img_upgradebar_1").FindChild("pecent").GetComponent<Image>();
+			Image imgLevel1 = mCanvas.transform.FindChild("img_upgradebar_2").FindChild("pecent").GetComponent<Image>();
+			Image imgLevel2 = mCanvas.transform.FindChild("img_upgradebar_3").FindChild("pecent").GetComponent<Image>();
+			Image imgLevel3 = mCanvas.transform.FindChild("img_upgradebar_4").FindChild("pecent").GetComponent<Image>();
+			imgLevel.DOFillAmount (Selectedweapon.getLevel(0)/10.0f,0.2f);
+			imgLevel1.DOFillAmount (Selectedweapon.getLevel(1)/10.0f,0.2f);
+			imgLevel2.DOFillAmount (Selectedweapon.getLevel(3)/10.0f,0.2f);
+			imgLevel3.DOFillAmount (Selectedweapon.getLevel(2)/10.0f,0.2f);
 			Text gold0= mCanvas.transform.FindChild ("img_upgradebar_1").FindChild ("txt_bar_1").GetComponent<Text> ();
 			Text gold1= mCanvas.transform.FindChild ("img_upgradebar_2").FindChild ("txt_bar_1").GetComponent<Text> ();
 			Text gold2= mCanvas.transform.FindChild ("img_upgradebar_3").FindChild ("txt_bar_1").GetComponent<Text> ();
@@ -926,15 +926,15 @@ namespace ixbeNex
 		/// on bar 6. Each is capped at 10 on its own.
 		/// </summary>
 		private void updateEquipLevelUpAttr(){
-			Text hitValue = mCanvas.transform.FindChild ("img_upgradebar_5").FindChild ("img_health").FindChild ("txt_hit22").GetComponent<Text> ();
-			Text hitValue2 = mCanvas.transform.FindChild ("img_upgradebar_5").FindChild ("img_health").FindChild ("txt_hit2").GetComponent<Text> ();
-			Text damVlaue = mCanvas.transform.FindChild ("img_upgradebar_6").FindChild ("img_defense").FindChild ("txt_hit22").GetComponent<Text> ();
-			Text damVlaue2 = mCanvas.transform.FindChild ("img_upgradebar_6").FindChild ("img_defense").FindChild ("txt_hit2").GetComponent<Text> ();
+			Text hpValue = mCanvas.transform.FindChild ("img_upgradebar_5").FindChild ("img_health").FindChild ("txt_hit22").GetComponent<Text> ();
+			Text hpValue2 = mCanvas.transform.FindChild ("img_upgradebar_5").FindChild ("img_health").FindChild ("txt_hit2").GetComponent<Text> ();
+			Text defValue = mCanvas.transform.FindChild ("img_upgradebar_6").FindChild ("img_defense").FindChild ("txt_hit22").GetComponent<Text> ();
+			Text defValue2 = mCanvas.transform.FindChild ("img_upgradebar_6").FindChild ("img_defense").FindChild ("txt_hit2").GetComponent<Text> ();
 			playerEquip Selectedequip = listEquip[mcurSelectedIdx];
-			hitValue.text =  "" + Selectedequip.getHp();
-			hitValue2.text =  "" + Selectedequip.getHpByLevel(Selectedequip.Level(1) + 1);
-			damVlaue.text = "" + Selectedequip.getDef();
-			damVlaue2.text = "" + Selectedequip.getDefByLevel(Selectedequip.Level(0) + 1);
+			hpValue.text =  "" + Selectedequip.getHp();
+			hpValue2.text =  "" + Selectedequip.getHpByLevel(Selectedequip.Level(1) + 1);
+			defValue.text = "" + Selectedequip.getDef();
+			defValue2.text = "" + Selectedequip.getDefByLevel(Selectedequip.Level(0) + 1);
 
 			Text gold5= mCanvas.transform.FindChild ("img_upgradebar_5").FindChild ("txt_bar_1").GetComponent<Text> ();
 			Text gold6= mCanvas.transform.FindChild ("img_upgradebar_6").FindChild ("txt_bar_1").GetComponent<Text> ();
@@ -943,7 +943,7 @@ namespace ixbeNex
 			if (Selectedequip.Level(1) >= 10) {
 				gold5.gameObject.SetActive (false);
 				mCanvas.transform.FindChild ("img_upgradebar_5").FindChild ("btn_upgrade_1").gameObject.SetActive (false);
-				hitValue2.text = " -";
+				hpValue2.text = " -";
 			} else {
 				gold5.gameObject.SetActive (true);
 				mCanvas.transform.FindChild ("img_upgradebar_5").FindChild ("btn_upgrade_1").gameObject.SetActive (true);
@@ -952,15 +952,15 @@ namespace ixbeNex
 			if (Selectedequip.Level (0) >= 10) {
 				gold6.gameObject.SetActive (false);
 				mCanvas.transform.FindChild ("img_upgradebar_6").FindChild ("btn_upgrade_1").gameObject.SetActive (false);
-				damVlaue2.text = " -";
+				defValue2.text = " -";
 			} else {
 				gold6.gameObject.SetActive (true);
 				mCanvas.transform.FindChild ("img_upgradebar_6").FindChild ("btn_upgrade_1").gameObject.SetActive (true);
 			}
-			Image imgDifficulty = mCanvas.transform.FindChild("img_upgradebar_5").FindChild("pecent").GetComponent<Image>();
-			Image imgDifficulty1 = mCanvas.transform.FindChild("img_upgradebar_6").FindChild("pecent").GetComponent<Image>();
-			imgDifficulty.DOFillAmount (Selectedequip.Level(1)/10.0f,0.2f);
-			imgDifficulty1.DOFillAmount (Selectedequip.Level(0)/10.0f,0.2f);
+			Image imgLevel = mCanvas.transform.FindChild("img_upgradebar_5").FindChild("pecent").GetComponent<Image>();
+			Image imgLevel1 = mCanvas.transform.FindChild("img_upgradebar_6").FindChild("pecent").GetComponent<Image>();
+			imgLevel.DOFillAmount (Selectedequip.Level(1)/10.0f,0.2f);
+			imgLevel1.DOFillAmount (Selectedequip.Level(0)/10.0f,0.2f);
 		}
 
 		/// <summary>
