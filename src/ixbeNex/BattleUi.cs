@@ -107,7 +107,7 @@ namespace ixbeNex
 
         bool mCanupdatehurtEft = true;
 
-        int mNum; // 获得宝箱的个数
+        int mBoxNum; // 获得宝箱的个数
 
         Sequence bulletBgAction;
 
@@ -475,8 +475,8 @@ namespace ixbeNex
         //初始化枪支状态
         public void initGunState ()
         {
-            Image tbg = mCurGunIocn.GetComponent<Image> ();
-            tbg.raycastTarget = false;
+            Image gunIcon = mCurGunIocn.GetComponent<Image> ();
+            gunIcon.raycastTarget = false;
             //计算当前账号枪支数量，数量不同数量指示点也不同
             PlayerRole role = PlayerData.mListRole [PlayerData.mCurUsedPlayIdx];
             int gunNum = 0;
@@ -529,9 +529,9 @@ namespace ixbeNex
             playerWeapon wp = PlayerData.getWeaponByGetIdx (globalIdx);
             structWeapon weapon = Config.mWeapons [wp.mWeaponId];
 
-            Image tbg = mCurGunIocn.GetComponent<Image> ();
-            tbg.sprite = Resources.Load<Sprite> (weapon.mIcon);
-            tbg.SetNativeSize ();
+            Image gunIcon = mCurGunIocn.GetComponent<Image> ();
+            gunIcon.sprite = Resources.Load<Sprite> (weapon.mIcon);
+            gunIcon.SetNativeSize ();
 
             //更新枪械价格
             mBulletPriceObject.SetActive (true);
@@ -615,10 +615,10 @@ namespace ixbeNex
 
         public void updateGunIcon (playerWeapon wp, bool ispickup = false)
         {
-            Image tbg = mCurGunIocn.GetComponent<Image> ();
+            Image gunIcon = mCurGunIocn.GetComponent<Image> ();
             structWeapon weapon = wp.getWpData ();
-            tbg.sprite = Resources.Load<Sprite> (weapon.mIcon);
-            tbg.SetNativeSize ();
+            gunIcon.sprite = Resources.Load<Sprite> (weapon.mIcon);
+            gunIcon.SetNativeSize ();
 
             //更新枪械价格
             if (!ispickup) {
@@ -647,38 +647,38 @@ namespace ixbeNex
             if (mHpImage == null) {
                 return;
             }
-            Image tbg = mHpImage.GetComponent<Image> ();// 血条进度变化
-            tbg.fillAmount = pecent;
+            Image hpBar = mHpImage.GetComponent<Image> ();// 血条进度变化
+            hpBar.fillAmount = pecent;
             // Bar colour by health fraction: under 0.3 red, under 0.6 yellow, otherwise green.
             if (pecent < 0.3f) { //30%以下变红色
-                Color mycolor = tbg.color;
+                Color mycolor = hpBar.color;
                 mycolor.a = 1;
                 mycolor.r = 0.98f;
                 mycolor.g = 0.325f;
                 mycolor.b = 0.095f;
-                tbg.color = mycolor;
+                hpBar.color = mycolor;
             } else if (pecent < 0.6f) { //60%-30%变黄色
-                Color mycolor = tbg.color;
+                Color mycolor = hpBar.color;
                 mycolor.a = 0.68f;
                 mycolor.r = 0.811f;
                 mycolor.g = 1f;
                 mycolor.b = 0.07f;
-                tbg.color = mycolor;
+                hpBar.color = mycolor;
             } else {
-                Color mycolor = tbg.color;
+                Color mycolor = hpBar.color;
                 mycolor.a = 0.64f;
                 mycolor.r = 0.035f;
                 mycolor.g = 0.86f;
                 mycolor.b = 0.211f;
-                tbg.color = mycolor;
+                hpBar.color = mycolor;
             }
             // The pulse is skipped while any tween is running on the bar, so rapid hits do not
             // stack scale tweens.
-            bool con = DOTween.IsTweening (tbg.rectTransform);
-            if (!con) {
+            bool isTweening = DOTween.IsTweening (hpBar.rectTransform);
+            if (!isTweening) {
                 //血条受击动画
-                tbg.rectTransform.DOScale (1.1f, 0.2f);
-                Tweener t = tbg.rectTransform.DOScale (1, 0.2f);
+                hpBar.rectTransform.DOScale (1.1f, 0.2f);
+                Tweener t = hpBar.rectTransform.DOScale (1, 0.2f);
                 t.SetDelay (0.2f);
             }
             Text txt = mHpTextObj.GetComponent<Text> ();
@@ -834,7 +834,7 @@ namespace ixbeNex
             bomb.transform.position = originpos;
             Rigidbody2D rg = bomb.GetComponent<Rigidbody2D> ();
             Vector3 rolation = mPlayer.gameObject.transform.rotation.eulerAngles;
-            Vector2 tv1 = mPlayer.gameObject.transform.position;
+            Vector2 playerPos = mPlayer.gameObject.transform.position;
             // The 90 degree offset turns the player's z rotation into a facing vector, so rotation
             // 0 throws straight up the screen.
             float sin = Mathf.Sin ((rolation.z + 90) * Mathf.Deg2Rad);
@@ -887,7 +887,7 @@ namespace ixbeNex
             bomb.transform.position = originpos;
             Rigidbody2D rg = bomb.GetComponent<Rigidbody2D>();
             Vector3 rolation = mPlayer.gameObject.transform.rotation.eulerAngles;
-            Vector2 tv1 = mPlayer.gameObject.transform.position;
+            Vector2 playerPos = mPlayer.gameObject.transform.position;
             float sin = Mathf.Sin((rolation.z + 90) * Mathf.Deg2Rad);
             float cos = Mathf.Cos((rolation.z + 90) * Mathf.Deg2Rad);
 
@@ -937,7 +937,7 @@ namespace ixbeNex
             mBoxEft.gameObject.SetActive (true);
             mBoxEft.Initialize (true);
             mBoxEft.AnimationState.Complete += BoxEftComplete;
-            mNum++;
+            mBoxNum++;
         }
 
         //显示关卡任务
@@ -995,10 +995,10 @@ namespace ixbeNex
             GameObject tclone = UnityEngine.Object.Instantiate (mGetPropEft);
             tclone.transform.parent = mGetPropEft.transform.parent;
             tclone.transform.position = mGetPropEft.transform.position;
-            SkeletonGraphic tttt = tclone.GetComponent<SkeletonGraphic> ();
-            tttt.startingAnimation = anima;
-            tttt.Initialize (true);
-            tttt.AnimationState.Complete += destoryOnComplete;
+            SkeletonGraphic skeleton = tclone.GetComponent<SkeletonGraphic> ();
+            skeleton.startingAnimation = anima;
+            skeleton.Initialize (true);
+            skeleton.AnimationState.Complete += destoryOnComplete;
             Text propTxt = tclone.transform.FindChild ("PropDescrib").GetComponent<Text> ();
             propTxt.text = msg;
             propTxt.rectTransform.localScale = new Vector3 (1, 0, 1);
@@ -1035,13 +1035,13 @@ namespace ixbeNex
         public void showMsg (string msg)
         {
             GameObject showObj = UnityEngine.Object.Instantiate (mTaskMsgObj);
-            RectTransform tart = showObj.GetComponent<RectTransform> ();
-            tart.parent = mTaskMsgObj.GetComponent<RectTransform> ().parent;
-            tart.localPosition = Vector3.zero;
-            SkeletonGraphic tttt = showObj.GetComponent<SkeletonGraphic> ();
-            tttt.Initialize (true);
-            tttt.AnimationState.Complete += destoryOnComplete;
-            Text txt = tart.FindChild ("taskMsg").GetComponent<Text> ();
+            RectTransform showRect = showObj.GetComponent<RectTransform> ();
+            showRect.parent = mTaskMsgObj.GetComponent<RectTransform> ().parent;
+            showRect.localPosition = Vector3.zero;
+            SkeletonGraphic skeleton = showObj.GetComponent<SkeletonGraphic> ();
+            skeleton.Initialize (true);
+            skeleton.AnimationState.Complete += destoryOnComplete;
+            Text txt = showRect.FindChild ("taskMsg").GetComponent<Text> ();
 
             txt.rectTransform.localScale = Vector3.one;
             txt.text = msg;
@@ -1158,13 +1158,13 @@ namespace ixbeNex
             mBoxIocnTemp.gameObject.SetActive (true);
             mBoxIocnTemp.rectTransform.localPosition = Vector3.zero;
             Tweener move = mBoxIocnTemp.rectTransform.DOLocalMove (mBoxIcon.rectTransform.localPosition, 0.5f);
-            // The box count is updated only after the icon's flight finishes, so it reads the mNum
+            // The box count is updated only after the icon's flight finishes, so it reads the mBoxNum
             // reached by then.
             move.OnComplete (() => {
                 mBoxIocnTemp.gameObject.SetActive (false);
                 mBoxIcon.gameObject.SetActive (true);
                 Text num = mBoxIcon.transform.FindChild ("box_num").gameObject.GetComponent<Text> ();
-                num.text = "x " + mNum;
+                num.text = "x " + mBoxNum;
             });
         }
 
@@ -1239,9 +1239,9 @@ namespace ixbeNex
                     return childT.gameObject;
                 }
 
-                GameObject ttttt = findUiByName (childT.gameObject, objname);
-                if (ttttt != null) {
-                    return ttttt;
+                GameObject found = findUiByName (childT.gameObject, objname);
+                if (found != null) {
+                    return found;
                 }
             }
 
@@ -1250,8 +1250,8 @@ namespace ixbeNex
 
         public void enableTouch (bool param)
         {
-            GameObject tuch = GameObject.Find ("EventSystem");
-            tuch.SetActive (param);
+            GameObject eventSystem = GameObject.Find ("EventSystem");
+            eventSystem.SetActive (param);
         }
 
         //暂停
@@ -1309,8 +1309,8 @@ namespace ixbeNex
         public void cinemaCallback (int idx)
         {
             if (idx == 0) {
-                string mss = mTaskMsgTxt.text;
-                showTaskMsgPanel (mss, true);
+                string msg = mTaskMsgTxt.text;
+                showTaskMsgPanel (msg, true);
             } else if (idx == 1) {
                 StartCoroutine ("showTeachStr");
             }
@@ -1354,8 +1354,8 @@ namespace ixbeNex
         public void showRelifeDialog ()
         {
             Config.mGameState = Game_State.Game_State_HeroDie;
-            GameObject buyDialog = Instantiate (Resources.Load<GameObject> ("Prefabs/" + Config.mResRoottPath + "UI_relifeDialog"));
-            ui_relifeDialog rd = buyDialog.GetComponent<ui_relifeDialog> ();
+            GameObject relifeDialog = Instantiate (Resources.Load<GameObject> ("Prefabs/" + Config.mResRoottPath + "UI_relifeDialog"));
+            ui_relifeDialog rd = relifeDialog.GetComponent<ui_relifeDialog> ();
             rd.mBulletUi = this;
         }
 
