@@ -58,11 +58,11 @@ namespace ixbeNex
             var btnDaily = mCanvas.transform.FindChild("btnDaily").GetComponent<Button>();
             btnDaily.onClick.AddListener(keyDailyReward);
 
-            var txtGoldShop = mCanvas.transform.FindChild("img_citybg_1").FindChild("img_gold_1").FindChild("img_gold_3").GetComponent<Button>();
-            txtGoldShop.onClick.AddListener(keyShopDialog);
+            var btnGoldShop = mCanvas.transform.FindChild("img_citybg_1").FindChild("img_gold_1").FindChild("img_gold_3").GetComponent<Button>();
+            btnGoldShop.onClick.AddListener(keyShopDialog);
 
-            var txtIconShop = mCanvas.transform.FindChild("img_citybg_1").FindChild("img_gold_1").FindChild("img_gold_1 (1)").FindChild("img_gold_2").GetComponent<Button>();
-            txtIconShop.onClick.AddListener(keyShopDialog);
+            var btnIconShop = mCanvas.transform.FindChild("img_citybg_1").FindChild("img_gold_1").FindChild("img_gold_1 (1)").FindChild("img_gold_2").GetComponent<Button>();
+            btnIconShop.onClick.AddListener(keyShopDialog);
 
             var btnADS = mCanvas.transform.FindChild("btn_ads").GetComponent<Button>();
             btnADS.onClick.AddListener(keyAds);
@@ -103,21 +103,21 @@ namespace ixbeNex
             RectTransform rc4 = btnshop.GetComponent<RectTransform>();
             RectTransform rc5 = btnachive.GetComponent<RectTransform>();
 
-            Vector3 vcc1 = rc1.localPosition;
-            vcc1.y -= 140;
-            Vector3 vcc2 = rc2.localPosition;
-            vcc2.y -= 140;
-            Vector3 vcc3 = rc3.localPosition;
-            vcc3.y -= 140;
-            Vector3 vcc4 = rc4.localPosition;
-            vcc4.y -= 140;
-            Vector3 vcc5 = rc5.localPosition;
-            vcc5.y -= 140;
-            rc1.localPosition = vcc1;
-            rc2.localPosition = vcc2;
-            rc3.localPosition = vcc3;
-            rc4.localPosition = vcc4;
-            rc5.localPosition = vcc5;
+            Vector3 pos1 = rc1.localPosition;
+            pos1.y -= 140;
+            Vector3 pos2 = rc2.localPosition;
+            pos2.y -= 140;
+            Vector3 pos3 = rc3.localPosition;
+            pos3.y -= 140;
+            Vector3 pos4 = rc4.localPosition;
+            pos4.y -= 140;
+            Vector3 pos5 = rc5.localPosition;
+            pos5.y -= 140;
+            rc1.localPosition = pos1;
+            rc2.localPosition = pos2;
+            rc3.localPosition = pos3;
+            rc4.localPosition = pos4;
+            rc5.localPosition = pos5;
             // Each button was first pushed 140 units lower and then tweens to y = -200. Because
             // -200 is an absolute target, it holds whatever the button's position in the scene.
             // The staggered delays (0, 0.1, 0.2, 0.3, 0.4 seconds) make the buttons rise one after
@@ -218,12 +218,12 @@ namespace ixbeNex
                 btnRoleInfo.enabled = false;
                 mList.mScrollRect.horizontal = false;
 
-                GameObject cell = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/teachPanel"));
-                mTeachPanel = cell.GetComponent<RectTransform>();
+                GameObject teachPanel = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/teachPanel"));
+                mTeachPanel = teachPanel.GetComponent<RectTransform>();
                 mTeachPanel.parent = mCanvas.transform;
                 mTeachPanel.localPosition = Vector2.zero;
                 mTeachPanel.localScale = Vector3.one;
-                GuidView guidView = cell.GetComponent<GuidView>();
+                GuidView guidView = teachPanel.GetComponent<GuidView>();
                 // The first tutorial points at cell 0, which must already exist. That is why this
                 // step runs after mList.reloadData().
                 guidView.setTargetObject(mList.getCellAtIdx(0), (RectTransform)mCanvas.transform, true);
@@ -244,12 +244,12 @@ namespace ixbeNex
             }
             else if (!PlayerData.mIsTeachAddeuip)
             {
-                GameObject cell = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/teachPanel"));
-                mTeachPanel = cell.GetComponent<RectTransform>();
+                GameObject teachPanel = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/teachPanel"));
+                mTeachPanel = teachPanel.GetComponent<RectTransform>();
                 mTeachPanel.parent = mCanvas.transform;
                 mTeachPanel.localPosition = Vector2.zero;
                 mTeachPanel.localScale = Vector3.one;
-                GuidView guidView = cell.GetComponent<GuidView>();
+                GuidView guidView = teachPanel.GetComponent<GuidView>();
                 guidView.setTargetObject(btnEqupDown.gameObject, (RectTransform)mCanvas.transform, false);
 
                 if (Config.resType == res_Location.res_Location_cht)
@@ -268,12 +268,12 @@ namespace ixbeNex
             }
             else if (!PlayerData.mIsTeachUpgrade && PlayerData.OpenedLevel == 2)
             {
-                GameObject cell = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/teachPanel"));
-                mTeachPanel = cell.GetComponent<RectTransform>();
+                GameObject teachPanel = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/teachPanel"));
+                mTeachPanel = teachPanel.GetComponent<RectTransform>();
                 mTeachPanel.parent = mCanvas.transform;
                 mTeachPanel.localPosition = Vector2.zero;
                 mTeachPanel.localScale = Vector3.one;
-                GuidView guidView = cell.GetComponent<GuidView>();
+                GuidView guidView = teachPanel.GetComponent<GuidView>();
                 guidView.setTargetObject(btnUpgrade.gameObject, (RectTransform)mCanvas.transform, false);
 
                 if (Config.resType == res_Location.res_Location_cht)
@@ -302,12 +302,12 @@ namespace ixbeNex
                 btnRoleInfo.enabled = false;
                 mList.mScrollRect.horizontal = false;
 
-                GameObject cell = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/teachPanel"));
-                mTeachPanel = cell.GetComponent<RectTransform>();
+                GameObject teachPanel = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/teachPanel"));
+                mTeachPanel = teachPanel.GetComponent<RectTransform>();
                 mTeachPanel.parent = mCanvas.transform;
                 mTeachPanel.localPosition = Vector2.zero;
                 mTeachPanel.localScale = Vector3.one;
-                GuidView guidView = cell.GetComponent<GuidView>();
+                GuidView guidView = teachPanel.GetComponent<GuidView>();
                 guidView.setTargetObject(mList.getCellAtIdx(1), (RectTransform)mCanvas.transform, true);
 
                 if (Config.resType == res_Location.res_Location_cht)
@@ -326,12 +326,12 @@ namespace ixbeNex
             }
             else if (!PlayerData.mIsTeachEquip && PlayerData.mListEquip.Count > 0)
             {
-                GameObject cell = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/teachPanel"));
-                mTeachPanel = cell.GetComponent<RectTransform>();
+                GameObject teachPanel = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/teachPanel"));
+                mTeachPanel = teachPanel.GetComponent<RectTransform>();
                 mTeachPanel.parent = mCanvas.transform;
                 mTeachPanel.localPosition = Vector2.zero;
                 mTeachPanel.localScale = Vector3.one;
-                GuidView guidView = cell.GetComponent<GuidView>();
+                GuidView guidView = teachPanel.GetComponent<GuidView>();
                 guidView.setTargetObject(btnEqupDown.gameObject, (RectTransform)mCanvas.transform, false);
 
                 if (Config.resType == res_Location.res_Location_cht)
@@ -394,15 +394,15 @@ namespace ixbeNex
         void keyDailyReward()
         {
             androidMethd.onEvent("click_dailyReward", "param,1");
-            GameObject cell = Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_register");
-            cell = GameObject.Instantiate(cell);
+            GameObject dialog = Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_register");
+            dialog = GameObject.Instantiate(dialog);
             Camera.main.SendMessage("playClickSound");
         }
         void keyPackage()
         {
-            GameObject cell = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_shopgift"));
+            GameObject dialog = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_shopgift"));
 
-            GiftDialog gd = cell.GetComponent<GiftDialog>();
+            GiftDialog gd = dialog.GetComponent<GiftDialog>();
             gd.mCallBack = packageCallBack;
             Camera.main.SendMessage("playClickSound");
 
@@ -456,7 +456,7 @@ namespace ixbeNex
         /// the remaining ad count and saves it at once. It hides the button when the count reaches
         /// 0.
         /// </summary>
-        void AdsCallback(bool success, string paltom)
+        void AdsCallback(bool success, string platform)
         {
             if (success)
             {
@@ -478,7 +478,7 @@ namespace ixbeNex
                 {
                     ShowToast((RectTransform)mCanvas.transform, " 金幣 X 2 ", Color.white, "UITexture/img_toastbg", 28);
                 }
-                GameObject cc = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_watchad"));
+                GameObject dialog = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_watchad"));
             }
             else
             {
@@ -530,8 +530,8 @@ namespace ixbeNex
 
         void keyShopDialog()
         {
-            GameObject cell = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_shop1"));
-            ShopDialog sd = cell.GetComponent<ShopDialog>();
+            GameObject dialog = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_shop1"));
+            ShopDialog sd = dialog.GetComponent<ShopDialog>();
             sd.mCallBack += shopDialogExit;
             Camera.main.SendMessage("playClickSound");
         }
@@ -549,8 +549,8 @@ namespace ixbeNex
             }
             Camera.main.SendMessage("playClickSound");
             PlayerData.mCurFightLevel = PlayerData.mTaskLevelId1;
-            GameObject cell = Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_mission");
-            cell = GameObject.Instantiate(cell);
+            GameObject dialog = Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_mission");
+            dialog = GameObject.Instantiate(dialog);
         }
         public void keyTask1()
         {
@@ -561,18 +561,18 @@ namespace ixbeNex
             }
             Camera.main.SendMessage("playClickSound");
             PlayerData.mCurFightLevel = PlayerData.mTaskLevelId0;
-            GameObject cell = Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_mission");
-            cell = GameObject.Instantiate(cell);
+            GameObject dialog = Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_mission");
+            dialog = GameObject.Instantiate(dialog);
         }
 
         /// <summary>
         /// This builds or recycles one level cell. Recycled cells keep their old state, so every
         /// child shown in one branch must be set explicitly in the other.
         /// </summary>
-        public GameObject listCellAtIdx(TabviewView tbv, int idx)
+        public GameObject listCellAtIdx(TabviewView tabview, int idx)
         {
 
-            GameObject cell = tbv.dequeueCell();
+            GameObject cell = tabview.dequeueCell();
             if (cell == null)
             {
                 cell = GameObject.Instantiate(mList.mCellItem);
@@ -729,9 +729,9 @@ namespace ixbeNex
             if (PlayerData.mCanGetDailyReward && mTeachPanel == null && PlayerData.OpenedLevel > 1 && !showdaily&&!mExit)
             {
                 showdaily = true;
-                GameObject cell = Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_register");
-                cell = GameObject.Instantiate(cell);
-                cell.GetComponent<DailyReward>().exitCallBack += DailyRewardExit;
+                GameObject dialog = Resources.Load<GameObject>("Prefabs/" + Config.mResRoottPath + "UI_register");
+                dialog = GameObject.Instantiate(dialog);
+                dialog.GetComponent<DailyReward>().exitCallBack += DailyRewardExit;
             }
 
             // The trial button is hidden once, when time runs out. Otherwise the remaining seconds
@@ -814,28 +814,28 @@ namespace ixbeNex
             }
             // The timer value is split by 60 and shown as "00:" plus two zero-padded fields. For
             // example, 125 gives "00:02:05".
-            int hour = (int)PlayerData.mTaskLevelTime0 / 60;
-            int min = (int)PlayerData.mTaskLevelTime0 % 60;
+            int minute = (int)PlayerData.mTaskLevelTime0 / 60;
+            int second = (int)PlayerData.mTaskLevelTime0 % 60;
 
             string str = "00:";
-            if (hour >= 10)
+            if (minute >= 10)
             {
-                str += hour;
+                str += minute;
             }
             else
             {
                 str += "0";
-                str += hour;
+                str += minute;
             }
             str += ":";
-            if (min >= 10)
+            if (second >= 10)
             {
-                str += min;
+                str += second;
             }
             else
             {
                 str += "0";
-                str += min;
+                str += second;
             }
             txt03.text = str;
 
@@ -865,28 +865,28 @@ namespace ixbeNex
                 }
             }
             // This uses the same layout as the first timer. For example, 9 gives "00:00:09".
-            int hour1 = (int)PlayerData.mTaskLevelTime1 / 60;
-            int min1 = (int)PlayerData.mTaskLevelTime1 % 60;
+            int minute1 = (int)PlayerData.mTaskLevelTime1 / 60;
+            int second1 = (int)PlayerData.mTaskLevelTime1 % 60;
 
             string str1 = "00:";
-            if (hour1 >= 10)
+            if (minute1 >= 10)
             {
-                str1 += hour1;
+                str1 += minute1;
             }
             else
             {
                 str1 += "0";
-                str1 += hour1;
+                str1 += minute1;
             }
             str1 += ":";
-            if (min1 >= 10)
+            if (second1 >= 10)
             {
-                str1 += min1;
+                str1 += second1;
             }
             else
             {
                 str1 += "0";
-                str1 += min1;
+                str1 += second1;
             }
             txt06.text = str1;
         }
@@ -943,8 +943,8 @@ namespace ixbeNex
                 androidMethd.onEvent("teach-cityviewSelecteLvele2", "param,1");
             }
             PlayerData.mCurFightLevel = idx;
-            GameObject cell_ = Resources.Load<GameObject>("Prefabs/"+ Config.mResRoottPath+ "UI_mission");
-            cell_ = GameObject.Instantiate(cell_);
+            GameObject dialog = Resources.Load<GameObject>("Prefabs/"+ Config.mResRoottPath+ "UI_mission");
+            dialog = GameObject.Instantiate(dialog);
             Camera.main.SendMessage("playClickSound");
 
 
@@ -1045,23 +1045,23 @@ namespace ixbeNex
             RectTransform rc3 = btnSkill.GetComponent<RectTransform>();
             RectTransform rc4 = btnshop.GetComponent<RectTransform>();
             RectTransform rc5 = btnachive.GetComponent<RectTransform>();
-            Vector3 vcc1 = rc1.localPosition;
-            Vector3 vcc2 = rc2.localPosition;
-            Vector3 vcc3 = rc3.localPosition;
-            Vector3 vcc4 = rc4.localPosition;
-            Vector3 vcc5 = rc5.localPosition;
-            rc1.localPosition = vcc1;
-            rc2.localPosition = vcc2;
-            rc3.localPosition = vcc3;
-            rc4.localPosition = vcc4;
-            rc5.localPosition = vcc5;
+            Vector3 pos1 = rc1.localPosition;
+            Vector3 pos2 = rc2.localPosition;
+            Vector3 pos3 = rc3.localPosition;
+            Vector3 pos4 = rc4.localPosition;
+            Vector3 pos5 = rc5.localPosition;
+            rc1.localPosition = pos1;
+            rc2.localPosition = pos2;
+            rc3.localPosition = pos3;
+            rc4.localPosition = pos4;
+            rc5.localPosition = pos5;
             // Each button moves 200 units down from its current position. The delays match Start,
             // so tw5 again ends last and triggers loadView.
-            Tweener tw1 = rc1.DOLocalMoveY(vcc1.y - 200, 0.4f);
-            Tweener tw2 = rc2.DOLocalMoveY(vcc2.y - 200, 0.4f); tw2.SetDelay(0.2f);
-            Tweener tw3 = rc3.DOLocalMoveY(vcc3.y - 200, 0.4f); tw3.SetDelay(0.1f);
-            Tweener tw4 = rc4.DOLocalMoveY(vcc4.y - 200, 0.4f); tw4.SetDelay(0.3f);
-            Tweener tw5 = rc5.DOLocalMoveY(vcc5.y - 200, 0.4f); tw5.SetDelay(0.4f);
+            Tweener tw1 = rc1.DOLocalMoveY(pos1.y - 200, 0.4f);
+            Tweener tw2 = rc2.DOLocalMoveY(pos2.y - 200, 0.4f); tw2.SetDelay(0.2f);
+            Tweener tw3 = rc3.DOLocalMoveY(pos3.y - 200, 0.4f); tw3.SetDelay(0.1f);
+            Tweener tw4 = rc4.DOLocalMoveY(pos4.y - 200, 0.4f); tw4.SetDelay(0.3f);
+            Tweener tw5 = rc5.DOLocalMoveY(pos5.y - 200, 0.4f); tw5.SetDelay(0.4f);
             tw5.OnComplete(actionExitCallback);
 
             var btnTask01 = mCanvas.transform.FindChild("img_citybg_5").GetComponent<Button>();
