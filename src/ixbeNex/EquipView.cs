@@ -16,9 +16,9 @@ namespace ixbeNex
 		RectTransform mTeachPanel = null;
 		bool mteachAddEquip = false;
 		bool misTeachBack = false;
-		List<playerWeapon> mUnUsedHandGun = new List<playerWeapon>();//这里是主武器
-		List<playerWeapon> mUnUsedOtherGun = new List<playerWeapon> ();//这里是副武器
-		Dictionary<EQUIP_TYPE,List<playerEquip>> mUnUsedEquip = new Dictionary<EQUIP_TYPE,List<playerEquip>>();
+		List<playerWeapon> mHandGuns = new List<playerWeapon>();//这里是主武器
+		List<playerWeapon> mOtherGuns = new List<playerWeapon> ();//这里是副武器
+		Dictionary<EQUIP_TYPE,List<playerEquip>> mEquipsByType = new Dictionary<EQUIP_TYPE,List<playerEquip>>();
 		/// <summary>
 		/// The order of these values carries meaning. Values 0 to 2 are the weapon slots and index
 		/// mCurUsedWeapon directly. updateAttributeData picks its panel with "&lt;=
@@ -41,11 +41,11 @@ namespace ixbeNex
 		{
 			// All five armour lists must exist before updateEquip runs below. updateEquip and the
 			// scroll callbacks index the dictionary without checking for the key.
-			mUnUsedEquip[EQUIP_TYPE.EQUIP_TYPE_CLOTH] = new List<playerEquip>();
-			mUnUsedEquip[EQUIP_TYPE.EQUIP_TYPE_TOUKUI] = new List<playerEquip>();
-			mUnUsedEquip[EQUIP_TYPE.EQUIP_TYPE_SHOUTAO] = new List<playerEquip>();
-			mUnUsedEquip[EQUIP_TYPE.EQUIP_TYPE_KUZI] = new List<playerEquip>();
-			mUnUsedEquip[EQUIP_TYPE.EQUIP_TYPE_XIEZI] = new List<playerEquip>();
+			mEquipsByType[EQUIP_TYPE.EQUIP_TYPE_CLOTH] = new List<playerEquip>();
+			mEquipsByType[EQUIP_TYPE.EQUIP_TYPE_TOUKUI] = new List<playerEquip>();
+			mEquipsByType[EQUIP_TYPE.EQUIP_TYPE_SHOUTAO] = new List<playerEquip>();
+			mEquipsByType[EQUIP_TYPE.EQUIP_TYPE_KUZI] = new List<playerEquip>();
+			mEquipsByType[EQUIP_TYPE.EQUIP_TYPE_XIEZI] = new List<playerEquip>();
 			mCanvas = transform.FindChild ("Canvas").gameObject;
 			// Each panel is moved 100 units up and then tweened back to its layout position over
 			// 0.5 s. The net offset is zero, and actionExit reverses it with +100.
@@ -67,7 +67,7 @@ namespace ixbeNex
 			Button buyBombBtn = mCanvas.transform.FindChild ("img_equipgun_1").FindChild ("buyBomb").GetComponent<Button> ();
 			buyBombBtn.gameObject.SetActive(false);
 			buyBombBtn.onClick.AddListener (keyBuyBomb);
-			GameObject goldDetailBut = mCanvas.transform.FindChild ("img_equipbg_1").FindChild ("img_gold_1").FindChild ("btn_gold_1").gameObject;
+			GameObject backBtnObj = mCanvas.transform.FindChild ("img_equipbg_1").FindChild ("img_gold_1").FindChild ("btn_gold_1").gameObject;
 			updateWeapon ();
 			updateEquip ();
 
@@ -193,7 +193,7 @@ namespace ixbeNex
 			Button btnPutOn = mCanvas.transform.FindChild ("img_equipgun_1").FindChild ("btn_on_1").GetComponent<Button> ();
 			btnSell.onClick.AddListener (keySell);
 			btnPutOn.onClick.AddListener (keyPutOn);
-			Button btnBack = goldDetailBut.GetComponent<Button> ();
+			Button btnBack = backBtnObj.GetComponent<Button> ();
 			btnBack.onClick.AddListener (keyBack);
 			/*****交互-end*****/
 			//更新元宝，经验，等级，金币，人物部分为当前使用的人物
@@ -212,7 +212,7 @@ namespace ixbeNex
 			// armour hint appears only once the weapon tutorial is done and the player owns at
 			// least one armour piece.
 			if(!PlayerData.mIsTeachAddeuip){
-				GameObject go = (GameObject)GameObject.Instantiate (Resources.Load<GameObject>("Prefabs/teachPanel"));
+				GameObject go = GameObject.Instantiate (Resources.Load<GameObject>("Prefabs/teachPanel"));
 				mTeachPanel = go.GetComponent<RectTransform> ();
 				mTeachPanel.parent = mCanvas.transform;
 				mTeachPanel.localPosition = Vector2.zero;
@@ -230,7 +230,7 @@ namespace ixbeNex
 				}
 				gd.setTextPanelPos (new Vector2(0,0));
 			}else if(!PlayerData.mIsTeachEquip && PlayerData.mListEquip.Count>0){
-				GameObject go = (GameObject)GameObject.Instantiate (Resources.Load<GameObject>("Prefabs/teachPanel"));
+				GameObject go = GameObject.Instantiate (Resources.Load<GameObject>("Prefabs/teachPanel"));
 				mTeachPanel = go.GetComponent<RectTransform> ();
 				mTeachPanel.parent = mCanvas.transform;
 				mTeachPanel.localPosition = Vector2.zero;
@@ -253,7 +253,7 @@ namespace ixbeNex
 		/// purchase there changes both.
 		/// </summary>
 		void keyShopDialog(){
-			GameObject go = ((GameObject)Instantiate (Resources.Load<GameObject> ("Prefabs/"+Config.mResRoottPath+"UI_shop1")));
+			GameObject go = Instantiate (Resources.Load<GameObject> ("Prefabs/"+Config.mResRoottPath+"UI_shop1"));
 			ShopDialog sd = go.GetComponent<ShopDialog>();
 			sd.mCallBack += shopDialogExit;
 			Camera.main.SendMessage ("playClickSound");
@@ -332,25 +332,25 @@ namespace ixbeNex
 			}
 		}
 		void updateWeapon(){
-			mUnUsedHandGun.Clear ();
-			mUnUsedOtherGun.Clear ();
+			mHandGuns.Clear ();
+			mOtherGuns.Clear ();
 			// The two lists split weapons only by whether they are handguns. Weapons in use are
 			// inserted at the front, so equipped items are listed before unequipped ones. The
 			// Contains check stops the same object from being added twice.
 			foreach (KeyValuePair<int, playerWeapon> kvp in PlayerData.mListWeapon) {
 				structWeapon wd = Config.mWeapons [kvp.Value.mWeaponId];
-				if (wd.mGunType == GUN_TYPE.GUN_TYPE_HG && !mUnUsedHandGun.Contains (kvp.Value)) {
+				if (wd.mGunType == GUN_TYPE.GUN_TYPE_HG && !mHandGuns.Contains (kvp.Value)) {
 					if (kvp.Value.mIsUsed) {
-						mUnUsedHandGun.Insert (0, kvp.Value);
+						mHandGuns.Insert (0, kvp.Value);
 						continue;
 					}
-					mUnUsedHandGun.Add (kvp.Value);
-				} else if (wd.mGunType != GUN_TYPE.GUN_TYPE_HG && !mUnUsedOtherGun.Contains (kvp.Value)) {
+					mHandGuns.Add (kvp.Value);
+				} else if (wd.mGunType != GUN_TYPE.GUN_TYPE_HG && !mOtherGuns.Contains (kvp.Value)) {
 					if (kvp.Value.mIsUsed) {
-						mUnUsedOtherGun.Insert(0,kvp.Value);
+						mOtherGuns.Insert(0,kvp.Value);
 						continue;
 					}
-					mUnUsedOtherGun.Add (kvp.Value);
+					mOtherGuns.Add (kvp.Value);
 				} 
 			}
 		}
@@ -383,19 +383,19 @@ namespace ixbeNex
 				// This loop casts 0 to 4 to EQUIP_TYPE, so it assumes those five enum values are
 				// exactly the five keys Start added. Start must run before the first call, or the
 				// indexer throws on a missing key.
-				mUnUsedEquip[(EQUIP_TYPE)i].Clear();
+				mEquipsByType[(EQUIP_TYPE)i].Clear();
 			}
 			// This is the same rule as updateWeapon: equipped pieces go first in each per-type
 			// list, unequipped pieces are appended, and an object already present is not added
 			// again.
 			foreach (KeyValuePair<int,playerEquip> kvp in PlayerData.mListEquip) {
-				structEquip td = Config.mEquips [kvp.Value.mEquipId];
-				if (!mUnUsedEquip [td.mEquipTpe].Contains (kvp.Value)) {
+				structEquip equipData = Config.mEquips [kvp.Value.mEquipId];
+				if (!mEquipsByType [equipData.mEquipTpe].Contains (kvp.Value)) {
 					if (kvp.Value.mIsUsed) {
-						mUnUsedEquip [td.mEquipTpe].Insert (0, kvp.Value);
+						mEquipsByType [equipData.mEquipTpe].Insert (0, kvp.Value);
 						continue;
 					}
-					mUnUsedEquip [td.mEquipTpe].Add (kvp.Value);
+					mEquipsByType [equipData.mEquipTpe].Add (kvp.Value);
 				}
 			}
 		}
@@ -491,8 +491,8 @@ namespace ixbeNex
 			if (!PlayerData.mIsTeachAddeuip && mTeachPanel != null) {
 				GuidView gd = mTeachPanel.gameObject.GetComponent<GuidView> ();
 				// Cell 0 is targeted because updateWeapon puts the equipped weapon, if any, first.
-				GameObject goo = mscroll.getCellAtIdx (0);
-				gd.setTargetObject (goo,mCanvas.transform as RectTransform,false);
+				GameObject target = mscroll.getCellAtIdx (0);
+				gd.setTargetObject (target,mCanvas.transform as RectTransform,false);
 				if (Config.resType == res_Location.res_Location_cht) {
 					gd.setDescrib ("選擇武器並穿上它",0.0f);
 				} else if (Config.resType == res_Location.res_Location_ch) {
@@ -534,7 +534,7 @@ namespace ixbeNex
 			// Bomb1, anything else is Bomb2. With less than 10, the shop dialog opens instead and
 			// nothing is charged.
 			if (PlayerData.Diamond < 10) {
-				GameObject go = ((GameObject)Instantiate (Resources.Load<GameObject> ("Prefabs/"+Config.mResRoottPath+"UI_shop1")));
+				GameObject go = Instantiate (Resources.Load<GameObject> ("Prefabs/"+Config.mResRoottPath+"UI_shop1"));
 				ShopDialog sd = go.GetComponent<ShopDialog>();
 				sd.mCallBack += shodialogBuyCallback;
 				sd.setInitToast ("need more gold");
@@ -572,7 +572,7 @@ namespace ixbeNex
 				updateCrystal ();
 				Camera.main.SendMessage ("playeSound","ui_buyGrenades");
 				PlayerData.savtoFile ();
-				GameObject go1 = (GameObject)GameObject.Instantiate (Resources.Load<GameObject>("Prefabs/buy_ItemSuccess"));
+				GameObject go1 = GameObject.Instantiate (Resources.Load<GameObject>("Prefabs/buy_ItemSuccess"));
 				go1.transform.parent = mCanvas.transform;
 				go1.transform.localPosition = Vector3.zero;
 				// The success effect is a child of the canvas and removes itself after 1.7 s.
@@ -619,8 +619,8 @@ namespace ixbeNex
 		/// Cells are recycled. The highlight, scale and use flag are reset on every call, because a
 		/// dequeued cell keeps the state of the item it showed before.
 		/// </summary>
-		public GameObject scrollListItem(TabviewView tbv,int idx){
-			GameObject cell = tbv.dequeueCell ();
+		public GameObject scrollListItem(TabviewView tabview,int idx){
+			GameObject cell = tabview.dequeueCell ();
 			if (cell == null) {
 				cell = GameObject.Instantiate (mscroll.mCellItem);
 			}
@@ -646,7 +646,7 @@ namespace ixbeNex
 				{
 					// idx must be below ScrollCellNum for the same mListType. Changing mListType
 					// without reloading the list would index the wrong list.
-					playerWeapon pw = mUnUsedHandGun [idx];
+					playerWeapon pw = mHandGuns [idx];
 					imgGun.sprite = Resources.Load<Sprite> (pw.getWpData ().mIcon);
 					// Gun icons are tilted -20 degrees. Armour and grenade icons are reset to 0
 					// because a recycled cell may still carry the tilt.
@@ -660,7 +660,7 @@ namespace ixbeNex
 			case List_Cell.List_Cell_gunother0:
 			case List_Cell.List_Cell_gunother1:
 				{
-					playerWeapon pw1 = mUnUsedOtherGun [idx];
+					playerWeapon pw1 = mOtherGuns [idx];
 					imgGun.sprite = Resources.Load<Sprite> (pw1.getWpData ().mIcon);
 					imgGun.rectTransform.localRotation = Quaternion.Euler (new Vector3 (0,0,-20));
 					txtName.text = pw1.getWpData ().mName;
@@ -671,7 +671,7 @@ namespace ixbeNex
 				}
 			case List_Cell.List_Cell_toukui:
 				{
-					playerEquip pe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_TOUKUI] [idx];
+					playerEquip pe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_TOUKUI] [idx];
 					imgGun.sprite = Resources.Load<Sprite> (pe.getEquipData ().mIcon);
 					imgGun.rectTransform.localRotation = Quaternion.Euler (Vector3.zero);
 					txtName.text = pe.getEquipData ().mName;
@@ -682,7 +682,7 @@ namespace ixbeNex
 				}
 			case List_Cell.List_Cell_beixing:
 				{
-					playerEquip pe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_CLOTH] [idx];
+					playerEquip pe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_CLOTH] [idx];
 					imgGun.sprite = Resources.Load<Sprite> (pe.getEquipData ().mIcon);
 					imgGun.rectTransform.localRotation = Quaternion.Euler (Vector3.zero);
 					txtName.text = pe.getEquipData ().mName;
@@ -693,7 +693,7 @@ namespace ixbeNex
 				}
 			case List_Cell.List_Cell_shoutao:
 				{
-					playerEquip pe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_SHOUTAO] [idx];
+					playerEquip pe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_SHOUTAO] [idx];
 					imgGun.sprite = Resources.Load<Sprite> (pe.getEquipData ().mIcon);
 					imgGun.rectTransform.localRotation = Quaternion.Euler (Vector3.zero);
 					txtName.text = pe.getEquipData ().mName;
@@ -704,7 +704,7 @@ namespace ixbeNex
 				}
 			case List_Cell.List_Cell_kuzi:
 				{
-					playerEquip pe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_KUZI] [idx];
+					playerEquip pe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_KUZI] [idx];
 					imgGun.sprite = Resources.Load<Sprite> (pe.getEquipData ().mIcon);
 					imgGun.rectTransform.localRotation = Quaternion.Euler (Vector3.zero);
 					txtName.text = pe.getEquipData ().mName;
@@ -715,7 +715,7 @@ namespace ixbeNex
 				}
 			case List_Cell.List_Cell_xiezi:
 				{
-					playerEquip pe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_XIEZI] [idx];
+					playerEquip pe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_XIEZI] [idx];
 					imgGun.sprite = Resources.Load<Sprite> (pe.getEquipData ().mIcon);
 					imgGun.rectTransform.localRotation = Quaternion.Euler (Vector3.zero);
 					txtName.text = pe.getEquipData ().mName;
@@ -756,38 +756,38 @@ namespace ixbeNex
 		}
 		/// <summary>
 		/// Must return the size of the list that scrollListItem reads for the same mListType, or
-		/// cell indexes go out of range. Both secondary slots share mUnUsedOtherGun.
+		/// cell indexes go out of range. Both secondary slots share mOtherGuns.
 		/// </summary>
 		public int ScrollCellNum(){
 			switch (mListType) {
 			case List_Cell.List_Cell_handgun:
 				{
-					return mUnUsedHandGun.Count;
+					return mHandGuns.Count;
 				}
 			case List_Cell.List_Cell_gunother0:
 			case List_Cell.List_Cell_gunother1:
 				{
-					return mUnUsedOtherGun.Count;
+					return mOtherGuns.Count;
 				}
 			case List_Cell.List_Cell_toukui:
 				{
-					return mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_TOUKUI].Count;
+					return mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_TOUKUI].Count;
 				}
 			case List_Cell.List_Cell_kuzi:
 				{
-					return mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_KUZI].Count;
+					return mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_KUZI].Count;
 				}
 			case List_Cell.List_Cell_shoutao:
 				{
-					return mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_SHOUTAO].Count;
+					return mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_SHOUTAO].Count;
 				}
 			case List_Cell.List_Cell_xiezi:
 				{
-					return mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_XIEZI].Count;
+					return mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_XIEZI].Count;
 				}
 			case List_Cell.List_Cell_beixing:
 				{
-					return mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_CLOTH].Count;
+					return mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_CLOTH].Count;
 				}
 			case List_Cell.List_Cell_bomb:
 				{
@@ -825,16 +825,15 @@ namespace ixbeNex
 		}
 		void updateCrystal(){
 			GameObject go = mCanvas.transform.FindChild ("img_equipbg_1").FindChild ("img_gold_1").FindChild ("txt_strength_1 (1)").gameObject;
-			Text wisdomL = go.GetComponent<Text> ();
-			wisdomL.text = "" + PlayerData.Diamond;
+			Text crystalTxt = go.GetComponent<Text> ();
+			crystalTxt.text = "" + PlayerData.Diamond;
 		}
 		public void updateExp(){
 			GameObject go = mCanvas.transform.FindChild ("img_role").FindChild ("role_blood_2").gameObject;
 			Image imgExp = go.GetComponent<Image> ();
 			// The experience bar is the fraction of the way to the next level, for example 30 /
 			// 120 = 0.25. Both values are cast to float so the division is not integer division.
-			float rata = (float)PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].Experience / (float)PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].nextLevelExp ();
-			imgExp.fillAmount = rata;
+			imgExp.fillAmount = (float)PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].Experience / (float)PlayerData.mListRole[PlayerData.mCurUsedPlayIdx].nextLevelExp ();
 		}
 		/// <summary>
 		/// Only two states exist: 0 shows the four weapon and grenade slots, 1 shows the five
@@ -1135,11 +1134,11 @@ namespace ixbeNex
 		/// off-screen index, hence the null check.
 		/// </summary>
 		public void cellTouched(GameObject cell,int idx){
-			GameObject o = mscroll.getCellAtIdx (mcurSelectedIdx);
-			if (o != null) {
-				Image cellBgImg = o.GetComponent<Image> ();
+			GameObject preCell = mscroll.getCellAtIdx (mcurSelectedIdx);
+			if (preCell != null) {
+				Image cellBgImg = preCell.GetComponent<Image> ();
 				cellBgImg.sprite = Resources.Load<Sprite> ("UITexture/equip/equip_bag_0");
-				o.transform.localScale = Vector3.one;
+				preCell.transform.localScale = Vector3.one;
 			}
 			mcurSelectedIdx = idx;
 			Image imgCell = cell.GetComponent<Image> ();
@@ -1173,8 +1172,8 @@ namespace ixbeNex
 			updateSelected();
 			if (!PlayerData.mIsTeachAddeuip && mTeachPanel != null) {
 				GuidView gd = mTeachPanel.gameObject.GetComponent<GuidView> ();
-				GameObject goo = mCanvas.transform.FindChild ("img_equipgun_1").FindChild ("btn_on_1").gameObject;
-				gd.setTargetObject (goo, mCanvas.transform as RectTransform,false);
+				GameObject target = mCanvas.transform.FindChild ("img_equipgun_1").FindChild ("btn_on_1").gameObject;
+				gd.setTargetObject (target, mCanvas.transform as RectTransform,false);
 				if (Config.resType == res_Location.res_Location_cht) {
 					gd.setDescrib ("選擇武器並穿上它",0.0f);
 				} else if (Config.resType == res_Location.res_Location_ch) {
@@ -1192,8 +1191,8 @@ namespace ixbeNex
 			if (mteachAddEquip) {
 				mteachAddEquip = false;
 				GuidView gd = mTeachPanel.gameObject.GetComponent<GuidView> ();
-				GameObject goo = mCanvas.transform.FindChild ("img_equipgun_1").FindChild ("btn_on_1").gameObject;
-				gd.setTargetObject (goo, mCanvas.transform as RectTransform,false);
+				GameObject target = mCanvas.transform.FindChild ("img_equipgun_1").FindChild ("btn_on_1").gameObject;
+				gd.setTargetObject (target, mCanvas.transform as RectTransform,false);
 				androidMethd.onEvent ("teach-equipview_selectequip", "param,1");
 			}
 		}
@@ -1216,7 +1215,7 @@ namespace ixbeNex
 			switch (mListType) {
 			case List_Cell.List_Cell_handgun:
 				{
-					playerWeapon pw = mUnUsedHandGun [mcurSelectedIdx];
+					playerWeapon pw = mHandGuns [mcurSelectedIdx];
 					structWeapon wd = Config.mWeapons [pw.mWeaponId];
 					getedImg.sprite = Resources.Load<Sprite> (wd.mIcon);
 					txtGet.text = wd.mName;
@@ -1232,7 +1231,7 @@ namespace ixbeNex
 				}
 			case List_Cell.List_Cell_gunother0:
 				{
-					playerWeapon pw1 = mUnUsedOtherGun [mcurSelectedIdx];
+					playerWeapon pw1 = mOtherGuns [mcurSelectedIdx];
 					structWeapon wd1 = Config.mWeapons [pw1.mWeaponId];
 					getedImg.sprite = Resources.Load<Sprite> (wd1.mIcon);
 					txtGet.text = wd1.mName;
@@ -1246,7 +1245,7 @@ namespace ixbeNex
 				}
 			case List_Cell.List_Cell_gunother1:
 				{
-					playerWeapon pw2 = mUnUsedOtherGun [mcurSelectedIdx];
+					playerWeapon pw2 = mOtherGuns [mcurSelectedIdx];
 					structWeapon wd2 = Config.mWeapons [pw2.mWeaponId];
 					getedImg.sprite = Resources.Load<Sprite> (wd2.mIcon);
 					txtGet.text = wd2.mName;
@@ -1260,7 +1259,7 @@ namespace ixbeNex
 				}
 			case List_Cell.List_Cell_toukui:
 				{
-					playerEquip pe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_TOUKUI] [mcurSelectedIdx];
+					playerEquip pe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_TOUKUI] [mcurSelectedIdx];
 					structEquip se = pe.getEquipData ();
 					getedImg.sprite = Resources.Load<Sprite> (se.mIcon);
 					txtGet.text = se.mName;
@@ -1274,7 +1273,7 @@ namespace ixbeNex
 				}
 			case List_Cell.List_Cell_beixing:
 				{
-					playerEquip pe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_CLOTH] [mcurSelectedIdx];
+					playerEquip pe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_CLOTH] [mcurSelectedIdx];
 					structEquip se = pe.getEquipData ();
 					getedImg.sprite = Resources.Load<Sprite> (se.mIcon);
 					txtGet.text = se.mName;
@@ -1288,7 +1287,7 @@ namespace ixbeNex
 				}
 			case List_Cell.List_Cell_shoutao:
 				{
-					playerEquip pe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_SHOUTAO] [mcurSelectedIdx];
+					playerEquip pe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_SHOUTAO] [mcurSelectedIdx];
 					structEquip se = pe.getEquipData ();
 					getedImg.sprite = Resources.Load<Sprite> (se.mIcon);
 					txtGet.text = se.mName;
@@ -1302,7 +1301,7 @@ namespace ixbeNex
 				}
 			case List_Cell.List_Cell_kuzi:
 				{
-					playerEquip pe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_KUZI] [mcurSelectedIdx];
+					playerEquip pe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_KUZI] [mcurSelectedIdx];
 					structEquip se = pe.getEquipData ();
 					getedImg.sprite = Resources.Load<Sprite> (se.mIcon);
 					txtGet.text = se.mName;
@@ -1316,7 +1315,7 @@ namespace ixbeNex
 				}
 			case List_Cell.List_Cell_xiezi:
 				{
-					playerEquip pe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_XIEZI] [mcurSelectedIdx];
+					playerEquip pe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_XIEZI] [mcurSelectedIdx];
 					structEquip se = pe.getEquipData ();
 					getedImg.sprite = Resources.Load<Sprite> (se.mIcon);
 					txtGet.text = se.mName;
@@ -1382,9 +1381,9 @@ namespace ixbeNex
 				float hit22 = 0;
 				if (mcurSelectedIdx >= 0) {
 					if (mListType == List_Cell.List_Cell_handgun) {
-						hit22 = mUnUsedHandGun [mcurSelectedIdx].getAtk ();
+						hit22 = mHandGuns [mcurSelectedIdx].getAtk ();
 					} else {
-						hit22 = mUnUsedOtherGun [mcurSelectedIdx].getAtk ();
+						hit22 = mOtherGuns [mcurSelectedIdx].getAtk ();
 					}
 				} else {
 					int[] curUseds = PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedWeapon;
@@ -1415,9 +1414,9 @@ namespace ixbeNex
 				float speed22 = 0;
 				if (mcurSelectedIdx >= 0) {
 					if (mListType == List_Cell.List_Cell_handgun) {
-						speed22 = mUnUsedHandGun [mcurSelectedIdx].getFireRate ();
+						speed22 = mHandGuns [mcurSelectedIdx].getFireRate ();
 					} else {
-						speed22 = mUnUsedOtherGun [mcurSelectedIdx].getFireRate();
+						speed22 = mOtherGuns [mcurSelectedIdx].getFireRate();
 					}
 				} else {
 					int[] curUseds = PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedWeapon;
@@ -1446,9 +1445,9 @@ namespace ixbeNex
 				float rep22 = 0;
 				if (mcurSelectedIdx >= 0) {
 					if (mListType == List_Cell.List_Cell_handgun) {
-						rep22 = mUnUsedHandGun [mcurSelectedIdx].getBulletTime();
+						rep22 = mHandGuns [mcurSelectedIdx].getBulletTime();
 					} else {
-						rep22 = mUnUsedOtherGun [mcurSelectedIdx].getBulletTime ();
+						rep22 = mOtherGuns [mcurSelectedIdx].getBulletTime ();
 					}
 				} else {
 					int[] curUseds = PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedWeapon;
@@ -1477,9 +1476,9 @@ namespace ixbeNex
 				int num22 = 0;
 				if (mcurSelectedIdx >= 0) {
 					if (mListType == List_Cell.List_Cell_handgun) {
-						num22 = mUnUsedHandGun [mcurSelectedIdx].getMaxBulletNumInCharge ();
+						num22 = mHandGuns [mcurSelectedIdx].getMaxBulletNumInCharge ();
 					} else {
-						num22 = mUnUsedOtherGun [mcurSelectedIdx].getMaxBulletNumInCharge ();
+						num22 = mOtherGuns [mcurSelectedIdx].getMaxBulletNumInCharge ();
 					}
 				} else {
 					int[] curUseds = PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedWeapon;
@@ -1531,20 +1530,20 @@ namespace ixbeNex
 					// the main weapon, 1 and 2 are the secondary slots. This line and the
 					// (int)mListType casts in the stat getters depend on that enum order staying
 					// as it is.
-					int re = PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedWeapon [(int)mListType];
+					int curUsedId = PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedWeapon [(int)mListType];
 					if (mListType == List_Cell.List_Cell_handgun) {
 						// Each difference is the selected weapon minus the role's current figure
 						// for the slot. For example, an attack of 120 against a current 100 shows
 						// "+20" in green.
-						hitN = mUnUsedHandGun [mcurSelectedIdx].getAtk () - PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].getDamage ((int)mListType);
-						repN = mUnUsedHandGun [mcurSelectedIdx].getBulletTime () - PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].getBulletTime ((int)mListType);
-						rateN = mUnUsedHandGun [mcurSelectedIdx].getFireRate () - PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].getFireRate ((int)mListType);
-						numN = mUnUsedHandGun [mcurSelectedIdx].getMaxBulletNumInCharge() - PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].getMaxBulletNum ((int)mListType);
+						hitN = mHandGuns [mcurSelectedIdx].getAtk () - PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].getDamage ((int)mListType);
+						repN = mHandGuns [mcurSelectedIdx].getBulletTime () - PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].getBulletTime ((int)mListType);
+						rateN = mHandGuns [mcurSelectedIdx].getFireRate () - PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].getFireRate ((int)mListType);
+						numN = mHandGuns [mcurSelectedIdx].getMaxBulletNumInCharge() - PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].getMaxBulletNum ((int)mListType);
 					} else {
-						hitN = mUnUsedOtherGun [mcurSelectedIdx].getAtk () - PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].getDamage ((int)mListType);
-						repN = mUnUsedOtherGun [mcurSelectedIdx].getBulletTime () - PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].getBulletTime ((int)mListType);
-						rateN = mUnUsedOtherGun [mcurSelectedIdx].getFireRate () - PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].getFireRate ((int)mListType);
-						numN = mUnUsedOtherGun [mcurSelectedIdx].getMaxBulletNumInCharge() - PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].getMaxBulletNum ((int)mListType);
+						hitN = mOtherGuns [mcurSelectedIdx].getAtk () - PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].getDamage ((int)mListType);
+						repN = mOtherGuns [mcurSelectedIdx].getBulletTime () - PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].getBulletTime ((int)mListType);
+						rateN = mOtherGuns [mcurSelectedIdx].getFireRate () - PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].getFireRate ((int)mListType);
+						numN = mOtherGuns [mcurSelectedIdx].getMaxBulletNumInCharge() - PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].getMaxBulletNum ((int)mListType);
 					}
 
 					if (hitN > 0) {
@@ -1558,8 +1557,8 @@ namespace ixbeNex
 					}
 					// Bullet time counts the other way: a larger value is worse, so a positive
 					// change is red and a negative one green. The red branch applies only when
-					// something is worn in the slot (re >= 0).
-					if (repN > 0 && re >= 0) {
+					// something is worn in the slot (curUsedId >= 0).
+					if (repN > 0 && curUsedId >= 0) {
 						txtReplace2.color = Color.red;
 						txtReplace2.text = "+" + Mathf.Abs (repN);
 					} else if (repN < 0) {
@@ -1620,15 +1619,15 @@ namespace ixbeNex
 				}
 				playerEquip curPe = null;
 				if (mListType == List_Cell.List_Cell_toukui && mcurSelectedIdx != -1) {
-					curPe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_TOUKUI] [mcurSelectedIdx];
+					curPe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_TOUKUI] [mcurSelectedIdx];
 				} else if (mListType == List_Cell.List_Cell_beixing && mcurSelectedIdx != -1) {
-					curPe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_CLOTH] [mcurSelectedIdx];
+					curPe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_CLOTH] [mcurSelectedIdx];
 				} else if (mListType == List_Cell.List_Cell_shoutao && mcurSelectedIdx != -1) {
-					curPe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_SHOUTAO] [mcurSelectedIdx];
+					curPe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_SHOUTAO] [mcurSelectedIdx];
 				} else if (mListType == List_Cell.List_Cell_kuzi && mcurSelectedIdx != -1) {
-					curPe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_KUZI] [mcurSelectedIdx];
+					curPe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_KUZI] [mcurSelectedIdx];
 				} else if (mListType == List_Cell.List_Cell_xiezi && mcurSelectedIdx != -1) {
-					curPe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_XIEZI] [mcurSelectedIdx];
+					curPe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_XIEZI] [mcurSelectedIdx];
 				}
 				// With no cell selected, the worn piece is shown as the current item.
 				if (curPe == null && mcurSelectedIdx == -1) {
@@ -1867,7 +1866,7 @@ namespace ixbeNex
 						// selected one, the tap means take-off and the same at-least-one-weapon
 						// rule applies.
 						if (oldPw != null) {
-							if (oldPw.mIsUsed == true && mUnUsedHandGun [mcurSelectedIdx] == oldPw) {
+							if (oldPw.mIsUsed == true && mHandGuns [mcurSelectedIdx] == oldPw) {
 								if (PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedWeapon [1] == -1 && PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedWeapon [2] == -1) {
 									if (Config.resType == res_Location.res_Location_cht) {
 										ShowToast (mCanvas.transform as RectTransform, "至少需要帶上壹件裝備", UnityEngine.Color.white, "UITexture/img_toastbg", 20);
@@ -1889,7 +1888,7 @@ namespace ixbeNex
 						}
 						// Put-on: the slot stores the weapon's mId, and the weapon records which
 						// role uses it.
-						playerWeapon pw = mUnUsedHandGun [mcurSelectedIdx];
+						playerWeapon pw = mHandGuns [mcurSelectedIdx];
 						PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedWeapon [0] = pw.mId;
 						pw.mIsUsed = true;
 						pw.mUsedRoleId = PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mRoleId;
@@ -1900,8 +1899,8 @@ namespace ixbeNex
 						if (!PlayerData.mIsTeachAddeuip && mTeachPanel != null) {
 							PlayerData.mIsTeachAddeuip = true;
 							GuidView gd1 = mTeachPanel.gameObject.GetComponent<GuidView> ();
-							GameObject goo1 = mCanvas.transform.FindChild ("img_equipbg_1").FindChild ("img_gold_1").FindChild ("btn_gold_1").gameObject;
-							gd1.setTargetObject (goo1,mCanvas.transform as RectTransform,false);
+							GameObject target = mCanvas.transform.FindChild ("img_equipbg_1").FindChild ("img_gold_1").FindChild ("btn_gold_1").gameObject;
+							gd1.setTargetObject (target,mCanvas.transform as RectTransform,false);
 							gd1.mTxtPanel.SetActive (false);
 							misTeachBack = true;
 						}
@@ -1910,7 +1909,7 @@ namespace ixbeNex
 				case List_Cell.List_Cell_gunother0:
 					{
 						playerWeapon oldPw1 = PlayerData.getWeaponByGetIdx (PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedWeapon [1]);
-						playerWeapon newPw1 = mUnUsedOtherGun [mcurSelectedIdx];
+						playerWeapon newPw1 = mOtherGuns [mcurSelectedIdx];
 						// A non-handgun in use that is not in slot 1 is treated as worn in slot 2.
 						// Tapping it here takes it off from slot 2 instead of equipping it in slot
 						// 1.
@@ -1934,7 +1933,7 @@ namespace ixbeNex
 							break;
 						} else {
 							if (oldPw1 != null) {
-								if (oldPw1.mIsUsed == true && mUnUsedOtherGun [mcurSelectedIdx] == oldPw1) {
+								if (oldPw1.mIsUsed == true && mOtherGuns [mcurSelectedIdx] == oldPw1) {
 									if (PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedWeapon [0] == -1 && PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedWeapon [2] == -1) {
 										if (Config.resType == res_Location.res_Location_cht) {
 											ShowToast (mCanvas.transform as RectTransform, "至少需要帶上壹件裝備", UnityEngine.Color.white, "UITexture/img_toastbg", 20);
@@ -1962,8 +1961,8 @@ namespace ixbeNex
 							if (!PlayerData.mIsTeachAddeuip && mTeachPanel != null) {
 								PlayerData.mIsTeachAddeuip = true;
 								GuidView gd1 = mTeachPanel.gameObject.GetComponent<GuidView> ();
-								GameObject goo1 = mCanvas.transform.FindChild ("img_equipbg_1").FindChild ("img_gold_1").FindChild ("btn_gold_1").gameObject;
-								gd1.setTargetObject (goo1,mCanvas.transform as RectTransform,false);
+								GameObject target = mCanvas.transform.FindChild ("img_equipbg_1").FindChild ("img_gold_1").FindChild ("btn_gold_1").gameObject;
+								gd1.setTargetObject (target,mCanvas.transform as RectTransform,false);
 								gd1.mTxtPanel.SetActive (false);
 								misTeachBack = true;
 								androidMethd.onEvent ("teach", "tid,4");
@@ -1975,7 +1974,7 @@ namespace ixbeNex
 					}
 				case List_Cell.List_Cell_gunother1:
 					{
-						playerWeapon newPw1 = mUnUsedOtherGun [mcurSelectedIdx];
+						playerWeapon newPw1 = mOtherGuns [mcurSelectedIdx];
 						playerWeapon oldPw1 = PlayerData.getWeaponByGetIdx (PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedWeapon [2]);
 						// This mirrors the check in the slot 1 branch: a selected weapon in use
 						// that is not in slot 2 is taken off from slot 1.
@@ -1999,7 +1998,7 @@ namespace ixbeNex
 							break;
 						} else {
 							if (oldPw1 != null) {
-								if (oldPw1.mIsUsed == true && mUnUsedOtherGun [mcurSelectedIdx] == oldPw1) {
+								if (oldPw1.mIsUsed == true && mOtherGuns [mcurSelectedIdx] == oldPw1) {
 									if (PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedWeapon [1] == -1 && PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedWeapon [0] == -1) {
 										if (Config.resType == res_Location.res_Location_cht) {
 											ShowToast (mCanvas.transform as RectTransform, "至少需要帶上壹件裝備", UnityEngine.Color.white, "UITexture/img_toastbg", 20);
@@ -2029,8 +2028,8 @@ namespace ixbeNex
 							if (!PlayerData.mIsTeachAddeuip && mTeachPanel != null) {
 								PlayerData.mIsTeachAddeuip = true;
 								GuidView gd1 = mTeachPanel.gameObject.GetComponent<GuidView> ();
-								GameObject goo1 = mCanvas.transform.FindChild ("btn_upgrade").gameObject;
-								gd1.setTargetObject (goo1, mCanvas.transform as RectTransform,false);
+								GameObject target = mCanvas.transform.FindChild ("btn_upgrade").gameObject;
+								gd1.setTargetObject (target, mCanvas.transform as RectTransform,false);
 								if (Config.resType == res_Location.res_Location_cht) {
 									gd1.setDescrib ("選擇強化界面",0);
 								} else if (Config.resType == res_Location.res_Location_ch) {
@@ -2058,7 +2057,7 @@ namespace ixbeNex
 							androidMethd.onEvent ("teach-equipview_putonquip", "param,1");
 						}
 						//当前选择的是五个中的某一个选项
-						playerEquip newPlayerEquip = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_TOUKUI] [mcurSelectedIdx];
+						playerEquip newPlayerEquip = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_TOUKUI] [mcurSelectedIdx];
 						playerEquip oldPlayerEquip = PlayerData.getEquipByGetIdx (PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedCap);
 						if (oldPlayerEquip != null) {
 							// Tapping the piece that is already worn means take-off.
@@ -2093,7 +2092,7 @@ namespace ixbeNex
 						}
 						//当前选择的是五个中的某一个选项
 						playerEquip oldPlayerEquip = PlayerData.getEquipByGetIdx (PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedVest);
-						playerEquip newPlayerEquip = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_CLOTH] [mcurSelectedIdx];
+						playerEquip newPlayerEquip = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_CLOTH] [mcurSelectedIdx];
 						if (oldPlayerEquip != null) {
 							if (oldPlayerEquip.mIsUsed == true && oldPlayerEquip == newPlayerEquip) {//已装备
 								oldPlayerEquip.mIsUsed = false;
@@ -2126,7 +2125,7 @@ namespace ixbeNex
 						}
 						//当前选择的是五个中的某一个选项
 						playerEquip oldPlayerEquip = PlayerData.getEquipByGetIdx (PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedGloves);
-						playerEquip newPlayerEquip = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_SHOUTAO] [mcurSelectedIdx];
+						playerEquip newPlayerEquip = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_SHOUTAO] [mcurSelectedIdx];
 						if (oldPlayerEquip != null) {
 							if (oldPlayerEquip.mIsUsed == true && oldPlayerEquip == newPlayerEquip) {//已装备
 								oldPlayerEquip.mIsUsed = false;
@@ -2159,7 +2158,7 @@ namespace ixbeNex
 						}
 						//当前选择的是五个中的某一个选项
 						playerEquip oldPlayerEquip = PlayerData.getEquipByGetIdx (PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedTrousers);
-						playerEquip newPlayerEquip = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_KUZI] [mcurSelectedIdx];
+						playerEquip newPlayerEquip = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_KUZI] [mcurSelectedIdx];
 						if (oldPlayerEquip != null) {
 							if (oldPlayerEquip.mIsUsed == true && oldPlayerEquip == newPlayerEquip) {//已装备
 								oldPlayerEquip.mIsUsed = false;
@@ -2192,7 +2191,7 @@ namespace ixbeNex
 						}
 						//当前选择的是五个中的某一个选项
 						playerEquip oldPlayerEquip = PlayerData.getEquipByGetIdx (PlayerData.mListRole [PlayerData.mCurUsedPlayIdx].mCurUsedBoots);
-						playerEquip newPlayerEquip = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_XIEZI] [mcurSelectedIdx];
+						playerEquip newPlayerEquip = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_XIEZI] [mcurSelectedIdx];
 						if (oldPlayerEquip != null) {
 							if (oldPlayerEquip.mIsUsed == true && oldPlayerEquip == newPlayerEquip) {//已装备
 								oldPlayerEquip.mIsUsed = false;
@@ -2239,54 +2238,54 @@ namespace ixbeNex
 				return;
 			}
 			GameObject go = Resources.Load<GameObject> ("Prefabs/"+Config.mResRoottPath + "UI_equipbox 1");
-			go = (GameObject)GameObject.Instantiate (go);
+			go = GameObject.Instantiate (go);
 			SellDialog sd = go.GetComponent<SellDialog> ();
 			switch (mListType) {
 			case List_Cell.List_Cell_handgun:
 				{
-					playerWeapon pw = mUnUsedHandGun [mcurSelectedIdx];
+					playerWeapon pw = mHandGuns [mcurSelectedIdx];
 					sd.wpData = pw;
 					break;
 				}
 			case List_Cell.List_Cell_gunother0:
 				{
-					playerWeapon pw = mUnUsedOtherGun [mcurSelectedIdx];
+					playerWeapon pw = mOtherGuns [mcurSelectedIdx];
 					sd.wpData = pw;
 					break;
 				}
 			case List_Cell.List_Cell_gunother1:
 				{
-					playerWeapon pw = mUnUsedOtherGun [mcurSelectedIdx];
+					playerWeapon pw = mOtherGuns [mcurSelectedIdx];
 					sd.wpData = pw;
 					break;
 				}
 			case List_Cell.List_Cell_toukui:
 				{
-					playerEquip pe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_TOUKUI] [mcurSelectedIdx];
+					playerEquip pe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_TOUKUI] [mcurSelectedIdx];
 					sd.eqpData = pe;
 					break;
 				}
 			case List_Cell.List_Cell_beixing:
 				{
-					playerEquip pe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_CLOTH] [mcurSelectedIdx];
+					playerEquip pe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_CLOTH] [mcurSelectedIdx];
 					sd.eqpData = pe;
 					break;
 				}
 			case List_Cell.List_Cell_shoutao:
 				{
-					playerEquip pe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_SHOUTAO] [mcurSelectedIdx];
+					playerEquip pe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_SHOUTAO] [mcurSelectedIdx];
 					sd.eqpData = pe;
 					break;
 				}
 			case List_Cell.List_Cell_kuzi:
 				{
-					playerEquip pe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_KUZI] [mcurSelectedIdx];
+					playerEquip pe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_KUZI] [mcurSelectedIdx];
 					sd.eqpData = pe;
 					break;
 				}
 			case List_Cell.List_Cell_xiezi:
 				{
-					playerEquip pe = mUnUsedEquip [EQUIP_TYPE.EQUIP_TYPE_XIEZI] [mcurSelectedIdx];
+					playerEquip pe = mEquipsByType [EQUIP_TYPE.EQUIP_TYPE_XIEZI] [mcurSelectedIdx];
 					sd.eqpData = pe;
 					break;
 				}
