@@ -447,13 +447,13 @@ namespace ixbeNex
 					// Levels run from 0 to 10, and the bar fill is level/10. For example, level 4
 					// gives 0.4.
 					if (pectenAction) {
-						imgLevel.DOFillAmount (Selectedweapon.getLevel(0)/10.0f,0.2f);
+						imgLevel.DOFillAmount (Selectedweapon.getLevel((int)weapon_attr_idx.weapon_attr_idx_atk)/10.0f,0.2f);
 					} else {
-						imgLevel.fillAmount = Selectedweapon.getLevel(0)/10.0f;
+						imgLevel.fillAmount = Selectedweapon.getLevel((int)weapon_attr_idx.weapon_attr_idx_atk)/10.0f;
 					}
 					// Weapon level slot 0 decides the cap for the whole weapon. At 10 the
 					// next-level values, arrows and upgrade button are hidden.
-					if (Selectedweapon.getLevel (0) >= 10) {//max level
+					if (Selectedweapon.getLevel ((int)weapon_attr_idx.weapon_attr_idx_atk) >= 10) {//max level
 						numberDamage2.gameObject.SetActive (false);
 						numberAtkInterval2.gameObject.SetActive (false);
 						numberReload2.gameObject.SetActive (false);
@@ -479,10 +479,10 @@ namespace ixbeNex
 
 						// The next-level preview reads each stat from its own level slot: 0 for
 						// attack, 3 for bullets per charge, 1 for bullet time and 2 for fire rate.
-						numberDamage2.text = "" + Selectedweapon.getAtkByLevel(Selectedweapon.getLevel(0)+1);
-						numberBulletNum2.text = "" + Selectedweapon.getMaxBulletNumInChargeByLevel(Selectedweapon.getLevel(3)+1);
-						numberReload2.text = "" + Selectedweapon.getBulletTimeByLevel(Selectedweapon.getLevel(1)+1);
-						numberAtkInterval2.text = "" + Selectedweapon.getFireRateByLecel(Selectedweapon.getLevel(2)+1);
+						numberDamage2.text = "" + Selectedweapon.getAtkByLevel(Selectedweapon.getLevel((int)weapon_attr_idx.weapon_attr_idx_atk)+1);
+						numberBulletNum2.text = "" + Selectedweapon.getMaxBulletNumInChargeByLevel(Selectedweapon.getLevel((int)weapon_attr_idx.weapon_attr_idx_bulletNum)+1);
+						numberReload2.text = "" + Selectedweapon.getBulletTimeByLevel(Selectedweapon.getLevel((int)weapon_attr_idx.weapon_attr_idx_bulletTime)+1);
+						numberAtkInterval2.text = "" + Selectedweapon.getFireRateByLecel(Selectedweapon.getLevel((int)weapon_attr_idx.weapon_attr_idx_rps)+1);
 
 						mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("bnt_bagupgrade_1").gameObject.SetActive (true);
 						Text upgradPrice = mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("bnt_bagupgrade_1").FindChild("txt_bar_1").GetComponent<Text>();
@@ -530,12 +530,12 @@ namespace ixbeNex
 					// For equipment the bar and the cap use level slot 1, and the defence preview
 					// uses slot 0.
 					if (pectenAction) {
-						imgLevel.DOFillAmount (Selectedequip.Level(1)/10.0f,0.2f);
+						imgLevel.DOFillAmount (Selectedequip.Level((int)equip_attr_idx.equip_attr_idx_hp)/10.0f,0.2f);
 					} else {
-						imgLevel.fillAmount = Selectedequip.Level(1)/10.0f;
+						imgLevel.fillAmount = Selectedequip.Level((int)equip_attr_idx.equip_attr_idx_hp)/10.0f;
 					}
 
-					if (Selectedequip.Level (1) >= 10) {//max level
+					if (Selectedequip.Level ((int)equip_attr_idx.equip_attr_idx_hp) >= 10) {//max level
 						numberDef2.gameObject.SetActive (false);
 						numberHp2.gameObject.SetActive (false);
 						imghp.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive (false);
@@ -543,8 +543,8 @@ namespace ixbeNex
 						mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("bnt_bagupgrade_1").gameObject.SetActive (false);
 					} else {
 						mCanvas.transform.FindChild ("img_upgradebg_1").FindChild ("txt_equipmentdata").FindChild ("bnt_bagupgrade_1").gameObject.SetActive (true);
-						numberHp2.text = "" + Selectedequip.getHpByLevel(Selectedequip.Level(1)+1);
-						numberDef2.text = "" + Selectedequip.getDefByLevel(Selectedequip.Level(0)+1);
+						numberHp2.text = "" + Selectedequip.getHpByLevel(Selectedequip.Level((int)equip_attr_idx.equip_attr_idx_hp)+1);
+						numberDef2.text = "" + Selectedequip.getDefByLevel(Selectedequip.Level((int)equip_attr_idx.equip_attr_idx_def)+1);
 						imghp.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive (true);
 						imgdefens.transform.FindChild ("img_upgradebecome_1").gameObject.SetActive (true);
 						numberDef2.gameObject.SetActive (true);
@@ -750,7 +750,7 @@ namespace ixbeNex
 				playerWeapon Selectedweapon = listWeapon[mcurSelectedIdx];
 				// This matches the hidden button at the cap, so a repeated call cannot push a
 				// level past 10.
-				if (Selectedweapon.getLevel (0) >= 10) {//max level
+				if (Selectedweapon.getLevel ((int)weapon_attr_idx.weapon_attr_idx_atk) >= 10) {//max level
 					return;
 				}
 				// With too little cash, nothing is charged and the shop opens instead. The
@@ -767,16 +767,16 @@ namespace ixbeNex
 				PlayerData.Gold -= Selectedweapon.getUpGradePrice (weapon_attr_idx.weapon_attr_idx_atk);
 				// All four slots move together, so a weapon upgraded only through this button
 				// keeps equal levels in every slot.
-				Selectedweapon.setLevel (0, Selectedweapon.getLevel (0) + 1);
-				Selectedweapon.setLevel (3, Selectedweapon.getLevel (3) + 1);
-				Selectedweapon.setLevel (1, Selectedweapon.getLevel (1) + 1);
-				Selectedweapon.setLevel (2, Selectedweapon.getLevel (2) + 1);
+				Selectedweapon.setLevel ((int)weapon_attr_idx.weapon_attr_idx_atk, Selectedweapon.getLevel ((int)weapon_attr_idx.weapon_attr_idx_atk) + 1);
+				Selectedweapon.setLevel ((int)weapon_attr_idx.weapon_attr_idx_bulletNum, Selectedweapon.getLevel ((int)weapon_attr_idx.weapon_attr_idx_bulletNum) + 1);
+				Selectedweapon.setLevel ((int)weapon_attr_idx.weapon_attr_idx_bulletTime, Selectedweapon.getLevel ((int)weapon_attr_idx.weapon_attr_idx_bulletTime) + 1);
+				Selectedweapon.setLevel ((int)weapon_attr_idx.weapon_attr_idx_rps, Selectedweapon.getLevel ((int)weapon_attr_idx.weapon_attr_idx_rps) + 1);
 				// This runs after the levels change, so the panel and the tweened bar show the new
 				// level.
 				updateSelected (true);
 
 				updateGold ();
-				androidMethd.onEvent("upgradeGun","name,"+Selectedweapon.getWpData().mName+"-"+Selectedweapon.getLevel(0));
+				androidMethd.onEvent("upgradeGun","name,"+Selectedweapon.getWpData().mName+"-"+Selectedweapon.getLevel((int)weapon_attr_idx.weapon_attr_idx_atk));
 				// The success animation is created once and reused. Initialize(true) restarts it
 				// on each upgrade.
 				if (mUpgradeEft == null) {
@@ -792,7 +792,7 @@ namespace ixbeNex
 				PlayerData.savtoFile ();
 			} else {
 				playerEquip Selectedequip = listEquip[mcurSelectedIdx];
-				if (Selectedequip.Level (1) >= 10) {//max level
+				if (Selectedequip.Level ((int)equip_attr_idx.equip_attr_idx_hp) >= 10) {//max level
 					return;
 				}
 				if(PlayerData.Gold < Selectedequip.getUpgradePrice (equip_attr_idx.equip_attr_idx_hp)) {
@@ -805,9 +805,9 @@ namespace ixbeNex
 				}
 				PlayerData.Gold -= Selectedequip.getUpgradePrice (equip_attr_idx.equip_attr_idx_hp);
 				androidMethd.onUse("Cash",Selectedequip.getUpgradePrice (equip_attr_idx.equip_attr_idx_hp));
-				Selectedequip.SetLevel (1, Selectedequip.Level(1) + 1);
-				Selectedequip.SetLevel (0, Selectedequip.Level(0) + 1);
-				androidMethd.onEvent ("upgradeEquip","name,"+Selectedequip.getEquipData().mName+"-"+Selectedequip.Level(1));
+				Selectedequip.SetLevel ((int)equip_attr_idx.equip_attr_idx_hp, Selectedequip.Level((int)equip_attr_idx.equip_attr_idx_hp) + 1);
+				Selectedequip.SetLevel ((int)equip_attr_idx.equip_attr_idx_def, Selectedequip.Level((int)equip_attr_idx.equip_attr_idx_def) + 1);
+				androidMethd.onEvent ("upgradeEquip","name,"+Selectedequip.getEquipData().mName+"-"+Selectedequip.Level((int)equip_attr_idx.equip_attr_idx_hp));
 				updateGold ();
 				updateSelected (true);
 
@@ -860,22 +860,22 @@ namespace ixbeNex
 
 			playerWeapon Selectedweapon = listWeapon[mcurSelectedIdx];
 			hitValue.text = "" + Selectedweapon.getAtk();
-			hitValue2.text = "" + Selectedweapon.getAtkByLevel(Selectedweapon.getLevel(0)+1);
+			hitValue2.text = "" + Selectedweapon.getAtkByLevel(Selectedweapon.getLevel((int)weapon_attr_idx.weapon_attr_idx_atk)+1);
 			numberValue.text = "" + Selectedweapon.getMaxBulletNumInCharge();
-			numberValue2.text = "" + Selectedweapon.getMaxBulletNumInChargeByLevel(Selectedweapon.getLevel(3)+1);
+			numberValue2.text = "" + Selectedweapon.getMaxBulletNumInChargeByLevel(Selectedweapon.getLevel((int)weapon_attr_idx.weapon_attr_idx_bulletNum)+1);
 			replaceValue.text = "" + Selectedweapon.getBulletTime();
-			replaceValue2.text = "" + Selectedweapon.getBulletTimeByLevel(Selectedweapon.getLevel(1)+1);
+			replaceValue2.text = "" + Selectedweapon.getBulletTimeByLevel(Selectedweapon.getLevel((int)weapon_attr_idx.weapon_attr_idx_bulletTime)+1);
 			speedValue.text = "" + Selectedweapon.getFireRate();
-			speedValue2.text = "" + Selectedweapon.getFireRateByLecel(Selectedweapon.getLevel(2)+1);
+			speedValue2.text = "" + Selectedweapon.getFireRateByLecel(Selectedweapon.getLevel((int)weapon_attr_idx.weapon_attr_idx_rps)+1);
 
 			Image imgLevel = mCanvas.transform.FindChild("img_upgradebar_1").FindChild("pecent").GetComponent<Image>();
 			Image imgLevel1 = mCanvas.transform.FindChild("img_upgradebar_2").FindChild("pecent").GetComponent<Image>();
 			Image imgLevel2 = mCanvas.transform.FindChild("img_upgradebar_3").FindChild("pecent").GetComponent<Image>();
 			Image imgLevel3 = mCanvas.transform.FindChild("img_upgradebar_4").FindChild("pecent").GetComponent<Image>();
-			imgLevel.DOFillAmount (Selectedweapon.getLevel(0)/10.0f,0.2f);
-			imgLevel1.DOFillAmount (Selectedweapon.getLevel(1)/10.0f,0.2f);
-			imgLevel2.DOFillAmount (Selectedweapon.getLevel(3)/10.0f,0.2f);
-			imgLevel3.DOFillAmount (Selectedweapon.getLevel(2)/10.0f,0.2f);
+			imgLevel.DOFillAmount (Selectedweapon.getLevel((int)weapon_attr_idx.weapon_attr_idx_atk)/10.0f,0.2f);
+			imgLevel1.DOFillAmount (Selectedweapon.getLevel((int)weapon_attr_idx.weapon_attr_idx_bulletTime)/10.0f,0.2f);
+			imgLevel2.DOFillAmount (Selectedweapon.getLevel((int)weapon_attr_idx.weapon_attr_idx_bulletNum)/10.0f,0.2f);
+			imgLevel3.DOFillAmount (Selectedweapon.getLevel((int)weapon_attr_idx.weapon_attr_idx_rps)/10.0f,0.2f);
 			Text gold0= mCanvas.transform.FindChild ("img_upgradebar_1").FindChild ("txt_bar_1").GetComponent<Text> ();
 			Text gold1= mCanvas.transform.FindChild ("img_upgradebar_2").FindChild ("txt_bar_1").GetComponent<Text> ();
 			Text gold2= mCanvas.transform.FindChild ("img_upgradebar_3").FindChild ("txt_bar_1").GetComponent<Text> ();
@@ -884,7 +884,7 @@ namespace ixbeNex
 			gold1.text = "" + Selectedweapon.getUpGradePrice (weapon_attr_idx.weapon_attr_idx_bulletTime);
 			gold2.text = "" + Selectedweapon.getUpGradePrice (weapon_attr_idx.weapon_attr_idx_bulletNum);
 			gold3.text = "" + Selectedweapon.getUpGradePrice (weapon_attr_idx.weapon_attr_idx_rps);
-			if (Selectedweapon.getLevel (0) >= 10) {
+			if (Selectedweapon.getLevel ((int)weapon_attr_idx.weapon_attr_idx_atk) >= 10) {
 				gold0.gameObject.SetActive (false);
 				hitValue2.text = " -";
 				mCanvas.transform.FindChild ("img_upgradebar_1").FindChild ("btn_upgrade_1").gameObject.SetActive (false);
@@ -893,7 +893,7 @@ namespace ixbeNex
 				mCanvas.transform.FindChild ("img_upgradebar_1").FindChild ("btn_upgrade_1").gameObject.SetActive (true);
 			}
 
-			if (Selectedweapon.getLevel (1) >= 10) {
+			if (Selectedweapon.getLevel ((int)weapon_attr_idx.weapon_attr_idx_bulletTime) >= 10) {
 				gold1.gameObject.SetActive (false);
 				replaceValue2.text = " -";
 				mCanvas.transform.FindChild ("img_upgradebar_2").FindChild ("btn_upgrade_1").gameObject.SetActive (false);
@@ -902,7 +902,7 @@ namespace ixbeNex
 				mCanvas.transform.FindChild ("img_upgradebar_2").FindChild ("btn_upgrade_1").gameObject.SetActive (true);
 			}
 
-			if (Selectedweapon.getLevel (3) >= 10) {
+			if (Selectedweapon.getLevel ((int)weapon_attr_idx.weapon_attr_idx_bulletNum) >= 10) {
 				gold2.gameObject.SetActive (false);
 				numberValue2.text = " -";
 				mCanvas.transform.FindChild ("img_upgradebar_3").FindChild ("btn_upgrade_1").gameObject.SetActive (false);
@@ -911,7 +911,7 @@ namespace ixbeNex
 				mCanvas.transform.FindChild ("img_upgradebar_3").FindChild ("btn_upgrade_1").gameObject.SetActive (true);
 			}
 
-			if (Selectedweapon.getLevel (2) >= 10) {
+			if (Selectedweapon.getLevel ((int)weapon_attr_idx.weapon_attr_idx_rps) >= 10) {
 				gold3.gameObject.SetActive (false);
 				speedValue2.text = " -";
 				mCanvas.transform.FindChild ("img_upgradebar_4").FindChild ("btn_upgrade_1").gameObject.SetActive (false);
@@ -932,15 +932,15 @@ namespace ixbeNex
 			Text defValue2 = mCanvas.transform.FindChild ("img_upgradebar_6").FindChild ("img_defense").FindChild ("txt_hit2").GetComponent<Text> ();
 			playerEquip Selectedequip = listEquip[mcurSelectedIdx];
 			hpValue.text =  "" + Selectedequip.getHp();
-			hpValue2.text =  "" + Selectedequip.getHpByLevel(Selectedequip.Level(1) + 1);
+			hpValue2.text =  "" + Selectedequip.getHpByLevel(Selectedequip.Level((int)equip_attr_idx.equip_attr_idx_hp) + 1);
 			defValue.text = "" + Selectedequip.getDef();
-			defValue2.text = "" + Selectedequip.getDefByLevel(Selectedequip.Level(0) + 1);
+			defValue2.text = "" + Selectedequip.getDefByLevel(Selectedequip.Level((int)equip_attr_idx.equip_attr_idx_def) + 1);
 
 			Text gold5= mCanvas.transform.FindChild ("img_upgradebar_5").FindChild ("txt_bar_1").GetComponent<Text> ();
 			Text gold6= mCanvas.transform.FindChild ("img_upgradebar_6").FindChild ("txt_bar_1").GetComponent<Text> ();
 			gold5.text = "&  " + Selectedequip.getUpgradePrice (equip_attr_idx.equip_attr_idx_hp);
 			gold6.text = "&  " + Selectedequip.getUpgradePrice (equip_attr_idx.equip_attr_idx_def);
-			if (Selectedequip.Level(1) >= 10) {
+			if (Selectedequip.Level((int)equip_attr_idx.equip_attr_idx_hp) >= 10) {
 				gold5.gameObject.SetActive (false);
 				mCanvas.transform.FindChild ("img_upgradebar_5").FindChild ("btn_upgrade_1").gameObject.SetActive (false);
 				hpValue2.text = " -";
@@ -949,7 +949,7 @@ namespace ixbeNex
 				mCanvas.transform.FindChild ("img_upgradebar_5").FindChild ("btn_upgrade_1").gameObject.SetActive (true);
 			}
 
-			if (Selectedequip.Level (0) >= 10) {
+			if (Selectedequip.Level ((int)equip_attr_idx.equip_attr_idx_def) >= 10) {
 				gold6.gameObject.SetActive (false);
 				mCanvas.transform.FindChild ("img_upgradebar_6").FindChild ("btn_upgrade_1").gameObject.SetActive (false);
 				defValue2.text = " -";
@@ -959,8 +959,8 @@ namespace ixbeNex
 			}
 			Image imgLevel = mCanvas.transform.FindChild("img_upgradebar_5").FindChild("pecent").GetComponent<Image>();
 			Image imgLevel1 = mCanvas.transform.FindChild("img_upgradebar_6").FindChild("pecent").GetComponent<Image>();
-			imgLevel.DOFillAmount (Selectedequip.Level(1)/10.0f,0.2f);
-			imgLevel1.DOFillAmount (Selectedequip.Level(0)/10.0f,0.2f);
+			imgLevel.DOFillAmount (Selectedequip.Level((int)equip_attr_idx.equip_attr_idx_hp)/10.0f,0.2f);
+			imgLevel1.DOFillAmount (Selectedequip.Level((int)equip_attr_idx.equip_attr_idx_def)/10.0f,0.2f);
 		}
 
 		/// <summary>
